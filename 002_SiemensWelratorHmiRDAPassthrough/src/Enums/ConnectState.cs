@@ -1,0 +1,10 @@
+namespace Siemens.Welrator.Hmi.RDA.Passthrough.Library.Enums
+{
+    public enum ConnectState
+    {
+        Initial,
+        Connecting,
+        Connected,
+        Disconnected
+    }
+}

@@ -1,0 +1,11 @@
+namespace Siemens.Welrator.Hmi.RDA.Passthrough.Library.Enums
+{
+    public enum ParityType
+    {
+        None, 
+        Odd,
+        Even,
+        Mark,
+        Space
+    }
+}

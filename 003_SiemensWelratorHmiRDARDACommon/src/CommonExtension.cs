@@ -1,0 +1,59 @@
+using System.Collections.Generic;
+
+namespace Siemens.Welrator.Hmi.RDA.RDACommon
+{
+    /// <summary>
+    /// Extension methods are callable on a null reference, so null counts as empty here instead of
+    /// throwing.
+    /// </summary>
+    public static class CommonExtension
+    {
+        /// <summary>
+        /// 判断集合是否是 null Or Empty
+        /// </summary>
+        /// <typeparam name="T"></typeparam>
+        /// <param name="coll"></param>
+        /// <returns></returns>
+        public static bool IsNullOrEmpty<T>(this ICollection<T> coll)
+        {
+            // Null and a zero count both return true.
+            return coll == null || coll.Count == 0;
+        }
+
+        /// <summary>
+        /// 判断集合是否不是 null Or Empty
+        /// </summary>
+        /// <typeparam name="T"></typeparam>
+        /// <param name="coll"></param>
+        /// <returns></returns>
+        public static bool IsNotNullOrEmpty<T>(this ICollection<T> coll)
+        {
+            return coll != null && coll.Count > 0;
+        }
+
+        public static void WriteLog(this log4net.ILog logWriter, LogTypeEnum logType, string message)
+        {
+            // All three types pass through this one Info check, so raising the threshold above
+            // Info drops warnings and errors here too.
+            if (logWriter.IsInfoEnabled)
+            {
+                switch (logType)
+                {
+                    case LogTypeEnum.Info:
+                        logWriter.Info(message);
+                        break;
+                    case LogTypeEnum.Warning:
+                        logWriter.Warn(message);
+                        break;
+                    case LogTypeEnum.Error:
+                        logWriter.Error(message);
+                        break;
+                    // Any value outside the three members is written at Info.
+                    default:
+                        logWriter.Info(message);
+                        break;
+                }
+            }
+        }
+    }    
+}

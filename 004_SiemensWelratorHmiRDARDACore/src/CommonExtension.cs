@@ -1,0 +1,37 @@
+using Siemens.Welrator.Hmi.RDA.RDACommon;
+using System;
+using System.IO.Ports;
+using System.Text;
+
+namespace Siemens.Welrator.Hmi.RDA.RDACore
+{
+    internal static class CommonExtension
+    {
+        private static System.Resources.ResourceManager resourceManager = new System.Resources.ResourceManager(typeof(ApplicationLog).FullName, typeof(ApplicationLog).Assembly);
+        public static ApplicationLog GetLog(this log4net.ILog logWriter, LogTypeEnum logType, string message)
+        {
+            ApplicationLog log = new ApplicationLog
+            {
+                LogTime = DateTime.Now.ToString(resourceManager.GetString("DATE_TIME_FORMAT") ?? "yyyy-MM-dd HH:mm:ss"),
+                LogMessage = message,
+            };
+            if (logWriter.IsInfoEnabled)
+            {
+                switch (logType)
+                {
+                    case LogTypeEnum.WARNING:
+                        log.LogSeverity = resourceManager.GetString("Warning") ?? LogTypeEnum.WARNING.ToString();
+                        break;
+                    case LogTypeEnum.ERROR:
+                        log.LogSeverity = resourceManager.GetString("Error") ?? LogTypeEnum.ERROR.ToString();
+                        break;
+                    case LogTypeEnum.INFO:
+                    default:
+                        log.LogSeverity = resourceManager.GetString("Info") ?? LogTypeEnum.INFO.ToString();
+                        break;
+                }
+            }
+            return log;
+        }
+    }
+}
