@@ -94,8 +94,8 @@ typedef struct
 typedef struct
 {
   enum Kind kind;
-  int fd;                 /* open of the shared memory file, holding the shared flock; -1 if none */
-  char path[PATH_MAX];    /* name in SHM_DIR, empty for an unnamed object */
+  int fd;                 /* open of the shared memory file, holding the shared flock */
+  char path[PATH_MAX];    /* its name in SHM_DIR */
   void *data;             /* mapped pthread_mutex_t or EventData */
   size_t dataSize;
   int pid;                /* process handle */
@@ -204,21 +204,21 @@ static int OpenName(const char *path)
  * Opens the named object or creates it with size bytes, filled by init(data, arg) before the name
  * appears. Returns the fd holding it and sets *created; -1 on failure with the error set.
  */
-static int CreateName(const char *path, size_t size, void (*init)(void *, void *), void *arg, int *created)
+static int CreateName(const char *path, size_t size, void (*init)(void *, void *), void *arg, int *isNew)
 {
   for (;;)
   {
     char tmp[] = SHM_DIR "winapi.new.XXXXXX";
     void *data;
-    int fd = OpenName(path);
+    int created, fd = OpenName(path);
     if (fd >= 0)
     {
-      *created = 0;
+      *isNew = 0;
       return fd;
     }
     if (errno != ENOENT)
       break;
-    fd = mkstemp(tmp);
+    fd = mkostemp(tmp, O_CLOEXEC);
     if (fd < 0)
       break;
     if (flock(fd, LOCK_SH) != 0 || ftruncate(fd, (off_t)size) != 0)
@@ -242,11 +242,13 @@ static int CreateName(const char *path, size_t size, void (*init)(void *, void *
     if (link(tmp, path) == 0)
     {
       unlink(tmp);
-      *created = 1;
+      *isNew = 1;
       return fd;
     }
+    created = errno;
     unlink(tmp);
     close(fd);
+    errno = created;
     if (errno != EEXIST)
       break;
     /* Another process created it first: open theirs. */
@@ -256,54 +258,43 @@ static int CreateName(const char *path, size_t size, void (*init)(void *, void *
 }
 
 /*
- * Shared part of CreateMutex and CreateEvent: the object's data mapped from its name, or private
- * memory for an unnamed one. Sets the last error to ERROR_ALREADY_EXISTS or 0 as Windows does.
+ * Shared part of CreateMutex and CreateEvent: the object's data mapped from its name (the code
+ * names every object it creates). Sets the last error to ERROR_ALREADY_EXISTS or 0 as Windows does.
  */
 static int CreateSyncObject(enum Kind kind, const char *kindName, const char *name, size_t size,
                             void (*init)(void *, void *), void *arg, int *created)
 {
-  Object *obj = calloc(1, sizeof(Object));
+  Object *obj;
   int handle;
+  if (name == NULL || name[0] == '\0')
+  {
+    SetError(ERROR_INVALID_PARAMETER);
+    return 0;
+  }
+  obj = calloc(1, sizeof(Object));
   if (obj == NULL)
   {
     SetError(ERROR_NOT_ENOUGH_MEMORY);
     return 0;
   }
   obj->kind = kind;
-  obj->fd = -1;
   obj->dataSize = size;
-  if (name != NULL && name[0] != '\0')
+  MakePath(obj->path, kindName, name);
+  obj->fd = CreateName(obj->path, size, init, arg, created);
+  if (obj->fd < 0)
   {
-    MakePath(obj->path, kindName, name);
-    obj->fd = CreateName(obj->path, size, init, arg, created);
-    if (obj->fd < 0)
-    {
-      free(obj);
-      return 0;
-    }
-    obj->data = mmap(NULL, size, PROT_READ | PROT_WRITE, MAP_SHARED, obj->fd, 0);
-  }
-  else
-  {
-    obj->data = mmap(NULL, size, PROT_READ | PROT_WRITE, MAP_SHARED | MAP_ANONYMOUS, -1, 0);
-    if (obj->data != MAP_FAILED)
-      init(obj->data, arg);
-    *created = 1;
-  }
-  if (obj->data == MAP_FAILED)
-  {
-    SetError(ErrorFromErrno(errno));
-    if (obj->fd >= 0)
-      ReleaseName(obj->fd, obj->path);
     free(obj);
     return 0;
   }
-  handle = NewHandle(obj);
+  obj->data = mmap(NULL, size, PROT_READ | PROT_WRITE, MAP_SHARED, obj->fd, 0);
+  if (obj->data == MAP_FAILED)
+    SetError(ErrorFromErrno(errno));
+  handle = obj->data == MAP_FAILED ? 0 : NewHandle(obj);
   if (handle == 0)
   {
-    munmap(obj->data, size);
-    if (obj->fd >= 0)
-      ReleaseName(obj->fd, obj->path);
+    if (obj->data != MAP_FAILED)
+      munmap(obj->data, size);
+    ReleaseName(obj->fd, obj->path);
     free(obj);
     return 0;
   }
@@ -520,10 +511,7 @@ static int MappingHandle(int fd, const char *path, int created)
     SetError(ERROR_NOT_ENOUGH_MEMORY);
   if (handle == 0)
   {
-    if (path[0] != '\0')
-      ReleaseName(fd, path);
-    else
-      close(fd);
+    ReleaseName(fd, path);
     free(obj);
     return 0;
   }
@@ -536,8 +524,8 @@ int CreateFileMappingA(int hFile, void *lpAttributes, int flProtect, int dwMaxim
                        int dwMaximumSizeLow, const char *lpName)
 {
   size_t size = ((size_t)(unsigned int)dwMaximumSizeHigh << 32) | (unsigned int)dwMaximumSizeLow;
-  char path[PATH_MAX] = "";
-  int fd, created = 1;
+  char path[PATH_MAX];
+  int fd, created;
   (void)lpAttributes;
   (void)flProtect;
   if (hFile != -1)
@@ -545,27 +533,14 @@ int CreateFileMappingA(int hFile, void *lpAttributes, int flProtect, int dwMaxim
     SetError(ERROR_INVALID_HANDLE);
     return 0;
   }
-  if (size == 0)
+  /* The code names every mapping it creates. */
+  if (size == 0 || lpName == NULL || lpName[0] == '\0')
   {
     SetError(ERROR_INVALID_PARAMETER);
     return 0;
   }
-  if (lpName != NULL && lpName[0] != '\0')
-  {
-    MakePath(path, "mapping", lpName);
-    fd = CreateName(path, size, NULL, NULL, &created);
-  }
-  else
-  {
-    fd = memfd_create("winapi.mapping", MFD_CLOEXEC);
-    if (fd >= 0 && ftruncate(fd, (off_t)size) != 0)
-    {
-      close(fd);
-      fd = -1;
-    }
-    if (fd < 0)
-      SetError(ErrorFromErrno(errno));
-  }
+  MakePath(path, "mapping", lpName);
+  fd = CreateName(path, size, NULL, NULL, &created);
   if (fd < 0)
     return 0;
   return MappingHandle(fd, path, created);
@@ -722,7 +697,6 @@ int OpenProcess(unsigned int dwDesiredAccess, int bInheritHandle, unsigned int d
     return 0;
   }
   obj->kind = KIND_PROCESS;
-  obj->fd = -1;
   obj->pid = (int)dwProcessId;
   obj->startTime = startTime;
   handle = NewHandle(obj);
@@ -751,13 +725,8 @@ int CloseHandle(int hObject)
   pthread_mutex_unlock(&tableLock);
   if (obj->data != NULL)
     munmap(obj->data, obj->dataSize);
-  if (obj->fd >= 0)
-  {
-    if (obj->path[0] != '\0')
-      ReleaseName(obj->fd, obj->path);
-    else
-      close(obj->fd);
-  }
+  if (obj->kind != KIND_PROCESS)
+    ReleaseName(obj->fd, obj->path);
   free(obj);
   return 1;
 }
@@ -768,11 +737,10 @@ __attribute__((destructor)) static void CloseNamesAtExit(void)
   int i;
   pthread_mutex_lock(&tableLock);
   for (i = 0; i < tableSize; i++)
-    if (table[i] != NULL && table[i]->path[0] != '\0')
+    if (table[i] != NULL && table[i]->kind != KIND_PROCESS)
     {
       ReleaseName(table[i]->fd, table[i]->path);
-      table[i]->path[0] = '\0';
-      table[i]->fd = -1;
+      table[i] = NULL;
     }
   pthread_mutex_unlock(&tableLock);
 }
