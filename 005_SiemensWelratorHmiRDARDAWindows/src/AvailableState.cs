@@ -1,9 +1,9 @@
-namespace Siemens.Welrator.Hmi.RDA.RDAWindows
+namespace Siemens.Welrator.Hmi.RDA.RDAWindows.Enums
 {
   /// <summary>
   /// The values are explicit and non-contiguous; integer casts name only these four.
   /// </summary>
-  public enum AvailableState
+  public enum State
   {
     Unactive = 0,
     Actived = 10,

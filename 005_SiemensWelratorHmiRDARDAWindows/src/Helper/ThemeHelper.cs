@@ -7,7 +7,6 @@ using DevExpress.XtraGrid.Views.Layout;
 using DevExpress.XtraTreeList;
 using DevExpress.XtraTreeList.Nodes;
 using Siemens.Welrator.Hmi.RDA.RDAWindows.Business;
-using Siemens.Welrator.Hmi.RDA.RDAWindows.CustomView;
 using System.Drawing;
 namespace Siemens.Welrator.Hmi.RDA.RDAWindows.Helper
 {
