@@ -1,24 +1,26 @@
-using System.Drawing.Text;
-
 namespace Siemens.Welrator.Hmi.RDA.RDAWindows.Business
 {
     /// <summary>
-    /// The fonts of the application, loaded from files once. The product font is not part of the
-    /// sources; DejaVu Sans of the machine (Debian package fonts-dejavu-core) stands in for it.
+    /// The fonts of the application. The product font is not part of the sources: DejaVu Sans of
+    /// the machine (Debian package fonts-dejavu-core) stands in for it. It is taken from the
+    /// installed fonts, not loaded into a PrivateFontCollection, because Mono's libgdiplus cannot
+    /// measure the fonts of a private collection (FontFamilyNotFound on Font.Height).
     /// </summary>
     public static class UtahFont
     {
-        private const string FontFolder = "/usr/share/fonts/truetype/dejavu";
+        public static readonly ApplicationFonts ApplicationPrivateFonts = new ApplicationFonts(new FontFamily("DejaVu Sans"));
+    }
 
-        public static readonly PrivateFontCollection ApplicationPrivateFonts = LoadFonts();
-
-        private static PrivateFontCollection LoadFonts()
+    /// <summary>
+    /// Font families of the application; every screen uses the first.
+    /// </summary>
+    public class ApplicationFonts
+    {
+        public ApplicationFonts(params FontFamily[] families)
         {
-            var fonts = new PrivateFontCollection();
-            // Regular and bold faces of one family, so Families[0] serves both styles.
-            fonts.AddFontFile(System.IO.Path.Combine(FontFolder, "DejaVuSans.ttf"));
-            fonts.AddFontFile(System.IO.Path.Combine(FontFolder, "DejaVuSans-Bold.ttf"));
-            return fonts;
+            Families = families;
         }
+
+        public FontFamily[] Families { get; }
     }
 }
