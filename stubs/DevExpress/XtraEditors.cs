@@ -5,6 +5,7 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Drawing;
+using System.Linq;
 using System.Windows.Forms;
 using DevExpress.LookAndFeel;
 using DevExpress.Utils;
@@ -381,9 +382,20 @@ namespace DevExpress.XtraEditors.DXErrorProvider
             set => provider.ContainerControl = value;
         }
 
+        /// <summary>Marks the control with the error icon, drawn inside its right edge.</summary>
         public void SetError(Control control, string errorText)
         {
+            provider.SetIconPadding(control, -(provider.Icon.Width + 4));
             provider.SetError(control, errorText);
+            // Under Mono the mark is a sibling control placed behind the marked one.
+            if (control.Parent != null)
+            {
+                foreach (Control sibling in control.Parent.Controls.Cast<Control>().ToArray())
+                {
+                    if (sibling.GetType().DeclaringType == typeof(ErrorProvider))
+                        sibling.BringToFront();
+                }
+            }
             if (!marked.Contains(control))
                 marked.Add(control);
         }

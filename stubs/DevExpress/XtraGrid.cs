@@ -77,7 +77,11 @@ namespace DevExpress.XtraGrid
 
         private void List_ListChanged(object sender, ListChangedEventArgs e)
         {
-            RefreshDataSource();
+            // A changed item (maybe set by an edit in this grid) only refreshes its row's values.
+            if (e.ListChangedType == ListChangedType.ItemChanged)
+                mainView?.RefreshRow(e.NewIndex);
+            else
+                RefreshDataSource();
         }
     }
 }
@@ -334,6 +338,24 @@ namespace DevExpress.XtraGrid.Views.Grid
             SetFocusedRow(count > 0 ? focus : InvalidRowHandle);
         }
 
+        internal void RefreshRow(int rowHandle)
+        {
+            DataGridView grid = GridControl?.Grid;
+            if (grid == null || rowHandle < 0 || rowHandle >= grid.Rows.Count)
+                return;
+            filling = true;
+            try
+            {
+                foreach (DataGridViewCell cell in grid.Rows[rowHandle].Cells)
+                    cell.Value = GetRowCellValue(rowHandle, ColumnAt(cell.ColumnIndex).FieldName);
+            }
+            finally
+            {
+                filling = false;
+            }
+            grid.InvalidateRow(rowHandle);
+        }
+
         private object GetRow(int rowHandle)
         {
             IList list = GridControl?.List;
@@ -404,10 +426,13 @@ namespace DevExpress.XtraGrid.Views.Grid
                 Rectangle textBounds = bounds;
                 if (image != null)
                 {
-                    int x = string.IsNullOrEmpty(button.Caption) ? bounds.X + (bounds.Width - image.Width) / 2 : bounds.X + 4;
-                    e.Graphics.DrawImage(image, x, bounds.Y + (bounds.Height - image.Height) / 2, image.Width, image.Height);
+                    // An image taller than the button is drawn scaled down to its height.
+                    Size size = image.Height <= bounds.Height - 4 ? image.Size
+                        : new Size(image.Width * (bounds.Height - 4) / image.Height, bounds.Height - 4);
+                    int x = string.IsNullOrEmpty(button.Caption) ? bounds.X + (bounds.Width - size.Width) / 2 : bounds.X + 4;
+                    e.Graphics.DrawImage(image, x, bounds.Y + (bounds.Height - size.Height) / 2, size.Width, size.Height);
                     if (!string.IsNullOrEmpty(button.Caption))
-                        textBounds = new Rectangle(x + image.Width + 2, bounds.Y, bounds.Right - x - image.Width - 2, bounds.Height);
+                        textBounds = new Rectangle(x + size.Width + 2, bounds.Y, bounds.Right - x - size.Width - 2, bounds.Height);
                 }
                 TextRenderer.DrawText(e.Graphics, button.Caption, e.CellStyle.Font, textBounds,
                     button.Enabled ? SystemColors.ControlText : SystemColors.GrayText,
