@@ -237,10 +237,10 @@ namespace Siemens.Welrator.Hmi.RDA.RDAWindows
             SetButton(this.ActionDisconnect, TextResource.DISCONNECT, null, true);
             SetButton(this.ActionDisabled, TextResource.CONNECT, null, false);
             SetButton(this.repositoryItemDetails, TextResource.DETAILS, ImageResources.MoreDetail, true);
-            SetButton(this.repositoryItemVNC, string.Empty, ImageResources.VNC, true);
-            SetButton(this.repositoryItemVNCDisable, string.Empty, ImageResources.VNC, false);
-            SetButton(this.repositoryItemPassthrough, string.Empty, ImageResources.Passthrough, true);
-            SetButton(this.repositoryItemPassthroughDisable, string.Empty, ImageResources.Passthrough, false);
+            SetButton(this.repositoryItemVNC, TextResource.TITLE_VNC_CONNECTION, ImageResources.VNC, true);
+            SetButton(this.repositoryItemVNCDisable, TextResource.TITLE_VNC_CONNECTION, ImageResources.VNC, false);
+            SetButton(this.repositoryItemPassthrough, TextResource.TITLE_PASSTHROUGH, ImageResources.Passthrough, true);
+            SetButton(this.repositoryItemPassthroughDisable, TextResource.TITLE_PASSTHROUGH, ImageResources.Passthrough, false);
             this.repositoryItemDetails.ButtonClick += new ButtonPressedEventHandler(this.RepositoryItemDetails_ButtonClick);
             // 
             // localButtonPanel
@@ -358,11 +358,11 @@ namespace Siemens.Welrator.Hmi.RDA.RDAWindows
 
         private static void SetButton(RepositoryItemButtonEdit item, string caption, Image image, bool enabled)
         {
-            var button = new EditorButton();
+            // The editor comes with one button.
+            EditorButton button = item.Buttons[0];
             button.Caption = caption;
             button.Enabled = enabled;
             button.ImageOptions.Image = image;
-            item.Buttons.Add(button);
         }
 
         private void SetDetail(LabelControl label, TextEdit text, string caption, int row)
