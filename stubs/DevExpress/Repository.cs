@@ -66,9 +66,9 @@ namespace DevExpress.XtraEditors.Repository
 
         public event ButtonPressedEventHandler ButtonClick;
 
-        internal void RaiseButtonClick(EditorButton button)
+        internal void RaiseButtonClick()
         {
-            ButtonClick?.Invoke(this, new ButtonPressedEventArgs(button));
+            ButtonClick?.Invoke(this, new ButtonPressedEventArgs());
         }
     }
 }
@@ -97,11 +97,5 @@ namespace DevExpress.XtraEditors.Controls
 
     public class ButtonPressedEventArgs : EventArgs
     {
-        public ButtonPressedEventArgs(EditorButton button)
-        {
-            Button = button;
-        }
-
-        public EditorButton Button { get; }
     }
 }

@@ -9,7 +9,6 @@ namespace DevExpress.Utils
     public enum DefaultBoolean
     {
         Default,
-        True,
         False
     }
 

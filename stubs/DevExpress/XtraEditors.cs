@@ -367,11 +367,7 @@ namespace DevExpress.XtraEditors.DXErrorProvider
         private readonly ErrorProvider provider = new ErrorProvider { BlinkStyle = ErrorBlinkStyle.NeverBlink };
         private readonly List<Control> marked = new List<Control>();
 
-        public DXErrorProvider()
-        {
-        }
-
-        public DXErrorProvider(IContainer container) : this()
+        public DXErrorProvider(IContainer container)
         {
             container.Add(this);
         }

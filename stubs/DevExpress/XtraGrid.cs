@@ -17,8 +17,8 @@ namespace DevExpress.XtraGrid
 {
     /// <summary>
     /// Shows the rows of DataSource (a list of objects, or an IListSource) through its MainView.
-    /// A list that raises ListChanged is followed; after changing another list call
-    /// RefreshDataSource.
+    /// A list that raises ListChanged (such as a BindingList) is followed; another list is shown as
+    /// it was when set.
     /// </summary>
     public class GridControl : Control
     {
@@ -66,7 +66,7 @@ namespace DevExpress.XtraGrid
             }
         }
 
-        public void RefreshDataSource()
+        internal void RefreshDataSource()
         {
             mainView?.Fill(false);
         }
@@ -265,7 +265,7 @@ namespace DevExpress.XtraGrid.Views.Grid
 
         public GridColumnCollection Columns { get; }
 
-        public GridControl GridControl { get; private set; }
+        internal GridControl GridControl { get; private set; }
 
         public int FocusedRowHandle
         {
@@ -453,7 +453,7 @@ namespace DevExpress.XtraGrid.Views.Grid
                 if (edit.Buttons[i].Enabled && ButtonBounds(new Rectangle(Point.Empty, cell), edit.Buttons.Count, i).Contains(e.Location))
                 {
                     SetFocusedRow(e.RowIndex);
-                    edit.RaiseButtonClick(edit.Buttons[i]);
+                    edit.RaiseButtonClick();
                     return;
                 }
             }
