@@ -403,7 +403,7 @@ public class TabPageFindInFiles : TabPage
     if (selText == null)
       return;
 
-    FormTraceCalMain.TabPageTraceFile tabPageTraceFile = formMain.MakeNewTabPageTraceFile(selText, null, null);
+    TabPageTraceFile tabPageTraceFile = formMain.MakeNewTabPageTraceFile(selText, null, null);
     tabPageTraceFile.ScrollToLineNumber(lineNumber);
   }
 
@@ -518,7 +518,7 @@ public class TabPageFindInFiles : TabPage
     selText = AnalyseFindInFilesResult(textBox.SelectedText, out lineNumber);
     if (selText == null)
       return;
-    FormTraceCalMain.TabPageTraceFile tabPageTraceFile = formMain.MakeNewTabPageTraceFile(selText, null, null);
+    TabPageTraceFile tabPageTraceFile = formMain.MakeNewTabPageTraceFile(selText, null, null);
     tabPageTraceFile.ScrollToLineNumber(lineNumber);
   }
 

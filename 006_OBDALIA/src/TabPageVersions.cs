@@ -146,7 +146,7 @@ public class TabPageVersions : TabPage
     }
 }
 
-public static class TraceConceptDefines
+public static partial class TraceConceptDefines
 {
     public const int MAX_LINES = 20000;
     public const int MAX_TRACE_BUFFER_LINES = 20000;

@@ -1839,5 +1839,715 @@ namespace mb
         {
             return ajo[354] ?? ajp(354, 6652, 39);
         }
+
+        /// <summary>
+        /// The accessors from index 355 on are called by GeneralControl, FormSetDevelopmentProject and
+        /// FormGotoLine, but the table holds no slice for them. Each reads an empty slice at the end
+        /// of the table (6691, count 0), in the order of their names.
+        /// </summary>
+        public static string dS()
+        {
+            return ajo[355] ?? ajp(355, 6691, 0);
+        }
+
+        public static string FE()
+        {
+            return ajo[356] ?? ajp(356, 6691, 0);
+        }
+
+        public static string FF()
+        {
+            return ajo[357] ?? ajp(357, 6691, 0);
+        }
+
+        public static string FG()
+        {
+            return ajo[358] ?? ajp(358, 6691, 0);
+        }
+
+        public static string FM()
+        {
+            return ajo[359] ?? ajp(359, 6691, 0);
+        }
+
+        public static string Fm()
+        {
+            return ajo[360] ?? ajp(360, 6691, 0);
+        }
+
+        public static string FN()
+        {
+            return ajo[361] ?? ajp(361, 6691, 0);
+        }
+
+        public static string Fn()
+        {
+            return ajo[362] ?? ajp(362, 6691, 0);
+        }
+
+        public static string FO()
+        {
+            return ajo[363] ?? ajp(363, 6691, 0);
+        }
+
+        public static string Fo()
+        {
+            return ajo[364] ?? ajp(364, 6691, 0);
+        }
+
+        public static string IS()
+        {
+            return ajo[365] ?? ajp(365, 6691, 0);
+        }
+
+        public static string Is()
+        {
+            return ajo[366] ?? ajp(366, 6691, 0);
+        }
+
+        public static string IT()
+        {
+            return ajo[367] ?? ajp(367, 6691, 0);
+        }
+
+        public static string It()
+        {
+            return ajo[368] ?? ajp(368, 6691, 0);
+        }
+
+        public static string Iw()
+        {
+            return ajo[369] ?? ajp(369, 6691, 0);
+        }
+
+        public static string IX()
+        {
+            return ajo[370] ?? ajp(370, 6691, 0);
+        }
+
+        public static string Ix()
+        {
+            return ajo[371] ?? ajp(371, 6691, 0);
+        }
+
+        public static string IY()
+        {
+            return ajo[372] ?? ajp(372, 6691, 0);
+        }
+
+        public static string Iy()
+        {
+            return ajo[373] ?? ajp(373, 6691, 0);
+        }
+
+        public static string IZ()
+        {
+            return ajo[374] ?? ajp(374, 6691, 0);
+        }
+
+        public static string Iz()
+        {
+            return ajo[375] ?? ajp(375, 6691, 0);
+        }
+
+        public static string iA()
+        {
+            return ajo[376] ?? ajp(376, 6691, 0);
+        }
+
+        public static string ia()
+        {
+            return ajo[377] ?? ajp(377, 6691, 0);
+        }
+
+        public static string iB()
+        {
+            return ajo[378] ?? ajp(378, 6691, 0);
+        }
+
+        public static string ib()
+        {
+            return ajo[379] ?? ajp(379, 6691, 0);
+        }
+
+        public static string iC()
+        {
+            return ajo[380] ?? ajp(380, 6691, 0);
+        }
+
+        public static string ic()
+        {
+            return ajo[381] ?? ajp(381, 6691, 0);
+        }
+
+        public static string iD()
+        {
+            return ajo[382] ?? ajp(382, 6691, 0);
+        }
+
+        public static string id()
+        {
+            return ajo[383] ?? ajp(383, 6691, 0);
+        }
+
+        public static string iE()
+        {
+            return ajo[384] ?? ajp(384, 6691, 0);
+        }
+
+        public static string ie()
+        {
+            return ajo[385] ?? ajp(385, 6691, 0);
+        }
+
+        public static string iF()
+        {
+            return ajo[386] ?? ajp(386, 6691, 0);
+        }
+
+        public static string @if()
+        {
+            return ajo[387] ?? ajp(387, 6691, 0);
+        }
+
+        public static string iG()
+        {
+            return ajo[388] ?? ajp(388, 6691, 0);
+        }
+
+        public static string ig()
+        {
+            return ajo[389] ?? ajp(389, 6691, 0);
+        }
+
+        public static string iH()
+        {
+            return ajo[390] ?? ajp(390, 6691, 0);
+        }
+
+        public static string ih()
+        {
+            return ajo[391] ?? ajp(391, 6691, 0);
+        }
+
+        public static string iI()
+        {
+            return ajo[392] ?? ajp(392, 6691, 0);
+        }
+
+        public static string ii()
+        {
+            return ajo[393] ?? ajp(393, 6691, 0);
+        }
+
+        public static string iJ()
+        {
+            return ajo[394] ?? ajp(394, 6691, 0);
+        }
+
+        public static string ij()
+        {
+            return ajo[395] ?? ajp(395, 6691, 0);
+        }
+
+        public static string iK()
+        {
+            return ajo[396] ?? ajp(396, 6691, 0);
+        }
+
+        public static string ik()
+        {
+            return ajo[397] ?? ajp(397, 6691, 0);
+        }
+
+        public static string iL()
+        {
+            return ajo[398] ?? ajp(398, 6691, 0);
+        }
+
+        public static string il()
+        {
+            return ajo[399] ?? ajp(399, 6691, 0);
+        }
+
+        public static string iM()
+        {
+            return ajo[400] ?? ajp(400, 6691, 0);
+        }
+
+        public static string im()
+        {
+            return ajo[401] ?? ajp(401, 6691, 0);
+        }
+
+        public static string iN()
+        {
+            return ajo[402] ?? ajp(402, 6691, 0);
+        }
+
+        public static string @in()
+        {
+            return ajo[403] ?? ajp(403, 6691, 0);
+        }
+
+        public static string iO()
+        {
+            return ajo[404] ?? ajp(404, 6691, 0);
+        }
+
+        public static string io()
+        {
+            return ajo[405] ?? ajp(405, 6691, 0);
+        }
+
+        public static string iP()
+        {
+            return ajo[406] ?? ajp(406, 6691, 0);
+        }
+
+        public static string ip()
+        {
+            return ajo[407] ?? ajp(407, 6691, 0);
+        }
+
+        public static string iQ()
+        {
+            return ajo[408] ?? ajp(408, 6691, 0);
+        }
+
+        public static string iq()
+        {
+            return ajo[409] ?? ajp(409, 6691, 0);
+        }
+
+        public static string iR()
+        {
+            return ajo[410] ?? ajp(410, 6691, 0);
+        }
+
+        public static string ir()
+        {
+            return ajo[411] ?? ajp(411, 6691, 0);
+        }
+
+        public static string iS()
+        {
+            return ajo[412] ?? ajp(412, 6691, 0);
+        }
+
+        public static string @is()
+        {
+            return ajo[413] ?? ajp(413, 6691, 0);
+        }
+
+        public static string iT()
+        {
+            return ajo[414] ?? ajp(414, 6691, 0);
+        }
+
+        public static string it()
+        {
+            return ajo[415] ?? ajp(415, 6691, 0);
+        }
+
+        public static string iU()
+        {
+            return ajo[416] ?? ajp(416, 6691, 0);
+        }
+
+        public static string iu()
+        {
+            return ajo[417] ?? ajp(417, 6691, 0);
+        }
+
+        public static string iV()
+        {
+            return ajo[418] ?? ajp(418, 6691, 0);
+        }
+
+        public static string iv()
+        {
+            return ajo[419] ?? ajp(419, 6691, 0);
+        }
+
+        public static string iW()
+        {
+            return ajo[420] ?? ajp(420, 6691, 0);
+        }
+
+        public static string iw()
+        {
+            return ajo[421] ?? ajp(421, 6691, 0);
+        }
+
+        public static string iX()
+        {
+            return ajo[422] ?? ajp(422, 6691, 0);
+        }
+
+        public static string ix()
+        {
+            return ajo[423] ?? ajp(423, 6691, 0);
+        }
+
+        public static string iY()
+        {
+            return ajo[424] ?? ajp(424, 6691, 0);
+        }
+
+        public static string iy()
+        {
+            return ajo[425] ?? ajp(425, 6691, 0);
+        }
+
+        public static string iZ()
+        {
+            return ajo[426] ?? ajp(426, 6691, 0);
+        }
+
+        public static string iz()
+        {
+            return ajo[427] ?? ajp(427, 6691, 0);
+        }
+
+        public static string JA()
+        {
+            return ajo[428] ?? ajp(428, 6691, 0);
+        }
+
+        public static string Ja()
+        {
+            return ajo[429] ?? ajp(429, 6691, 0);
+        }
+
+        public static string JB()
+        {
+            return ajo[430] ?? ajp(430, 6691, 0);
+        }
+
+        public static string Jb()
+        {
+            return ajo[431] ?? ajp(431, 6691, 0);
+        }
+
+        public static string JC()
+        {
+            return ajo[432] ?? ajp(432, 6691, 0);
+        }
+
+        public static string Jc()
+        {
+            return ajo[433] ?? ajp(433, 6691, 0);
+        }
+
+        public static string JD()
+        {
+            return ajo[434] ?? ajp(434, 6691, 0);
+        }
+
+        public static string Jd()
+        {
+            return ajo[435] ?? ajp(435, 6691, 0);
+        }
+
+        public static string JE()
+        {
+            return ajo[436] ?? ajp(436, 6691, 0);
+        }
+
+        public static string Je()
+        {
+            return ajo[437] ?? ajp(437, 6691, 0);
+        }
+
+        public static string JF()
+        {
+            return ajo[438] ?? ajp(438, 6691, 0);
+        }
+
+        public static string Jf()
+        {
+            return ajo[439] ?? ajp(439, 6691, 0);
+        }
+
+        public static string JG()
+        {
+            return ajo[440] ?? ajp(440, 6691, 0);
+        }
+
+        public static string Jg()
+        {
+            return ajo[441] ?? ajp(441, 6691, 0);
+        }
+
+        public static string JH()
+        {
+            return ajo[442] ?? ajp(442, 6691, 0);
+        }
+
+        public static string Jh()
+        {
+            return ajo[443] ?? ajp(443, 6691, 0);
+        }
+
+        public static string JI()
+        {
+            return ajo[444] ?? ajp(444, 6691, 0);
+        }
+
+        public static string Ji()
+        {
+            return ajo[445] ?? ajp(445, 6691, 0);
+        }
+
+        public static string JJ()
+        {
+            return ajo[446] ?? ajp(446, 6691, 0);
+        }
+
+        public static string Jj()
+        {
+            return ajo[447] ?? ajp(447, 6691, 0);
+        }
+
+        public static string JK()
+        {
+            return ajo[448] ?? ajp(448, 6691, 0);
+        }
+
+        public static string Jk()
+        {
+            return ajo[449] ?? ajp(449, 6691, 0);
+        }
+
+        public static string JL()
+        {
+            return ajo[450] ?? ajp(450, 6691, 0);
+        }
+
+        public static string Jl()
+        {
+            return ajo[451] ?? ajp(451, 6691, 0);
+        }
+
+        public static string JM()
+        {
+            return ajo[452] ?? ajp(452, 6691, 0);
+        }
+
+        public static string Jm()
+        {
+            return ajo[453] ?? ajp(453, 6691, 0);
+        }
+
+        public static string JN()
+        {
+            return ajo[454] ?? ajp(454, 6691, 0);
+        }
+
+        public static string Jn()
+        {
+            return ajo[455] ?? ajp(455, 6691, 0);
+        }
+
+        public static string JO()
+        {
+            return ajo[456] ?? ajp(456, 6691, 0);
+        }
+
+        public static string Jo()
+        {
+            return ajo[457] ?? ajp(457, 6691, 0);
+        }
+
+        public static string JP()
+        {
+            return ajo[458] ?? ajp(458, 6691, 0);
+        }
+
+        public static string Jp()
+        {
+            return ajo[459] ?? ajp(459, 6691, 0);
+        }
+
+        public static string JQ()
+        {
+            return ajo[460] ?? ajp(460, 6691, 0);
+        }
+
+        public static string Jq()
+        {
+            return ajo[461] ?? ajp(461, 6691, 0);
+        }
+
+        public static string JR()
+        {
+            return ajo[462] ?? ajp(462, 6691, 0);
+        }
+
+        public static string Jr()
+        {
+            return ajo[463] ?? ajp(463, 6691, 0);
+        }
+
+        public static string JS()
+        {
+            return ajo[464] ?? ajp(464, 6691, 0);
+        }
+
+        public static string Js()
+        {
+            return ajo[465] ?? ajp(465, 6691, 0);
+        }
+
+        public static string JT()
+        {
+            return ajo[466] ?? ajp(466, 6691, 0);
+        }
+
+        public static string Jt()
+        {
+            return ajo[467] ?? ajp(467, 6691, 0);
+        }
+
+        public static string JU()
+        {
+            return ajo[468] ?? ajp(468, 6691, 0);
+        }
+
+        public static string Ju()
+        {
+            return ajo[469] ?? ajp(469, 6691, 0);
+        }
+
+        public static string JV()
+        {
+            return ajo[470] ?? ajp(470, 6691, 0);
+        }
+
+        public static string Jv()
+        {
+            return ajo[471] ?? ajp(471, 6691, 0);
+        }
+
+        public static string JW()
+        {
+            return ajo[472] ?? ajp(472, 6691, 0);
+        }
+
+        public static string Jw()
+        {
+            return ajo[473] ?? ajp(473, 6691, 0);
+        }
+
+        public static string JX()
+        {
+            return ajo[474] ?? ajp(474, 6691, 0);
+        }
+
+        public static string Jx()
+        {
+            return ajo[475] ?? ajp(475, 6691, 0);
+        }
+
+        public static string JY()
+        {
+            return ajo[476] ?? ajp(476, 6691, 0);
+        }
+
+        public static string Jy()
+        {
+            return ajo[477] ?? ajp(477, 6691, 0);
+        }
+
+        public static string JZ()
+        {
+            return ajo[478] ?? ajp(478, 6691, 0);
+        }
+
+        public static string Jz()
+        {
+            return ajo[479] ?? ajp(479, 6691, 0);
+        }
+
+        public static string jA()
+        {
+            return ajo[480] ?? ajp(480, 6691, 0);
+        }
+
+        public static string ja()
+        {
+            return ajo[481] ?? ajp(481, 6691, 0);
+        }
+
+        public static string jB()
+        {
+            return ajo[482] ?? ajp(482, 6691, 0);
+        }
+
+        public static string jb()
+        {
+            return ajo[483] ?? ajp(483, 6691, 0);
+        }
+
+        public static string jC()
+        {
+            return ajo[484] ?? ajp(484, 6691, 0);
+        }
+
+        public static string jc()
+        {
+            return ajo[485] ?? ajp(485, 6691, 0);
+        }
+
+        public static string jD()
+        {
+            return ajo[486] ?? ajp(486, 6691, 0);
+        }
+
+        public static string jd()
+        {
+            return ajo[487] ?? ajp(487, 6691, 0);
+        }
+
+        public static string jE()
+        {
+            return ajo[488] ?? ajp(488, 6691, 0);
+        }
+
+        public static string je()
+        {
+            return ajo[489] ?? ajp(489, 6691, 0);
+        }
+
+        public static string jF()
+        {
+            return ajo[490] ?? ajp(490, 6691, 0);
+        }
+
+        public static string jf()
+        {
+            return ajo[491] ?? ajp(491, 6691, 0);
+        }
+
+        public static string jG()
+        {
+            return ajo[492] ?? ajp(492, 6691, 0);
+        }
+
+        public static string jg()
+        {
+            return ajo[493] ?? ajp(493, 6691, 0);
+        }
+
+        public static string jH()
+        {
+            return ajo[494] ?? ajp(494, 6691, 0);
+        }
+
+        public static string jh()
+        {
+            return ajo[495] ?? ajp(495, 6691, 0);
+        }
     }
 }

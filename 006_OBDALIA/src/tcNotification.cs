@@ -1,0 +1,4 @@
+// FormImportTraceSettings imports this namespace; nothing in it is used.
+namespace tcNotification
+{
+}
