@@ -228,7 +228,7 @@ public class TabPageTraceFile : TabPage
             {
                 MessageBox.Show(TraceConceptDefines.FILE + Path.GetFileName(fileName) + TraceConceptDefines.CAN_NOT_BE_READ, TraceConceptDefines.TRACE_CONCEPT, MessageBoxButtons.OK, MessageBoxIcon.Warning);
                 Cursor.Current = Cursors.Default;
-                fileName = null;
+                this.fileName = null;
                 return;
             }
         }
@@ -237,7 +237,7 @@ public class TabPageTraceFile : TabPage
         {
             MessageBox.Show(TraceConceptDefines.FILE + Path.GetFileName(fileName) + TraceConceptDefines.FILE_CONTENT_HAS_ILLEGAL_CHARACTERS, TraceConceptDefines.TRACE_CONCEPT, MessageBoxButtons.OK, MessageBoxIcon.Warning);
             Cursor.Current = Cursors.Default;
-            fileName = null;
+            this.fileName = null;
             return;
         }
 

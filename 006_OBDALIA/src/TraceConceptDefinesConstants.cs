@@ -106,7 +106,7 @@ public static partial class TraceConceptDefines
     public const string MODULENAME_COMMON = "Common";
     public const string MODULENAME_DEBUG_PRINTF = "DbgPrint";
     public const string COMMON_CONFIG_PATH = @"\" + MODULENAME_COMMON;
-    public const string TRACE_FILE_SEARCH_PATTERN = "*.txt";
+    public const string TRACE_FILE_SEARCH_PATTERN = "*.log";
     public const string TRACE_FILE_EXTENSION = ".txt";
     public const string FILE_EXTENSION_TXT = "txt";
     public const string FILTER_TEXT_FILES_TXT = "Text files (*.txt)|*.txt|All files (*.*)|*.*";

@@ -320,17 +320,17 @@ namespace TCBB_TagesAnsicht
                     tempFilterString = Regex.Escape(tempFilterString);
                 }
 
-                // The match-case box does not set case handling here. Inside the non-regex branch
-                // it wraps the pattern in the line start and end format.
-                if (checkBox_Include_MatchCase.Checked)
+                // The wildcard box wraps the pattern in the line start and end format, so the
+                // wildcards have to match the whole line.
+                if (checkBox_Include_UseWildCards.Checked)
                 {
                     tempFilterString = string.Format(TraceConceptDefines.REGEX_WILD_CARDS_ENCLOSE_WITH_LINE_START_AND_END, TraceConceptDefines.REGEX_WILD_CARDS_LINE_START, tempFilterString);
                 }
             }
 
-            // The include wildcard box decides case: checked means a case-sensitive match,
+            // The match-case box decides case: checked means a case-sensitive match,
             // unchecked means IgnoreCase.
-            if (checkBox_Include_UseWildCards.Checked)
+            if (checkBox_Include_MatchCase.Checked)
             {
                 tempRegEx = new Regex(tempFilterString);
             }
