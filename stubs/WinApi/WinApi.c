@@ -16,8 +16,11 @@
  * - GetLastError keeps its own per-thread code; errno is set to the same code so that
  *   Marshal.GetLastWin32Error (SetLastError=true) gives it too.
  * - The kernel trace driver does not exist here: opening its device fails as on Windows without it.
+ * - user32 works on the X display: the cursor position, and posted messages, which Mono's Windows
+ *   Forms driver takes from X and hands to the window's WndProc.
  */
 #define _GNU_SOURCE
+#include <ctype.h>
 #include <dlfcn.h>
 #include <errno.h>
 #include <fcntl.h>
@@ -316,7 +319,8 @@ static void InitMutex(void *data, void *arg)
   (void)arg;
 }
 
-int CreateMutex(void *lpMutexAttributes, int bInitialOwner, const char *lpName)
+/* Callers take the handle as int or IntPtr. */
+intptr_t CreateMutex(void *lpMutexAttributes, int bInitialOwner, const char *lpName)
 {
   int created = 0;
   int handle = CreateSyncObject(KIND_MUTEX, "mutex", lpName, sizeof(pthread_mutex_t), InitMutex, NULL, &created);
@@ -842,37 +846,64 @@ int IsValidSecurityDescriptor(SecurityDescriptor *pSecurityDescriptor)
 
 /* ------------------------------------------------------------------- user32 */
 
+typedef unsigned long XWindow;
+
+/* The X display of the process, through libX11 loaded when first needed; used under xLock. */
+static struct
+{
+  void *display;
+  XWindow (*DefaultRootWindow)(void *);
+  int (*QueryPointer)(void *, XWindow, XWindow *, XWindow *, int *, int *, int *, int *, unsigned int *);
+  unsigned long (*InternAtom)(void *, const char *, int);
+  int (*QueryTree)(void *, XWindow, XWindow *, XWindow *, XWindow **, unsigned int *);
+  int (*Free)(void *);
+  int (*SendEvent)(void *, XWindow, int, long, void *);
+  int (*Sync)(void *, int);
+  void *(*SetErrorHandler)(void *);
+} x;
+static pthread_mutex_t xLock = PTHREAD_MUTEX_INITIALIZER;
+
+static int OpenDisplay(void)
+{
+  if (x.display == NULL)
+  {
+    void *x11 = dlopen("libX11.so.6", RTLD_NOW);
+    void *(*openDisplay)(const char *);
+    if (x11 == NULL)
+      return 0;
+    openDisplay = (void *(*)(const char *))dlsym(x11, "XOpenDisplay");
+    *(void **)&x.DefaultRootWindow = dlsym(x11, "XDefaultRootWindow");
+    *(void **)&x.QueryPointer = dlsym(x11, "XQueryPointer");
+    *(void **)&x.InternAtom = dlsym(x11, "XInternAtom");
+    *(void **)&x.QueryTree = dlsym(x11, "XQueryTree");
+    *(void **)&x.Free = dlsym(x11, "XFree");
+    *(void **)&x.SendEvent = dlsym(x11, "XSendEvent");
+    *(void **)&x.Sync = dlsym(x11, "XSync");
+    *(void **)&x.SetErrorHandler = dlsym(x11, "XSetErrorHandler");
+    if (openDisplay != NULL && x.DefaultRootWindow != NULL && x.QueryPointer != NULL && x.InternAtom != NULL
+        && x.QueryTree != NULL && x.Free != NULL && x.SendEvent != NULL && x.Sync != NULL && x.SetErrorHandler != NULL)
+      x.display = openDisplay(NULL);
+  }
+  return x.display != NULL;
+}
+
 typedef struct
 {
   int x;
   int y;
 } Point;
 
-/* The pointer position on the X display, through libX11 loaded when first needed. */
+/* The pointer position on the X display. */
 int GetCursorPos(Point *lpPoint)
 {
-  static pthread_mutex_t displayLock = PTHREAD_MUTEX_INITIALIZER;
-  static void *display;
-  static unsigned long (*defaultRootWindow)(void *);
-  static int (*queryPointer)(void *, unsigned long, unsigned long *, unsigned long *,
-                             int *, int *, int *, int *, unsigned int *);
-  unsigned long root, child;
+  XWindow root, child;
   int winX, winY, ok = 0;
   unsigned int mask;
-  pthread_mutex_lock(&displayLock);
-  if (display == NULL)
-  {
-    void *x11 = dlopen("libX11.so.6", RTLD_NOW);
-    void *(*openDisplay)(const char *) = x11 != NULL ? (void *(*)(const char *))dlsym(x11, "XOpenDisplay") : NULL;
-    defaultRootWindow = x11 != NULL ? (unsigned long (*)(void *))dlsym(x11, "XDefaultRootWindow") : NULL;
-    queryPointer = x11 != NULL ? dlsym(x11, "XQueryPointer") : NULL;
-    if (openDisplay != NULL && defaultRootWindow != NULL && queryPointer != NULL)
-      display = openDisplay(NULL);
-  }
-  if (display != NULL)
-    ok = queryPointer(display, defaultRootWindow(display), &root, &child,
-                      &lpPoint->x, &lpPoint->y, &winX, &winY, &mask) != 0;
-  pthread_mutex_unlock(&displayLock);
+  pthread_mutex_lock(&xLock);
+  if (OpenDisplay())
+    ok = x.QueryPointer(x.display, x.DefaultRootWindow(x.display), &root, &child,
+                        &lpPoint->x, &lpPoint->y, &winX, &winY, &mask) != 0;
+  pthread_mutex_unlock(&xLock);
   if (!ok)
     SetError(ERROR_ACCESS_DENIED);
   return ok;
@@ -884,9 +915,100 @@ int ReleaseCapture(void)
   return 1;
 }
 
-/* No window here takes Win32 messages: a message is not handled and answers 0. */
+/* No window here takes Win32 messages synchronously: a message is not handled and answers 0. */
 int SendMessage(void *hWnd, int Msg, int wParam, int lParam)
 {
   (void)hWnd; (void)Msg; (void)wParam; (void)lParam;
   return 0;
+}
+
+/* The same id for the same name (any case) in every process, in 0xC000..0xFFFF as on Windows. */
+unsigned int RegisterWindowMessage(const char *lpString)
+{
+  uint32_t hash = 2166136261u;
+  for (; *lpString != '\0'; lpString++)
+    hash = (hash ^ (unsigned char)tolower((unsigned char)*lpString)) * 16777619u;
+  return 0xC000 + hash % 0x4000;
+}
+
+#define HWND_BROADCAST 0xFFFF
+
+/* X ClientMessage event, padded to the size of an XEvent. */
+typedef struct
+{
+  int type;
+  unsigned long serial;
+  int sendEvent;
+  void *display;
+  XWindow window;
+  unsigned long messageType;
+  int format;
+  long data[5];
+  long pad[12];
+} ClientMessageEvent;
+
+static int IgnoreXError(void *display, void *error)
+{
+  (void)display; (void)error;
+  return 0;
+}
+
+/*
+ * Mono's Windows Forms driver takes a ClientMessage of its atom "_SWF_PostMessageAtom" as a posted
+ * message (window handle, message, wParam, lParam) and hands it to that window's WndProc.
+ */
+static void PostToWindow(XWindow window, unsigned long atom, int Msg, intptr_t wParam, intptr_t lParam)
+{
+  ClientMessageEvent event;
+  memset(&event, 0, sizeof(event));
+  event.type = 33;    /* ClientMessage */
+  event.window = window;
+  event.messageType = atom;
+  event.format = 32;
+  event.data[0] = (long)window;
+  event.data[1] = Msg;
+  event.data[2] = (long)wParam;
+  event.data[3] = (long)lParam;
+  x.SendEvent(x.display, window, 0, 0, &event);
+}
+
+/* Top-level windows: the children of the root and two levels below (window manager frames, Mono's outer windows). */
+static void PostToTopLevel(XWindow window, int depth, unsigned long atom, int Msg, intptr_t wParam, intptr_t lParam)
+{
+  XWindow root, parent, *children = NULL;
+  unsigned int count, i;
+  if (x.QueryTree(x.display, window, &root, &parent, &children, &count) == 0)
+    return;
+  for (i = 0; i < count; i++)
+  {
+    PostToWindow(children[i], atom, Msg, wParam, lParam);
+    if (depth < 3)
+      PostToTopLevel(children[i], depth + 1, atom, Msg, wParam, lParam);
+  }
+  if (children != NULL)
+    x.Free(children);
+}
+
+/* Posts to a window of any process on the X display, or to all top-level windows (HWND_BROADCAST). */
+int PostMessage(void *hWnd, int Msg, intptr_t wParam, intptr_t lParam)
+{
+  int ok = 0;
+  pthread_mutex_lock(&xLock);
+  if (OpenDisplay())
+  {
+    /* A window that goes away meanwhile is no error. */
+    void *previous = x.SetErrorHandler((void *)IgnoreXError);
+    unsigned long atom = x.InternAtom(x.display, "_SWF_PostMessageAtom", 0);
+    if ((intptr_t)hWnd == HWND_BROADCAST)
+      PostToTopLevel(x.DefaultRootWindow(x.display), 1, atom, Msg, wParam, lParam);
+    else
+      PostToWindow((XWindow)hWnd, atom, Msg, wParam, lParam);
+    x.Sync(x.display, 0);
+    x.SetErrorHandler(previous);
+    ok = 1;
+  }
+  pthread_mutex_unlock(&xLock);
+  if (!ok)
+    SetError(ERROR_ACCESS_DENIED);
+  return ok;
 }
