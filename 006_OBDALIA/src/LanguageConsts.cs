@@ -14,7 +14,9 @@ public static class LanguageConsts
     // every subject path of a module lies below this part of HKEY_LOCAL_MACHINE
     public const string LOCALMACHINE_REGISTRY_PATH = "SOFTWARE";
 
-    public const string FILE_COMMENT_STRING = "#";
+    // lines equal to it are skipped; the export ends the file with a line break, which leaves an
+    // empty last line
+    public const string FILE_COMMENT_STRING = "";
     public const string FILE_MARKER_CommonGlobalConcept = "[CommonGlobal]";
     public const string FILE_MARKER_CommonModulesConcept = "[Executables]";
     public const string FILE_MARKER_TRACE_MODULE_CONCEPT = "[Modules]";

@@ -1,16 +1,18 @@
 /// <summary>
 /// Names and texts of the versions tab and of the common trace filter, and the registry paths that
-/// TraceConceptDefines takes over when it is first used. The common filter key is the key of the
-/// tool's own module: REGISTRY_PATH_TRACE_CONCEPT + TraceFilter. The common trace filter page, the
+/// TraceConceptDefines takes over when it is first used. The common filter key is
+/// REGISTRY_PATH_TRACE_CONCEPT + TraceFilter. The common trace filter page, the
 /// import and the export write the same key and value names (Resource, LanguageConsts,
 /// TextResources and TraceConceptDefines refer to these).
 /// </summary>
 public static class Res
 {
-    // the tool's own module; its key holds the common trace filter (lower case: Mono returns
-    // subkey names in lower case)
+    // the tool's own module name, used for the locks and the shared memory of the common entry
+    // (lower case: Mono returns subkey names in lower case)
     public const string TraceToolGui = "tracecommon";
-    public const string TraceFilter = @"\" + TraceToolGui;
+    // appended to REGISTRY_PATH_TRACE_CONCEPT without a separator: the common filter key lies
+    // beside the trace concept key, so it is not taken for a module
+    public const string TraceFilter = "Common";
     public const string val_hide_stop_trigger = "ExcludeFilter";
     public const string val_hide_stop_trigger_active = "ExcludeFilterActive";
     public const string val_show_stop_trigger = "IncludeFilter";

@@ -175,11 +175,12 @@ public static partial class TraceConceptDefines
 
     /// <summary>
     /// Texts and registry names of the dialog that edits the Run menu. Each entry is a key
-    /// REGISTRY_PATH_TRACE_CONCEPT + REGISTRY_PATH_TRACE_CONCEPT_RUN + menu name.
+    /// REGISTRY_PATH_TRACE_CONCEPT + REGISTRY_PATH_TRACE_CONCEPT_RUN + menu name; the Run key lies
+    /// beside the trace concept key, so it is not taken for a module.
     /// </summary>
     public static class Resources
     {
-        public const string REGISTRY_PATH_TRACE_CONCEPT_RUN = @"\Run\";
+        public const string REGISTRY_PATH_TRACE_CONCEPT_RUN = @"Run\";
         public const string EXECUTABLE_PATH = "ExecutablePath";
         public const string WORKING_DIRECTORY = "WorkingDirectory";
         public const string ARGUMENTS = "Arguments";
