@@ -783,7 +783,7 @@ public class DbgPrint
 
 		if (bDbgPrintTraceToRingFile)
 		{
-			string lPath = TraceConceptDefines.DIRECTORY_TRACE_PATH + "-Ring";
+			string lPath = TraceConceptDefines.DIRECTORY_TRACE_PATH + "\\" + TraceConceptDefines.MODULENAME_DEBUG_PRINTF + "\\Ring";
 
 			System.IO.Directory.CreateDirectory(lPath);
 
@@ -801,7 +801,7 @@ public class DbgPrint
 		}
 		else
 		{
-			string lPath = TraceConceptDefines.DIRECTORY_TRACE_PATH + @"-" + System.DateTime.Now.ToString("yyyyMMdd-HH");
+			string lPath = TraceConceptDefines.DIRECTORY_TRACE_PATH + "\\" + TraceConceptDefines.MODULENAME_DEBUG_PRINTF + "\\" + System.DateTime.Now.ToString("yyyyMMdd-HH");
 
 			System.IO.Directory.CreateDirectory(lPath);
 
