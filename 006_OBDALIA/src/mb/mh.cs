@@ -16,7 +16,7 @@ namespace mb
         internal static byte[] ajn;
         /// <summary>
         /// Per-index cache of decoded texts, with null meaning "not decoded yet". It needs at least
-        /// 355 slots (indices 0 to 354) or the highest accessors throw IndexOutOfRangeException.
+        /// 496 slots (indices 0 to 495) or the highest accessors throw IndexOutOfRangeException.
         /// Like the byte table, it must be assigned before any accessor is called. Clearing a slot
         /// back to null just makes the next call decode it again.
         /// </summary>
