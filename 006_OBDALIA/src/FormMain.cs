@@ -205,7 +205,7 @@ public partial class FormMain : Form
     {
         bool bShowVersionInfo = bShow && tabControlClosable.TabCount == 0;
 
-        labelVersionInfo.Text = Application.ProductName + Environment.NewLine + Application.ProductVersion;
+        labelVersionInfo.Text = Application.ProductName + Environment.NewLine + Assembly.GetExecutingAssembly().GetName().Version.ToString();
         labelVersionInfo.Visible = bShowVersionInfo;
         tabControlClosable.Visible = !bShowVersionInfo;
         if (bShowVersionInfo)
