@@ -258,7 +258,9 @@ public partial class FormMain : Form
     /// </summary>
     public static string GetModuleTracePath(string moduleName)
     {
-        return TraceConceptDefines.DIRECTORY_TRACE_PATH + "\\" + moduleName;
+        // joined with the platform's separator: Mono's file system watcher reports nothing for a
+        // folder path joined with backslashes
+        return Path.Combine(TraceConceptDefines.DIRECTORY_TRACE_PATH, moduleName);
     }
 
     /// <summary>

@@ -83,6 +83,34 @@ namespace Tests.TraceViewer
         }
 
         [Fact]
+        public void GoToLineKeepsAskingOnALineBelowOneAndCancelLeavesTheCaret()
+        {
+            TraceViewerJobTests.WithMainWindow(formMain =>
+            {
+                TabPageTraceFile tabPageTraceFile = TraceViewerJobTests.NewTextTab(formMain, "one\ntwo\n");
+                tabPageTraceFile.richTextBox.Select(2, 0);
+                int messages = 0;
+
+                Ui.OnDialog<FormGotoLine>(formGotoLine =>
+                {
+                    foreach (string line in new[] { "0", "x" })
+                    {
+                        Ui.OnMessageBox(text => messages++);
+                        formGotoLine.Controls.OfType<TextBox>().Single().Text = line;
+                        formGotoLine.AcceptButton.PerformClick();
+                        Assert.True(formGotoLine.Visible);
+                    }
+                    formGotoLine.CancelButton.PerformClick();
+                });
+                formMain.gotoLineToolStripMenuItem.PerformClick();
+
+                Assert.Equal(2, messages);
+                Assert.Equal(0, formMain.lineNumber);
+                Assert.Equal(2, tabPageTraceFile.richTextBox.SelectionStart);
+            });
+        }
+
+        [Fact]
         public void FindInFilesWholeWordIgnoresCaseUnlessAsked()
         {
             string folder = Ui.NewFolder("wholeword");

@@ -100,6 +100,24 @@ namespace Tests.TraceViewer
         }
 
         [Fact]
+        public void GoToLinePutsTheCaretOnThatLine()
+        {
+            WithMainWindow(formMain =>
+            {
+                TabPageTraceFile tabPageTraceFile = NewTextTab(formMain, "one\ntwo\nthree\nfour\n");
+
+                Ui.OnDialog<FormGotoLine>(formGotoLine =>
+                {
+                    formGotoLine.Controls.OfType<TextBox>().Single().Text = "3";
+                    formGotoLine.AcceptButton.PerformClick();
+                });
+                formMain.gotoLineToolStripMenuItem.PerformClick();
+
+                Assert.Equal("one\ntwo\n".Length, tabPageTraceFile.richTextBox.SelectionStart);
+            });
+        }
+
+        [Fact]
         public void FindInFilesListsMatchingLinesAndOpensThem()
         {
             string folder = Ui.NewFolder("findinfiles");
