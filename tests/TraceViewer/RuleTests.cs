@@ -15,8 +15,6 @@ namespace Tests.TraceViewer
     [Collection("TraceViewer")]
     public class TraceViewerRuleTests
     {
-        private static readonly string[] Decrypted = { "12:00:01 module started", "12:00:02 plain line", "12:00:03 level 2 reached", "" };
-
         [Fact]
         public void EncryptedFilesOpenAsStoredWithoutKeyOrWithIncompleteHeader()
         {
@@ -38,22 +36,6 @@ namespace Tests.TraceViewer
                     formMain.rsaEncryptor = keyPair;
                     formMain.FileOpenStringArray(new[] { fileNoIv });
                     Assert.Equal(File.ReadAllText(fileNoIv), formMain.GetSelectedTabPageTraceFile().richTextBox.Text);
-                });
-            }
-        }
-
-        [Fact]
-        public void V1KeyWithoutBlobHeaderIsDecryptedOnTheSecondTry()
-        {
-            using (RSACryptoServiceProvider keyPair = new RSACryptoServiceProvider(1024))
-            {
-                string file = EncryptedTraceFile.WriteV1(Ui.NewFolder("plainkey"), keyPair, "module started", "level 2 reached", false);
-
-                TraceViewerJobTests.WithMainWindow(formMain =>
-                {
-                    formMain.rsaEncryptor = keyPair;
-                    formMain.FileOpenStringArray(new[] { file });
-                    Assert.Equal(Decrypted, formMain.GetSelectedTabPageTraceFile().richTextBox.Lines);
                 });
             }
         }

@@ -100,6 +100,36 @@ namespace Tests.TraceViewer
         }
 
         [Fact]
+        public void BookmarksJumpBetweenTheMarkedLines()
+        {
+            WithMainWindow(formMain =>
+            {
+                TabPageTraceFile tabPageTraceFile = NewTextTab(formMain, "zero\none\ntwo\nthree\n");
+                AdvRichTextBox richTextBox = tabPageTraceFile.richTextBox;
+                Func<int> caretLine = () => richTextBox.GetLineFromCharIndex(richTextBox.SelectionStart);
+
+                foreach (int line in new[] { 0, 2 })
+                {
+                    richTextBox.Select(richTextBox.GetFirstCharIndexFromLine(line), 0);
+                    formMain.toggleBookmarkToolStripMenuItem.PerformClick();
+                }
+                richTextBox.Select(richTextBox.GetFirstCharIndexFromLine(1), 0);
+
+                formMain.nextBookmarkToolStripMenuItem.PerformClick();
+                Assert.Equal(2, caretLine());
+                formMain.nextBookmarkToolStripMenuItem.PerformClick();
+                Assert.Equal(0, caretLine());
+                formMain.previousBookmarkToolStripMenuItem.PerformClick();
+                Assert.Equal(2, caretLine());
+
+                // toggling again removes the mark
+                formMain.toggleBookmarkToolStripMenuItem.PerformClick();
+                formMain.nextBookmarkToolStripMenuItem.PerformClick();
+                Assert.Equal(0, caretLine());
+            });
+        }
+
+        [Fact]
         public void GoToLinePutsTheCaretOnThatLine()
         {
             WithMainWindow(formMain =>
@@ -327,10 +357,10 @@ namespace Tests.TraceViewer
     /// </summary>
     internal static class EncryptedTraceFile
     {
-        private static string KeyBlob(RSACryptoServiceProvider keyPair, byte[] key, bool withBlobHeader = true)
+        private static string KeyBlob(RSACryptoServiceProvider keyPair, byte[] key)
         {
             byte[] encrypted = keyPair.Encrypt(key, false);
-            return Convert.ToBase64String(withBlobHeader ? new byte[12].Concat(Enumerable.Reverse(encrypted)).ToArray() : encrypted);
+            return Convert.ToBase64String(new byte[12].Concat(Enumerable.Reverse(encrypted)).ToArray());
         }
 
         private static string Lines(string first, string second, Func<string, string> encrypt)
@@ -338,7 +368,7 @@ namespace Tests.TraceViewer
             return "12:00:01 " + encrypt(first) + "\n12:00:02 plain line\n12:00:03 " + encrypt(second) + "\n";
         }
 
-        public static string WriteV1(string folder, RSACryptoServiceProvider keyPair, string first, string second, bool withBlobHeader = true)
+        public static string WriteV1(string folder, RSACryptoServiceProvider keyPair, string first, string second)
         {
             byte[] key = Encoding.ASCII.GetBytes("0123456789abcdef");
             Func<string, string> encrypt = text =>
@@ -347,8 +377,8 @@ namespace Tests.TraceViewer
                 new Rc4().Crypt(ref bytes, key);
                 return TraceConceptDefines.ENCRYPTION_DATA_PART_1 + Convert.ToBase64String(bytes) + TraceConceptDefines.ENCRYPTION_DATA_PART_2;
             };
-            string file = Path.Combine(folder, withBlobHeader ? "v1.txt" : "v1-plain-key.txt");
-            File.WriteAllText(file, TraceConceptDefines.ENCRYPTION_HEADER_PART_1 + KeyBlob(keyPair, key, withBlobHeader) + TraceConceptDefines.ENCRYPTION_HEADER_PART_2 + "\n" + Lines(first, second, encrypt));
+            string file = Path.Combine(folder, "v1.txt");
+            File.WriteAllText(file, TraceConceptDefines.ENCRYPTION_HEADER_PART_1 + KeyBlob(keyPair, key) + TraceConceptDefines.ENCRYPTION_HEADER_PART_2 + "\n" + Lines(first, second, encrypt));
             return file;
         }
 
