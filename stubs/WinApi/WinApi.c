@@ -21,6 +21,7 @@
  */
 #define _GNU_SOURCE
 #include <ctype.h>
+#include <dirent.h>
 #include <dlfcn.h>
 #include <errno.h>
 #include <fcntl.h>
@@ -204,11 +205,39 @@ static int OpenName(const char *path)
 }
 
 /*
+ * Drops the names that no process holds any more, left by processes that were killed (on Windows
+ * their objects go with them). Names being built ("winapi.new.") are left alone.
+ */
+static void DropEndedNames(void)
+{
+  DIR *dir = opendir(SHM_DIR);
+  struct dirent *entry;
+  char path[PATH_MAX];
+  if (dir == NULL)
+    return;
+  while ((entry = readdir(dir)) != NULL)
+  {
+    int fd;
+    if (strncmp(entry->d_name, "winapi.", 7) != 0 || strncmp(entry->d_name, "winapi.new.", 11) == 0
+        || strcmp(entry->d_name, "winapi.eventgeneration") == 0)
+      continue;
+    snprintf(path, sizeof(path), SHM_DIR "%s", entry->d_name);
+    fd = open(path, O_RDWR | O_CLOEXEC);
+    if (fd >= 0)
+      ReleaseName(fd, path);
+  }
+  closedir(dir);
+}
+
+static pthread_once_t dropEndedNamesOnce = PTHREAD_ONCE_INIT;
+
+/*
  * Opens the named object or creates it with size bytes, filled by init(data, arg) before the name
  * appears. Returns the fd holding it and sets *created; -1 on failure with the error set.
  */
 static int CreateName(const char *path, size_t size, void (*init)(void *, void *), void *arg, int *isNew)
 {
+  pthread_once(&dropEndedNamesOnce, DropEndedNames);
   for (;;)
   {
     char tmp[] = SHM_DIR "winapi.new.XXXXXX";
