@@ -800,7 +800,7 @@ public class TabPageTraceFile : TabPage
 
         lastFileName = null;
 
-        int last = modulePath.LastIndexOf('\\');
+        int last = modulePath.LastIndexOf(Path.DirectorySeparatorChar);
         string lastStr = modulePath.Substring(last + 1);
 
         if (lastStr == TraceConceptDefines.MODULENAME_COMMON)

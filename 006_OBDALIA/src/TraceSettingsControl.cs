@@ -519,18 +519,18 @@ public class TraceSettingsControl : UserControl
          // The Tag holds the level's bit mask. The item handlers and Select all cast it back to
          // UInt32.
          lvi.Tag = traceLevel.traceLevel;
-         lvi.StateImageIndex = 0;
+         lvi.Checked = false;
 
          // An item is shown checked when any bit of its mask is set in the stored level DWORD. For
          // example, a stored value of 0x05 checks the items with masks 0x01 and 0x04, but not
          // 0x02.
          if ((traceLevelsValue & traceLevel.traceLevel) > 0)
          {
-            lvi.StateImageIndex = 1;
+            lvi.Checked = true;
          }
          else
          {
-            lvi.StateImageIndex = 0;
+            lvi.Checked = false;
          }
 
          this.listViewTraceLevels.Items.Add(lvi);
@@ -551,7 +551,7 @@ public class TraceSettingsControl : UserControl
             // The current DWORD is read from the registry, not from the list, so bits set
             // elsewhere are kept when one level is changed.
             UInt32 traceLevels = this.registryTraceConceptToTraceLevel.GetDWORDfromRegistry(TraceConceptDefines.TRACE_LEVEL_REGISTRY_VALUE_NAME);
-            if (itm.StateImageIndex == 1)
+            if (itm.Checked)
             {
                traceLevels = traceLevels | traceLevel.traceLevel; 
             }
@@ -576,7 +576,7 @@ public class TraceSettingsControl : UserControl
 
       foreach (ListViewItem itm in listViewTraceLevels.Items)
       {
-         itm.StateImageIndex = 1;
+         itm.Checked = true;
          local_traceLevelAll = local_traceLevelAll | (UInt32)itm.Tag;
       }
 
@@ -589,7 +589,7 @@ public class TraceSettingsControl : UserControl
    {
       foreach (ListViewItem itm in listViewTraceLevels.Items)
       {
-         itm.StateImageIndex = 0;
+         itm.Checked = false;
       }
       // Deselect all stores 0 whatever was set before, including bits that have no item in the
       // list.

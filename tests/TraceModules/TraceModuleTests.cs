@@ -1,0 +1,299 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Runtime.InteropServices;
+using System.Text;
+using System.Threading;
+using System.Windows.Forms;
+using Microsoft.Win32;
+using Tests.TraceViewer;
+using Xunit;
+
+namespace Tests.TraceModules
+{
+    /// <summary>
+    /// TraceViewer's module jobs, opened from FormMain's menus, on a module that the test registers
+    /// (through RegistryTraceConcept) and whose shared-memory entry it creates, as a traced module
+    /// does.
+    /// </summary>
+    [Collection("TraceViewer")]
+    public class TraceModuleTests : IDisposable
+    {
+        [DllImport("libwinapi.so", EntryPoint = "CreateFileMappingA")]
+        static extern int CreateFileMapping(int hFile, IntPtr lpAttributes, int flProtect, int dwMaximumSizeHigh, int dwMaximumSizeLow, string lpName);
+        [DllImport("libwinapi.so", EntryPoint = "OpenFileMappingA")]
+        static extern int OpenFileMapping(int dwDesiredAccess, bool bInheritHandle, string lpName);
+        [DllImport("libwinapi.so")]
+        static extern IntPtr MapViewOfFile(int hFileMappingObject, int dwDesiredAccess, int dwFileOffsetHigh, int dwFileOffsetLow, int dwNumberOfBytesToMap);
+        [DllImport("libwinapi.so")]
+        static extern bool UnmapViewOfFile(IntPtr lpBaseAddress);
+        [DllImport("libwinapi.so")]
+        static extern int CreateMutex(IntPtr lpMutexAttributes, bool bInitialOwner, string lpName);
+        [DllImport("libwinapi.so")]
+        static extern bool ReleaseMutex(int hMutex);
+        [DllImport("libwinapi.so")]
+        static extern int CreateEvent(IntPtr lpEventAttributes, int bManualReset, int bInitialState, string lpName);
+        [DllImport("libwinapi.so")]
+        static extern bool SetEvent(int hEvent);
+        [DllImport("libwinapi.so")]
+        static extern uint WaitForSingleObject(int hHandle, uint dwMilliseconds);
+        [DllImport("libwinapi.so")]
+        static extern bool CloseHandle(int hObject);
+
+        const int FILE_MAP_WRITE = 2;
+
+        // lower case: Mono gives registry key names back in lower case
+        readonly string moduleName = "testmodule" + Guid.NewGuid().ToString("N").Substring(0, 8) + ".exe";
+        readonly string verboseName = "TestModule";
+        readonly string temporaryDirectory = Ui.NewFolder("modules");
+        readonly string registryPath;
+        FormMain formMain;
+        int moduleMapping;
+
+        public TraceModuleTests()
+        {
+            registryPath = TraceConceptDefines.REGISTRY_PATH_TRACE_CONCEPT + "\\" + moduleName;
+        }
+
+        /// <summary>
+        /// Runs the steps on the window thread with the main window shown and the trace folder in
+        /// the test's folder; the tabs are closed afterwards, which stops their threads.
+        /// </summary>
+        void WithMainWindow(Action steps)
+        {
+            // no common trace filter from an earlier run
+            Registry.LocalMachine.DeleteSubKeyTree(TraceConceptDefines.REGISTRY_PATH_TRACE_CONCEPT + Res.TraceFilter, false);
+            Ui.Run(() =>
+            {
+                formMain = new FormMain();
+                TraceConceptDefines.DIRECTORY_TRACE_PATH = Directory.CreateDirectory(Path.Combine(temporaryDirectory, "Trace")).FullName;
+                formMain.Show();
+                try
+                {
+                    steps();
+                }
+                finally
+                {
+                    while (formMain.tabControlClosable.TabCount > 0)
+                    {
+                        formMain.tabControlClosable.CloseTab(0);
+                    }
+                    formMain.Dispose();
+                }
+            });
+        }
+
+        public void Dispose()
+        {
+            if (moduleMapping != 0)
+            {
+                CloseHandle(moduleMapping);
+            }
+            Registry.LocalMachine.DeleteSubKeyTree(registryPath, false);
+            Registry.LocalMachine.DeleteSubKeyTree(TraceConceptDefines.REGISTRY_PATH_TRACE_CONCEPT + Res.TraceFilter, false);
+            Directory.Delete(temporaryDirectory, true);
+        }
+
+        /// <summary>
+        /// The module key as a traced module writes it: EXE, its folder and verbose name, its level
+        /// and two trace levels (name#bits#description).
+        /// </summary>
+        void RegisterModule(string modulePath, uint traceLevel)
+        {
+            RegistryTraceConcept registry = new RegistryTraceConcept(moduleName, registryPath);
+            registry.SetDWORDinRegistry(TraceConceptDefines.REGISTRY_VALUE_MODULE_TYPE, TraceConceptDefines.MODULE_TYPE_EXE);
+            registry.SetStringInRegistry(TraceConceptDefines.REGISTRY_VALUE_MODULE_PATH, modulePath);
+            registry.SetStringInRegistry(TraceConceptDefines.REGISTRY_VALUE_VERBOSE_NAME, verboseName);
+            registry.SetDWORDinRegistry(TraceConceptDefines.REGISTRY_VALUE_TRACE_LEVEL, traceLevel);
+            RegistryTraceConcept levels = new RegistryTraceConcept(moduleName, registryPath + TraceConceptDefines.REGISTRY_PATH_TRACE_CONCEPT__LEVELS);
+            levels.SetStringInRegistry(PCMDefines.REGISTRY_VALUE_TRACE_LEVEL_NAME + "1", "Error#0001#Errors");
+            levels.SetStringInRegistry(PCMDefines.REGISTRY_VALUE_TRACE_LEVEL_NAME + "2", "Info#0002#Progress");
+        }
+
+        SharedMemory CreateModuleEntry()
+        {
+            moduleMapping = CreateFileMapping(-1, IntPtr.Zero, 0x04, 0, Marshal.SizeOf(typeof(TraceConceptDefines.TC_ModuleEntry)), calconst.CALIBRATION_OBJECT_PREFIX + TraceConceptDefines.COMPANY_AND_DEPARTMENT_ID + moduleName);
+            SharedMemory sharedMemory = new SharedMemory(moduleName);
+            Assert.True(sharedMemory.OpenModuleEntry());
+            return sharedMemory;
+        }
+
+        /// <summary>
+        /// Refreshes the module tree and selects the module, as a user does before a Module menu entry.
+        /// </summary>
+        void SelectModule()
+        {
+            formMain.refreshModulesToolStripMenuItem.PerformClick();
+            formMain.treeViewModules.SelectedNode = formMain.treeViewModules.Nodes[0].Nodes.Cast<TreeNode>()
+                .Single(node => ((TraceConceptDefines.ModuleInfo)node.Tag).moduleName == moduleName);
+        }
+
+        TabPageTraceFile OpenOnlineTab()
+        {
+            SelectModule();
+            formMain.moduleOnlineTraceToolStripMenuItem.PerformClick();
+            return (TabPageTraceFile)formMain.tabControlClosable.SelectedTab;
+        }
+
+        [Fact]
+        public void VersionsTabListsTheModuleWithItsFileVersion()
+        {
+            // the module's file: a program with a version resource, under the module's name
+            string moduleFolder = Directory.CreateDirectory(Path.Combine(temporaryDirectory, "bin")).FullName;
+            string moduleFile = Path.Combine(moduleFolder, moduleName);
+            File.Copy(typeof(FormMain).Assembly.Location, moduleFile);
+            RegisterModule(moduleFolder, 1);
+
+            WithMainWindow(() =>
+            {
+                formMain.versionsToolStripMenuItem.PerformClick();
+
+                ListView listViewVersions = (ListView)formMain.tabControlClosable.SelectedTab.Controls[0];
+                ListViewItem row = listViewVersions.Items.Cast<ListViewItem>().Single(item => item.Text == moduleName);
+                Assert.Equal(FileVersionInfo.GetVersionInfo(moduleFile).FileVersion, row.SubItems[1].Text);
+                Assert.Equal(moduleFile, row.SubItems[4].Text);
+            });
+        }
+
+        [Fact]
+        public void TraceSettingsShowTheLevelAndPutChangesIntoRegistryAndSharedMemory()
+        {
+            RegisterModule(temporaryDirectory, 0x1);
+            SharedMemory sharedMemory = CreateModuleEntry();
+
+            WithMainWindow(() =>
+            {
+                SelectModule();
+                formMain.moduleTraceSettingsToolStripMenuItem.PerformClick();
+                TraceSettingsControl traceSettings = (TraceSettingsControl)formMain.tabControlClosable.SelectedTab.Controls[0];
+                ListViewItem error = traceSettings.listViewTraceLevels.Items.Cast<ListViewItem>().Single(item => item.Text == "Error");
+                ListViewItem info = traceSettings.listViewTraceLevels.Items.Cast<ListViewItem>().Single(item => item.Text == "Info");
+                Assert.True(error.Checked);
+                Assert.False(info.Checked);
+
+                info.Checked = true;
+                Ui.Find<CheckBox>(traceSettings, "checkBoxToDbgPrint").Checked = true;
+            });
+
+            RegistryTraceConcept registry = new RegistryTraceConcept(moduleName, registryPath);
+            Assert.Equal(0x3u, registry.GetDWORDfromRegistry(TraceConceptDefines.REGISTRY_VALUE_TRACE_LEVEL));
+            Assert.Equal(1u, registry.GetDWORDfromRegistry(TraceConceptDefines.REGISTRY_VALUE_TRACE_TO_DBGPRINT));
+            TraceConceptDefines.TC_ModuleEntry moduleEntry = sharedMemory.GetModuleEntry(true);
+            sharedMemory.CloseModuleEntry();
+            Assert.Equal(0x3u, moduleEntry.traceLevel);
+            Assert.Equal(1u, moduleEntry.traceToDbgPrint);
+        }
+
+        [Fact]
+        public void CommonTraceFiltersSavedByTheEditorAreWhatTheViewerApplies()
+        {
+            WithMainWindow(() =>
+            {
+                formMain.commonTraceFiltersToolStripMenuItem.PerformClick();
+                Control filters = formMain.tabControlClosable.SelectedTab.Controls[0];
+                Ui.Find<Button>(filters, "editButton").PerformClick();
+                Ui.Find<TextBox>(filters, "excludeFilterTextBox").Text = "Info";
+                Ui.Find<CheckBox>(filters, "excludeCheckBox").Checked = true;
+                Ui.Find<Button>(filters, "saveButton").PerformClick();
+
+                StringBuilder infoLine = new StringBuilder("12:00:00.000 Info: step 1\r\n");
+                StringBuilder errorLine = new StringBuilder("12:00:00.000 Error: step 1\r\n");
+                formMain.traceFilters.ApplyCommonTraceFilter(ref infoLine);
+                formMain.traceFilters.ApplyCommonTraceFilter(ref errorLine);
+                Assert.Equal(0, infoLine.Length);
+                Assert.Equal("12:00:00.000 Error: step 1\r\n", errorLine.ToString());
+            });
+        }
+
+        [Fact]
+        public void OnlineTabFollowsTheModuleTraceFolder()
+        {
+            RegisterModule(temporaryDirectory, 1);
+
+            WithMainWindow(() =>
+            {
+                string traceFile = Path.Combine(Directory.CreateDirectory(Path.Combine(TraceConceptDefines.DIRECTORY_TRACE_PATH, verboseName)).FullName, "TestModule_1.log");
+                File.WriteAllText(traceFile, "Error: step 1\r\n");
+
+                TabPageTraceFile onlineTab = OpenOnlineTab();
+                Assert.Contains("Error: step 1", onlineTab.richTextBox.Text);
+
+                File.AppendAllText(traceFile, "Error: step 2\r\n");
+                Ui.WaitFor(() => onlineTab.richTextBox.Text.Contains("Error: step 2"));
+            });
+        }
+
+        [Fact]
+        public void ClearTraceFilesDeletesTheModuleFilesAndStartsItsNextFile()
+        {
+            RegisterModule(temporaryDirectory, 1);
+            SharedMemory sharedMemory = CreateModuleEntry();
+            TraceConceptDefines.TC_ModuleEntry moduleEntry = sharedMemory.GetModuleEntry(true);
+            moduleEntry.actualTraceFile[0] = (byte)'/';
+            moduleEntry.actualTraceLineNumber = 1;
+            sharedMemory.SetModuleEntry(moduleEntry, true);
+
+            WithMainWindow(() =>
+            {
+                string traceFile = Path.Combine(Directory.CreateDirectory(Path.Combine(TraceConceptDefines.DIRECTORY_TRACE_PATH, verboseName)).FullName, "TestModule_1.log");
+                File.WriteAllText(traceFile, "Error: step 1\r\n");
+
+                TabPageTraceFile onlineTab = OpenOnlineTab();
+                // the question to delete is answered with Yes
+                Ui.OnDialog(f => f.GetType().Name == "MessageBoxForm", f => f.Controls.OfType<Button>().First(button => button.Text.Replace("&", "") == "Yes").PerformClick());
+                formMain.clearTraceFilesToolStripMenuItem.PerformClick();
+
+                Assert.False(File.Exists(traceFile));
+                Assert.Equal(string.Empty, onlineTab.richTextBox.Text);
+            });
+
+            moduleEntry = sharedMemory.GetModuleEntry(true);
+            sharedMemory.CloseModuleEntry();
+            Assert.Equal(0, moduleEntry.actualTraceFile[0]);
+            Assert.Equal(0u, moduleEntry.actualTraceLineNumber);
+        }
+
+        [Fact]
+        public void DbgPrintCaptureWritesWin32MessagesIntoItsLogAndTheTabFollowsThem()
+        {
+            WithMainWindow(() =>
+            {
+                formMain.win32MessagesToolStripMenuItem.PerformClick();
+                TabPageTraceFile dbgPrintTab = formMain.GetSelectedTabPageTraceFile();
+
+                // a module's debug message, handed over as the capture expects it: one writer at a
+                // time, after the capture's acknowledge, then the data event
+                int mapping = OpenFileMapping(FILE_MAP_WRITE, false, TraceConceptDefines.DD_TRACE_CONCEPT_DBGPRINT_BUFFER_SHARED_MEMORY_NAME);
+                int readyMutex = CreateMutex(IntPtr.Zero, false, TraceConceptDefines.DD_TRACE_CONCEPT_DBGPRINT_BUFFER_READY_EVENT_W);
+                int ackEvent = CreateEvent(IntPtr.Zero, 0, 0, TraceConceptDefines.DD_TRACE_CONCEPT_DBGPRINT_BUFFER_ACK_EVENT_W);
+                int dataEvent = CreateEvent(IntPtr.Zero, 0, 0, TraceConceptDefines.DD_TRACE_CONCEPT_DBGPRINT_BUFFER_DATA_EVENT_W);
+                IntPtr view = MapViewOfFile(mapping, FILE_MAP_WRITE, 0, 0, Marshal.SizeOf(typeof(TraceConceptDefines.DBG_MESSAGE_WIN32)));
+                Assert.NotEqual(IntPtr.Zero, view);
+                WaitForSingleObject(readyMutex, 0xFFFFFFFF);
+                Assert.Equal(0u, WaitForSingleObject(ackEvent, 5000));
+                TraceConceptDefines.DBG_MESSAGE_WIN32 message = new TraceConceptDefines.DBG_MESSAGE_WIN32();
+                message.ProcessId = 0x1234;
+                message.Message = new byte[TraceConceptDefines.MAX_MESSAGE_LENGTH_WIN32];
+                Encoding.ASCII.GetBytes("TestModule Info: step 1\n", 0, 24, message.Message, 0);
+                Marshal.StructureToPtr(message, view, false);
+                SetEvent(dataEvent);
+                ReleaseMutex(readyMutex);
+                UnmapViewOfFile(view);
+                CloseHandle(dataEvent);
+                CloseHandle(ackEvent);
+                CloseHandle(readyMutex);
+                CloseHandle(mapping);
+
+                string dbgPrintFolder = Path.Combine(TraceConceptDefines.DIRECTORY_TRACE_PATH, TraceConceptDefines.MODULENAME_DEBUG_PRINTF);
+                Ui.WaitFor(() => Directory.GetFiles(dbgPrintFolder, "*.log", SearchOption.AllDirectories)
+                    .Any(file => File.ReadAllText(file).Contains("P00001234:  TestModule Info: step 1\r\n")));
+                Ui.WaitFor(() => dbgPrintTab.richTextBox.Text.Contains("TestModule Info: step 1"));
+
+                // no trace driver here: the kernel capture stays off
+                formMain.kernelMessagesToolStripMenuItem.PerformClick();
+                Assert.False(formMain.kernelMessagesToolStripMenuItem.Checked);
+            });
+        }
+    }
+}
