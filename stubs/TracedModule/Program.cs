@@ -204,8 +204,8 @@ namespace TracedModule
             {
                 fileCounter++;
                 string name = ringFile
-                    ? VerboseName + "_Ring" + (fileCounter % 2 + 1) + ".log"
-                    : VerboseName + "_" + DateTime.Now.ToString("yyyyMMdd_HHmmss") + "_" + fileCounter + ".log";
+                    ? Path.GetFileName(folder) + "_Ring" + (fileCounter % 2 + 1) + ".log"
+                    : Path.GetFileName(folder) + "_" + DateTime.Now.ToString("yyyyMMdd_HHmmss") + "_" + fileCounter + ".log";
                 string path = Path.Combine(folder, name);
                 Directory.CreateDirectory(folder);
                 File.Delete(path);
