@@ -206,6 +206,59 @@ namespace Tests.TraceModules
             });
         }
 
+        /// <summary>
+        /// A line is kept only if it holds an include string and no exclude string; a stop trigger
+        /// switches the file and debug outputs of every module off, in the registry and in the
+        /// module's entry.
+        /// </summary>
+        [Fact]
+        public void CommonFilterRulesAndStopTrigger()
+        {
+            RegisterModule(temporaryDirectory, 1);
+            RegistryTraceConcept registry = new RegistryTraceConcept(moduleName, registryPath);
+            registry.SetDWORDinRegistry(TraceConceptDefines.REGISTRY_VALUE_TRACE_TO_FILE, 1);
+            registry.SetDWORDinRegistry(TraceConceptDefines.REGISTRY_VALUE_TRACE_TO_DBGPRINT, 1);
+            SharedMemory sharedMemory = CreateModuleEntry();
+            TraceConceptDefines.TC_ModuleEntry moduleEntry = sharedMemory.GetModuleEntry(true);
+            moduleEntry.traceToFile = 1;
+            moduleEntry.traceToDbgPrint = 1;
+            sharedMemory.SetModuleEntry(moduleEntry, true);
+
+            WithMainWindow(() =>
+            {
+                formMain.commonTraceFiltersToolStripMenuItem.PerformClick();
+                Control filters = formMain.tabControlClosable.SelectedTab.Controls[0];
+                Ui.Find<Button>(filters, "editButton").PerformClick();
+                Ui.Find<TextBox>(filters, "includeFilterTextBox").Text = "Error\r\nInfo";
+                Ui.Find<CheckBox>(filters, "includeCheckBox").Checked = true;
+                Ui.Find<TextBox>(filters, "excludeFilterTextBox").Text = "step 2";
+                Ui.Find<CheckBox>(filters, "excludeCheckBox").Checked = true;
+                Ui.Find<TextBox>(filters, "stopTriggerTextBox").Text = "FATAL";
+                Ui.Find<CheckBox>(filters, "stopTriggerCheckBox").Checked = true;
+                Ui.Find<Button>(filters, "saveButton").PerformClick();
+
+                Func<string, string> filter = line =>
+                {
+                    StringBuilder stringBuilder = new StringBuilder(line);
+                    formMain.traceFilters.ApplyCommonTraceFilter(ref stringBuilder);
+                    return stringBuilder.ToString();
+                };
+                Assert.Equal("Info: step 1", filter("Info: step 1"));
+                Assert.Equal(string.Empty, filter("Debug: step 1"));
+                Assert.Equal(string.Empty, filter("Error: step 2"));
+                Assert.Equal(1u, registry.GetDWORDfromRegistry(TraceConceptDefines.REGISTRY_VALUE_TRACE_TO_FILE));
+
+                Assert.Equal("Error: FATAL step 3", filter("Error: FATAL step 3"));
+            });
+
+            Assert.Equal(0u, registry.GetDWORDfromRegistry(TraceConceptDefines.REGISTRY_VALUE_TRACE_TO_FILE));
+            Assert.Equal(0u, registry.GetDWORDfromRegistry(TraceConceptDefines.REGISTRY_VALUE_TRACE_TO_DBGPRINT));
+            moduleEntry = sharedMemory.GetModuleEntry(true);
+            sharedMemory.CloseModuleEntry();
+            Assert.Equal(0u, moduleEntry.traceToFile);
+            Assert.Equal(0u, moduleEntry.traceToDbgPrint);
+        }
+
         [Fact]
         public void OnlineTabFollowsTheModuleTraceFolder()
         {
