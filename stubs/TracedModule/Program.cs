@@ -1,6 +1,6 @@
 /*
- * Stand-in for a native traced module: a program that traces through the trace concept, which
- * none exists of here. It lets TraceViewer's module jobs be tried under Mono.
+ * Stand-in for a native traced module (a program that traces through the trace concept); none
+ * exists here. It lets TraceViewer's module jobs be tried under Mono.
  *
  * - Registers itself as an EXE module below the trace concept registry key: path, verbose name,
  *   its trace levels (name#bits#description) and its level and output values.
