@@ -56,7 +56,7 @@ public class FormFind : Form
 			}
 		}
 
-		comboBoxFindIn.Items.Add("All files (*.*)");
+		comboBoxFindIn.Items.Add(@"*.*");
 		comboBoxFindIn.Items.Add(@"*.cs");
 		comboBoxFindIn.Items.Add(@"*.cs;*.h;*.cpp;*.cxx;*.cc;*.c");
 		// Index 0 selects the all-files entry as the default file type.

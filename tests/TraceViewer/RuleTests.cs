@@ -103,7 +103,8 @@ namespace Tests.TraceViewer
                 Ui.OnDialog<FormFind>(formFind =>
                 {
                     Ui.Type(formFind.comboBoxFindWhat, "needle");
-                    Ui.Type(Ui.Find<ComboBox>(formFind, "comboBoxFindIn"), "*.txt");
+                    // the default file type searches every file
+                    Ui.Find<ComboBox>(formFind, "comboBoxFindIn").SelectedIndex = 0;
                     Ui.Type(Ui.Find<ComboBox>(formFind, "comboBoxFolder"), folder);
                     Ui.Find<CheckBox>(formFind, "checkBoxMatchCase").Checked = false;
                     Ui.Find<CheckBox>(formFind, "checkBoxMatchWholeWordOnly").Checked = true;
