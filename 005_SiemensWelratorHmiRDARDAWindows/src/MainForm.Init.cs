@@ -33,7 +33,7 @@ namespace Siemens.Welrator.Hmi.RDA.RDAWindows
             Application.AddMessageFilter(new ClickMessageFilter(this, this.detailsPanel));
         }
 
-        #region 按钮事件
+        #region buttons
 
         private void AboutButton_Click(object sender, EventArgs e)
         {
@@ -92,7 +92,7 @@ namespace Siemens.Welrator.Hmi.RDA.RDAWindows
             }
         }
 
-        #endregion 按钮事件
+        #endregion buttons
 
         #region Designer
 
