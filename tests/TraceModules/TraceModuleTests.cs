@@ -317,31 +317,38 @@ namespace Tests.TraceModules
 
                 // a module's debug message, handed over as the capture expects it: one writer at a
                 // time, after the capture's acknowledge, then the data event
-                int mapping = OpenFileMapping(FILE_MAP_WRITE, false, TraceConceptDefines.DD_TRACE_CONCEPT_DBGPRINT_BUFFER_SHARED_MEMORY_NAME);
-                int readyMutex = CreateMutex(IntPtr.Zero, false, TraceConceptDefines.DD_TRACE_CONCEPT_DBGPRINT_BUFFER_READY_EVENT_W);
-                int ackEvent = CreateEvent(IntPtr.Zero, 0, 0, TraceConceptDefines.DD_TRACE_CONCEPT_DBGPRINT_BUFFER_ACK_EVENT_W);
-                int dataEvent = CreateEvent(IntPtr.Zero, 0, 0, TraceConceptDefines.DD_TRACE_CONCEPT_DBGPRINT_BUFFER_DATA_EVENT_W);
-                IntPtr view = MapViewOfFile(mapping, FILE_MAP_WRITE, 0, 0, Marshal.SizeOf(typeof(TraceConceptDefines.DBG_MESSAGE_WIN32)));
-                Assert.NotEqual(IntPtr.Zero, view);
-                WaitForSingleObject(readyMutex, 0xFFFFFFFF);
-                Assert.Equal(0u, WaitForSingleObject(ackEvent, 5000));
-                TraceConceptDefines.DBG_MESSAGE_WIN32 message = new TraceConceptDefines.DBG_MESSAGE_WIN32();
-                message.ProcessId = 0x1234;
-                message.Message = new byte[TraceConceptDefines.MAX_MESSAGE_LENGTH_WIN32];
-                Encoding.ASCII.GetBytes("TestModule Info: step 1\n", 0, 24, message.Message, 0);
-                Marshal.StructureToPtr(message, view, false);
-                SetEvent(dataEvent);
-                ReleaseMutex(readyMutex);
-                UnmapViewOfFile(view);
-                CloseHandle(dataEvent);
-                CloseHandle(ackEvent);
-                CloseHandle(readyMutex);
-                CloseHandle(mapping);
+                Action<string> sendMessage = text =>
+                {
+                    int mapping = OpenFileMapping(FILE_MAP_WRITE, false, TraceConceptDefines.DD_TRACE_CONCEPT_DBGPRINT_BUFFER_SHARED_MEMORY_NAME);
+                    int readyMutex = CreateMutex(IntPtr.Zero, false, TraceConceptDefines.DD_TRACE_CONCEPT_DBGPRINT_BUFFER_READY_EVENT_W);
+                    int ackEvent = CreateEvent(IntPtr.Zero, 0, 0, TraceConceptDefines.DD_TRACE_CONCEPT_DBGPRINT_BUFFER_ACK_EVENT_W);
+                    int dataEvent = CreateEvent(IntPtr.Zero, 0, 0, TraceConceptDefines.DD_TRACE_CONCEPT_DBGPRINT_BUFFER_DATA_EVENT_W);
+                    IntPtr view = MapViewOfFile(mapping, FILE_MAP_WRITE, 0, 0, Marshal.SizeOf(typeof(TraceConceptDefines.DBG_MESSAGE_WIN32)));
+                    Assert.NotEqual(IntPtr.Zero, view);
+                    WaitForSingleObject(readyMutex, 0xFFFFFFFF);
+                    Assert.Equal(0u, WaitForSingleObject(ackEvent, 5000));
+                    TraceConceptDefines.DBG_MESSAGE_WIN32 message = new TraceConceptDefines.DBG_MESSAGE_WIN32();
+                    message.ProcessId = 0x1234;
+                    message.Message = new byte[TraceConceptDefines.MAX_MESSAGE_LENGTH_WIN32];
+                    Encoding.ASCII.GetBytes(text, 0, text.Length, message.Message, 0);
+                    Marshal.StructureToPtr(message, view, false);
+                    SetEvent(dataEvent);
+                    ReleaseMutex(readyMutex);
+                    UnmapViewOfFile(view);
+                    CloseHandle(dataEvent);
+                    CloseHandle(ackEvent);
+                    CloseHandle(readyMutex);
+                    CloseHandle(mapping);
+                };
 
+                sendMessage("TestModule Info: step 1\n");
                 string dbgPrintFolder = Path.Combine(TraceConceptDefines.DIRECTORY_TRACE_PATH, TraceConceptDefines.MODULENAME_DEBUG_PRINTF);
                 Ui.WaitFor(() => Directory.GetFiles(dbgPrintFolder, "*.log", SearchOption.AllDirectories)
                     .Any(file => File.ReadAllText(file).Contains("P00001234:  TestModule Info: step 1\r\n")));
-                Ui.WaitFor(() => dbgPrintTab.richTextBox.Text.Contains("TestModule Info: step 1"));
+                // Mono's watcher may miss a file made at once in a new subfolder; the tab follows the
+                // module's next message
+                sendMessage("TestModule Info: step 2\n");
+                Ui.WaitFor(() => dbgPrintTab.richTextBox.Text.Contains("TestModule Info: step 2"));
 
                 // no trace driver here: the kernel capture stays off
                 formMain.kernelMessagesToolStripMenuItem.PerformClick();
