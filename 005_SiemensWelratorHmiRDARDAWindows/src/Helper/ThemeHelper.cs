@@ -7,6 +7,7 @@ using DevExpress.XtraGrid.Views.Layout;
 using DevExpress.XtraTreeList;
 using DevExpress.XtraTreeList.Nodes;
 using Siemens.Welrator.Hmi.RDA.RDAWindows.Business;
+using Siemens.Welrator.Hmi.RDA.RDAWindows.CustomView;
 using System.Drawing;
 namespace Siemens.Welrator.Hmi.RDA.RDAWindows.Helper
 {
