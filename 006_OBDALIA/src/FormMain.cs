@@ -847,6 +847,8 @@ public partial class FormMain : Form
 
         RegistryKey moduleKey = Registry.LocalMachine.CreateSubKey(TraceConceptDefines.REGISTRY_PATH_TRACE_CONCEPT + "\\" + addExternalTraceModuleName.Trim());
         moduleKey.SetValue(TraceConceptDefines.REGISTRY_VALUE_MODULE_TYPE, TraceConceptDefines.MODULE_TYPE_TRACEFILE, RegistryValueKind.DWord);
+        // the name as typed: Mono gives key names back in lower case, the trace folder keeps its case
+        moduleKey.SetValue(TraceConceptDefines.REGISTRY_VALUE_VERBOSE_NAME, addExternalTraceModuleName.Trim());
         moduleKey.Close();
         Directory.CreateDirectory(GetModuleTracePath(addExternalTraceModuleName.Trim()));
         FillTreeViewModules();

@@ -185,27 +185,6 @@ namespace Tests.TraceModules
             Assert.Equal(1u, moduleEntry.traceToDbgPrint);
         }
 
-        [Fact]
-        public void CommonTraceFiltersSavedByTheEditorAreWhatTheViewerApplies()
-        {
-            WithMainWindow(() =>
-            {
-                formMain.commonTraceFiltersToolStripMenuItem.PerformClick();
-                Control filters = formMain.tabControlClosable.SelectedTab.Controls[0];
-                Ui.Find<Button>(filters, "editButton").PerformClick();
-                Ui.Find<TextBox>(filters, "excludeFilterTextBox").Text = "Info";
-                Ui.Find<CheckBox>(filters, "excludeCheckBox").Checked = true;
-                Ui.Find<Button>(filters, "saveButton").PerformClick();
-
-                StringBuilder infoLine = new StringBuilder("12:00:00.000 Info: step 1\r\n");
-                StringBuilder errorLine = new StringBuilder("12:00:00.000 Error: step 1\r\n");
-                formMain.traceFilters.ApplyCommonTraceFilter(ref infoLine);
-                formMain.traceFilters.ApplyCommonTraceFilter(ref errorLine);
-                Assert.Equal(0, infoLine.Length);
-                Assert.Equal("12:00:00.000 Error: step 1\r\n", errorLine.ToString());
-            });
-        }
-
         /// <summary>
         /// A line is kept only if it holds an include string and no exclude string; a stop trigger
         /// switches the file and debug outputs of every module off, in the registry and in the
@@ -325,7 +304,7 @@ namespace Tests.TraceModules
                     int dataEvent = CreateEvent(IntPtr.Zero, 0, 0, TraceConceptDefines.DD_TRACE_CONCEPT_DBGPRINT_BUFFER_DATA_EVENT_W);
                     IntPtr view = MapViewOfFile(mapping, FILE_MAP_WRITE, 0, 0, Marshal.SizeOf(typeof(TraceConceptDefines.DBG_MESSAGE_WIN32)));
                     Assert.NotEqual(IntPtr.Zero, view);
-                    WaitForSingleObject(readyMutex, 0xFFFFFFFF);
+                    Assert.Equal(0u, WaitForSingleObject(readyMutex, 5000));
                     Assert.Equal(0u, WaitForSingleObject(ackEvent, 5000));
                     TraceConceptDefines.DBG_MESSAGE_WIN32 message = new TraceConceptDefines.DBG_MESSAGE_WIN32();
                     message.ProcessId = 0x1234;

@@ -348,6 +348,29 @@ namespace Tests.TraceViewer
                 Assert.Equal("second", lines[2]);
             });
         }
+
+        [Fact]
+        public void AddExternalTraceRegistersAModuleWhoseFolderIsFollowed()
+        {
+            string name = "ExternalTool" + Guid.NewGuid().ToString("N").Substring(0, 6);
+            WithMainWindow(formMain =>
+            {
+                TraceConceptDefines.DIRECTORY_TRACE_PATH = Ui.NewFolder("external");
+                Ui.OnDialog<FormAddExternalTrace>(formAddExternalTrace =>
+                {
+                    formAddExternalTrace.textBoxAddExternalTraceModuleName.Text = name;
+                    formAddExternalTrace.AcceptButton.PerformClick();
+                });
+                formMain.addExternalTraceToolStripMenuItem.PerformClick();
+                string folder = Path.Combine(TraceConceptDefines.DIRECTORY_TRACE_PATH, name);
+                Assert.True(Directory.Exists(folder));
+                File.WriteAllText(Path.Combine(folder, "external_1.log"), "external line\r\n");
+
+                formMain.treeViewModules.SelectedNode = formMain.treeViewModules.Nodes[0].Nodes.Cast<TreeNode>().Single(node => node.Text == name);
+                formMain.moduleOnlineTraceToolStripMenuItem.PerformClick();
+                Assert.Contains("external line", formMain.GetSelectedTabPageTraceFile().richTextBox.Text);
+            });
+        }
     }
 
     /// <summary>

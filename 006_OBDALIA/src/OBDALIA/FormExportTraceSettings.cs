@@ -287,7 +287,7 @@ namespace OBDALIA
 			// Only leaf keys (no subkeys) are checked for the pending value; an inner key's own
 			// value is ignored.
 			if (astrSubKeys.GetLength(0) == 0) {
-				// get the trace level value of the subject
+				// get value 'Pending'
 				iValue = (int)registryKey.GetValue(TextResources.PendingValueName(), -1);
 				// Closed before recursing or returning so open handles do not pile up on deep
 				// trees.
