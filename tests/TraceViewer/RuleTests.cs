@@ -98,16 +98,7 @@ namespace Tests.TraceViewer
             TraceViewerJobTests.WithMainWindow(formMain =>
             {
                 TabPageTraceFile tabPageTraceFile = TraceViewerJobTests.NewTextTab(formMain, "Alpha up\nalpha down\nother\n");
-                formMain.offlineFilterToolStripMenuItem.PerformClick();
-                Form formOfflineFilter = formMain.formOfflineFilter;
-                foreach (string name in new[] { "checkBox_Include_MatchCase", "checkBox_Include_UseWildCards", "checkBox_Exclude_UseHardWildCards", "checkBox_Exclude_UseRegularExpressions" })
-                {
-                    Ui.Find<CheckBox>(formOfflineFilter, name).Checked = false;
-                }
-                foreach (string name in new[] { "textBox_Exclude", "textBox_Replace", "textBox_ColorRed", "textBox_ColorGreen" })
-                {
-                    Ui.Find<TextBox>(formOfflineFilter, name).Text = string.Empty;
-                }
+                Form formOfflineFilter = TraceViewerJobTests.OpenPlainOfflineFilter(formMain);
                 Ui.Find<TextBox>(formOfflineFilter, "textBox_Include").Text = "alpha";
                 Ui.Find<Button>(formOfflineFilter, "button_OK").PerformClick();
                 Assert.Equal(new[] { "Alpha up", "alpha down", "" }, tabPageTraceFile.richTextBox.Lines);

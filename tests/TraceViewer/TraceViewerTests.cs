@@ -31,6 +31,25 @@ namespace Tests.TraceViewer
             });
         }
 
+        /// <summary>
+        /// Opens the offline filter with plain text matching (no case, wildcard or regular
+        /// expression boxes ticked) and no filter, replace or colour strings.
+        /// </summary>
+        internal static Form OpenPlainOfflineFilter(FormMain formMain)
+        {
+            formMain.offlineFilterToolStripMenuItem.PerformClick();
+            Form formOfflineFilter = formMain.formOfflineFilter;
+            foreach (string name in new[] { "checkBox_Include_MatchCase", "checkBox_Include_UseWildCards", "checkBox_Exclude_UseHardWildCards", "checkBox_Exclude_UseRegularExpressions" })
+            {
+                Ui.Find<CheckBox>(formOfflineFilter, name).Checked = false;
+            }
+            foreach (string name in new[] { "textBox_Include", "textBox_Exclude", "textBox_Replace", "textBox_ColorRed", "textBox_ColorGreen" })
+            {
+                Ui.Find<TextBox>(formOfflineFilter, name).Text = string.Empty;
+            }
+            return formOfflineFilter;
+        }
+
         internal static TabPageTraceFile NewTextTab(FormMain formMain, string text)
         {
             formMain.newToolStripMenuItem.PerformClick();
@@ -186,17 +205,8 @@ namespace Tests.TraceViewer
             {
                 TabPageTraceFile tabPageTraceFile = NewTextTab(formMain, "keep alpha\ndrop beta\nalpha and beta\nother\n");
 
-                formMain.offlineFilterToolStripMenuItem.PerformClick();
-                Form formOfflineFilter = formMain.formOfflineFilter;
+                Form formOfflineFilter = OpenPlainOfflineFilter(formMain);
                 Assert.True(formMain.IsOfflineFilterWindowRunning());
-                foreach (string name in new[] { "checkBox_Include_MatchCase", "checkBox_Include_UseWildCards", "checkBox_Exclude_UseHardWildCards", "checkBox_Exclude_UseRegularExpressions" })
-                {
-                    Ui.Find<CheckBox>(formOfflineFilter, name).Checked = false;
-                }
-                foreach (string name in new[] { "textBox_Replace", "textBox_ColorRed", "textBox_ColorGreen" })
-                {
-                    Ui.Find<TextBox>(formOfflineFilter, name).Text = string.Empty;
-                }
                 Ui.Find<TextBox>(formOfflineFilter, "textBox_Include").Text = "alpha";
                 Ui.Find<TextBox>(formOfflineFilter, "textBox_Exclude").Text = "beta";
                 Ui.Find<Button>(formOfflineFilter, "button_OK").PerformClick();
