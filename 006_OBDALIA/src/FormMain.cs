@@ -139,6 +139,9 @@ public partial class FormMain : Form
     {
         TabPage tabPage = new TabPage(text);
         tabPage.Name = name;
+        // the page scrolls where the window is smaller than the control was laid out for
+        tabPage.AutoScroll = true;
+        tabPage.AutoScrollMinSize = control.Size;
         control.Dock = DockStyle.Fill;
         tabPage.Controls.Add(control);
         AddTabPage(tabPage);
@@ -411,12 +414,24 @@ public partial class FormMain : Form
             return;
         }
         runToolStripMenuItem.DropDown.Close();
-        new FormChangeExecutableInRunMenu(this, (ToolStripMenuItem)sender).ShowDialog(this);
+        ShowFormChangeExecutableInRunMenu((ToolStripMenuItem)sender);
     }
 
     private void addExecutableToolStripMenuItem_Click(object sender, EventArgs e)
     {
-        new FormChangeExecutableInRunMenu(this, null).ShowDialog(this);
+        ShowFormChangeExecutableInRunMenu(null);
+    }
+
+    /// <summary>
+    /// Adds or edits an executable, then builds the Run menu again from the registry: the dialog
+    /// finds an entry by the name the registry gives back, which Mono gives in lower case.
+    /// </summary>
+    private void ShowFormChangeExecutableInRunMenu(ToolStripMenuItem toolStripMenuItem)
+    {
+        new FormChangeExecutableInRunMenu(this, toolStripMenuItem).ShowDialog(this);
+        runToolStripMenuItem.DropDownItems.Clear();
+        runToolStripMenuItem.DropDownItems.AddRange(new ToolStripItem[] { addExecutableToolStripMenuItem, removeExecutableToolStripMenuItem, toolStripSeparator11 });
+        AddExecutablesToMenuRun();
     }
 
     private void removeExecutableToolStripMenuItem_DropDownOpening(object sender, EventArgs e)
@@ -437,7 +452,7 @@ public partial class FormMain : Form
 
     private void editExecutableToolStripMenuItem_Click(object sender, EventArgs e)
     {
-        new FormChangeExecutableInRunMenu(this, (ToolStripMenuItem)((ToolStripMenuItem)sender).Tag).ShowDialog(this);
+        ShowFormChangeExecutableInRunMenu((ToolStripMenuItem)((ToolStripMenuItem)sender).Tag);
     }
 
     //
@@ -483,7 +498,17 @@ public partial class FormMain : Form
 
     private void closeToolStripMenuItem_Click(object sender, EventArgs e)
     {
-        tabControlClosable.CloseTab(tabControlClosable.SelectedIndex);
+        CloseTab(tabControlClosable, tabControlClosable.SelectedIndex);
+    }
+
+    /// <summary>
+    /// Closes the tab with the focus on the tab control: Mono gives the focus of a removed tab's
+    /// text to the tab control, which then reads its last tab after it is gone.
+    /// </summary>
+    private bool CloseTab(TabControlClosable tabControl, int index)
+    {
+        tabControl.Focus();
+        return tabControl.CloseTab(index);
     }
 
     private void printToolStripMenuItem_Click(object sender, EventArgs e)
@@ -549,13 +574,13 @@ public partial class FormMain : Form
         // each tab stops its threads and may ask to save its text
         while (tabControlClosable.TabCount > 0)
         {
-            if (!tabControlClosable.CloseTab(0))
+            if (!CloseTab(tabControlClosable, 0))
             {
                 e.Cancel = true;
                 return;
             }
         }
-        tabControlFindResults.CloseTab(tabControlFindResults.SelectedIndex);
+        CloseTab(tabControlFindResults, tabControlFindResults.SelectedIndex);
         if (dbgPrint != null)
         {
             dbgPrint.Close();
@@ -579,7 +604,9 @@ public partial class FormMain : Form
 
     private void pasteToolStripMenuItem_Click(object sender, EventArgs e)
     {
-        GetSelectedTabPageTraceFile().richTextBox.Paste();
+        // the text the clipboard holds: Mono pastes its rich text with a line break added, and a
+        // line break alone where a copy of nothing left empty rich text
+        GetSelectedTabPageTraceFile().richTextBox.Paste(DataFormats.GetFormat(DataFormats.UnicodeText));
     }
 
     private void contextMenuToolStripMenuItem_Click(object sender, EventArgs e)
@@ -624,8 +651,15 @@ public partial class FormMain : Form
     private void gotoLineToolStripMenuItem_Click(object sender, EventArgs e)
     {
         TabPageTraceFile tabPageTraceFile = GetSelectedTabPageTraceFile();
-        lineNumber = 0;
-        new FormGotoLine(this).ShowDialog(this);
+        // Mono closes the dialog before its OK handler refuses the line (-1), so a refused line
+        // shows the dialog again until a valid line or Cancel
+        FormGotoLine formGotoLine = new FormGotoLine(this);
+        do
+        {
+            lineNumber = 0;
+            formGotoLine.ShowDialog(this);
+        }
+        while (lineNumber == -1);
         if (lineNumber > 0)
         {
             tabPageTraceFile.ScrollToLineNumber(lineNumber);

@@ -8,8 +8,9 @@ public static class Resources
     public const string TraceSettingsControl_00001 = "Trace level";
     public const string TraceSettingsControl_00002 = "Description";
     public const string TraceSettingsControl_00003 = "Trace file path:";
-    // joins DIRECTORY_TRACE_PATH and the module's trace folder
-    public const string TraceSettingsControl_00004 = @"\";
+    // joins DIRECTORY_TRACE_PATH and the module's trace folder; "/" as the links are handed to
+    // explorer.exe, whose arguments Mono splits as a shell does, dropping each "\"
+    public const string TraceSettingsControl_00004 = "/";
     public const string TraceSettingsControl_00005 = "Common trace file path:";
     public const string TraceSettingsControl_00006 = "DbgPrint log path:";
     public const string TraceSettingsControl_00007 = "License path:";
@@ -21,7 +22,7 @@ public static class Resources
     public const string TraceSettingsControl_00013 = "Trace to file";
     // registry value that keeps the "do not show again" answer of the information window
     public const string TraceSettingsControl_00014 = "TraceConceptTraceToFileInformation";
-    public const string TraceSettingsControl_00015 = @"\" + TraceConceptDefines.MODULENAME_DEBUG_PRINTF;
+    public const string TraceSettingsControl_00015 = TraceSettingsControl_00004 + TraceConceptDefines.MODULENAME_DEBUG_PRINTF;
 
     // license monitor
     public const string TraceSettingsControl_000087 = "DbgMonReStart";

@@ -533,7 +533,7 @@ public class TabPageTraceFile : TabPage
 
         fileSystemWatcher.EnableRaisingEvents = false;
         richTextBox.Invoke(reloadFileDelegate, objs);
-        timer = new System.Threading.Timer(timerDelegate, objs[0], 1000, 1000);
+        timer = new System.Threading.Timer(timerDelegate, objs[0], 1000, System.Threading.Timeout.Infinite);
     }
 
     void DelayTimer(object state)

@@ -105,7 +105,7 @@ public static partial class TraceConceptDefines
     // trace folders and files (DIRECTORY_TRACE_PATH has no trailing separator)
     public const string MODULENAME_COMMON = "Common";
     public const string MODULENAME_DEBUG_PRINTF = "DbgPrint";
-    public const string COMMON_CONFIG_PATH = @"\" + MODULENAME_COMMON;
+    public const string COMMON_CONFIG_PATH = global::Resources.TraceSettingsControl_00004 + MODULENAME_COMMON;
     public const string TRACE_FILE_SEARCH_PATTERN = "*.log";
     public const string TRACE_FILE_EXTENSION = ".txt";
     public const string FILE_EXTENSION_TXT = "txt";

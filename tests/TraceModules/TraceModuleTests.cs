@@ -253,7 +253,29 @@ namespace Tests.TraceModules
 
                 File.AppendAllText(traceFile, "Error: step 2\r\n");
                 Ui.WaitFor(() => onlineTab.richTextBox.Text.Contains("Error: step 2"));
+
+                // the module's next file (its creation and first line come as two changes at once,
+                // while the window is busy), then Online off: the tab stays where it is, and Online
+                // on catches up
+                traceFile = Path.Combine(Path.GetDirectoryName(traceFile), "TestModule_2.log");
+                File.AppendAllText(traceFile, "Error: step 3\r\n");
+                Thread.Sleep(500);
+                Ui.WaitFor(() => onlineTab.richTextBox.Text.Contains("Error: step 3"));
+                formMain.toolStripButtonFileSetOnline.PerformClick();
+                Pump(1500);
+                string shown = onlineTab.richTextBox.Text;
+                File.AppendAllText(traceFile, "Error: written offline\r\n");
+                Pump(3000);
+                Assert.Equal(shown, onlineTab.richTextBox.Text);
+                formMain.toolStripButtonFileSetOnline.PerformClick();
+                Assert.Contains("Error: written offline", onlineTab.richTextBox.Text);
             });
+        }
+
+        static void Pump(int milliseconds)
+        {
+            Stopwatch stopwatch = Stopwatch.StartNew();
+            Ui.WaitFor(() => stopwatch.ElapsedMilliseconds >= milliseconds);
         }
 
         [Fact]

@@ -72,20 +72,28 @@ namespace Tests.TraceViewer
                 TabPageTraceFile tabPageTraceFile = TraceViewerJobTests.NewTextTab(formMain, "one\ntwo\n");
                 tabPageTraceFile.richTextBox.Select(2, 0);
                 int messages = 0;
+                string[] lines = { "0", "x", null };
+                int shown = 0;
 
-                Ui.OnDialog<FormGotoLine>(formGotoLine =>
+                // each time the dialog shows, the next line, and Cancel after the refused ones
+                Action<FormGotoLine> answer = null;
+                answer = formGotoLine =>
                 {
-                    foreach (string line in new[] { "0", "x" })
+                    string line = lines[shown++];
+                    if (line == null)
                     {
-                        Ui.OnMessageBox(text => messages++);
-                        formGotoLine.Controls.OfType<TextBox>().Single().Text = line;
-                        formGotoLine.AcceptButton.PerformClick();
-                        Assert.True(formGotoLine.Visible);
+                        formGotoLine.CancelButton.PerformClick();
+                        return;
                     }
-                    formGotoLine.CancelButton.PerformClick();
-                });
+                    Ui.OnMessageBox(text => messages++);
+                    formGotoLine.Controls.OfType<TextBox>().Single().Text = line;
+                    formGotoLine.AcceptButton.PerformClick();
+                    Ui.OnDialog(answer);
+                };
+                Ui.OnDialog(answer);
                 formMain.gotoLineToolStripMenuItem.PerformClick();
 
+                Assert.Equal(3, shown);
                 Assert.Equal(2, messages);
                 Assert.Equal(0, formMain.lineNumber);
                 Assert.Equal(2, tabPageTraceFile.richTextBox.SelectionStart);

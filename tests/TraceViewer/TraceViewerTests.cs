@@ -1,4 +1,5 @@
 using System;
+using System.Drawing;
 using System.IO;
 using System.Linq;
 using System.Security.Cryptography;
@@ -89,8 +90,30 @@ namespace Tests.TraceViewer
                 // the same file again selects its tab
                 formMain.FileOpenStringArray(new[] { copy });
                 Assert.Equal(1, formMain.tabControlClosable.TabCount);
+                // the last tab closes while its text has the focus
+                formMain.Show();
+                tabPageTraceFile.richTextBox.Focus();
                 formMain.closeToolStripMenuItem.PerformClick();
                 Assert.Equal(0, formMain.tabControlClosable.TabCount);
+            });
+        }
+
+        [Fact]
+        public void PasteInsertsWhatWasCopiedAndNothingAfterACopyOfNothing()
+        {
+            WithMainWindow(formMain =>
+            {
+                AdvRichTextBox richTextBox = NewTextTab(formMain, "one\ntwo\n").richTextBox;
+                richTextBox.Select(richTextBox.TextLength, 0);
+                formMain.copyToolStripMenuItem.PerformClick();
+                formMain.pasteToolStripMenuItem.PerformClick();
+                Assert.Equal("one\ntwo\n", richTextBox.Text);
+
+                richTextBox.Select(4, 3);
+                formMain.copyToolStripMenuItem.PerformClick();
+                richTextBox.Select(richTextBox.TextLength, 0);
+                formMain.pasteToolStripMenuItem.PerformClick();
+                Assert.Equal("one\ntwo\ntwo", richTextBox.Text);
             });
         }
 
@@ -219,6 +242,50 @@ namespace Tests.TraceViewer
         }
 
         [Fact]
+        public void OfflineFilterColoursEachMatchingLine()
+        {
+            WithMainWindow(formMain =>
+            {
+                TabPageTraceFile tabPageTraceFile = NewTextTab(formMain, "INFO started\nERROR one\nDEBUG dropped\nINFO next\nERROR two\nINFO last\n");
+
+                Form formOfflineFilter = OpenPlainOfflineFilter(formMain);
+                Ui.Find<TextBox>(formOfflineFilter, "textBox_Include").Text = "INFO\nERROR";
+                Ui.Find<TextBox>(formOfflineFilter, "textBox_ColorRed").Text = "ERROR";
+                Ui.Find<TextBox>(formOfflineFilter, "textBox_ColorGreen").Text = "started";
+                Ui.Find<Button>(formOfflineFilter, "button_OK").PerformClick();
+
+                AdvRichTextBox richTextBox = tabPageTraceFile.richTextBox;
+                Assert.Equal(new[] { "INFO started", "ERROR one", "INFO next", "ERROR two", "INFO last", "" }, richTextBox.Lines);
+                Color plain = richTextBox.ForeColor;
+                Color[] colours = { Color.Green, Color.Red, plain, Color.Red, plain };
+                for (int line = 0; line < colours.Length; line++)
+                {
+                    richTextBox.Select(richTextBox.GetFirstCharIndexFromLine(line), richTextBox.Lines[line].Length);
+                    Assert.Equal(colours[line].ToArgb(), richTextBox.SelectionColor.ToArgb());
+                }
+                Ui.Find<Button>(formOfflineFilter, "button_SaveAndClose").PerformClick();
+            });
+        }
+
+        [Fact]
+        public void CommonTraceFiltersPageScrollsToItsButtonsAtTheDefaultSize()
+        {
+            WithMainWindow(formMain =>
+            {
+                formMain.Show();
+                formMain.commonTraceFiltersToolStripMenuItem.PerformClick();
+                TabPage tabPage = formMain.tabControlClosable.SelectedTab;
+                // scrolled to the end, as with the scroll bar
+                tabPage.AutoScrollPosition = new Point(0, tabPage.DisplayRectangle.Height);
+                foreach (string name in new[] { "editButton", "saveButton", "resetButton" })
+                {
+                    Button button = Ui.Find<Button>(tabPage, name);
+                    Assert.True(tabPage.ClientRectangle.Contains(tabPage.RectangleToClient(button.RectangleToScreen(button.ClientRectangle))), name);
+                }
+            });
+        }
+
+        [Fact]
         public void CrashDumpAnalysisShowsTheEntriesOfTheDump()
         {
             string dump = Path.Combine(Ui.NewFolder("crashdump"), "memory.dmp");
@@ -299,8 +366,21 @@ namespace Tests.TraceViewer
                 });
                 formMain.addExecutableToolStripMenuItem.PerformClick();
 
-                ToolStripMenuItem executableItem = formMain.runToolStripMenuItem.DropDownItems.OfType<ToolStripMenuItem>().Single(item => item.Text == menuName);
-                executableItem.PerformClick();
+                Func<ToolStripMenuItem> runMenuEntry = () => formMain.runToolStripMenuItem.DropDownItems.OfType<ToolStripMenuItem>().Single(item => string.Equals(item.Text, menuName, StringComparison.OrdinalIgnoreCase));
+                ToolStripMenuItem executableItem = runMenuEntry();
+
+                // the entry opens for editing in the same run, with what was stored
+                string shownPath = null;
+                Ui.OnDialog<FormChangeExecutableInRunMenu>(formChange =>
+                {
+                    shownPath = Ui.Find<TextBox>(formChange, "textBoxExecutablePath").Text;
+                    formChange.CancelButton.PerformClick();
+                });
+                formMain.removeExecutableToolStripMenuItem.ShowDropDown();
+                formMain.removeExecutableToolStripMenuItem.DropDownItems.OfType<ToolStripMenuItem>().First(item => item.Tag == executableItem).PerformClick();
+                Assert.Equal("/usr/bin/touch", shownPath);
+
+                runMenuEntry().PerformClick();
                 Ui.WaitFor(() => File.Exists(marker));
             });
 

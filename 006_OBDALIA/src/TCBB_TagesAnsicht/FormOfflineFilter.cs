@@ -455,7 +455,7 @@ namespace TCBB_TagesAnsicht
                             // box once the new text is assigned below, not positions in the
                             // builder. The box keeps each line break as one character, so only one
                             // character per row is counted for the break.
-                            currentIndex += rowStringArray[rowIndex].Length - 1; // because rowStringArray was the rowStringArray[rowIndex] + "\n"
+                            currentIndex += rowStringArray[rowIndex].Length; // the row and its line break
                         }
                         else
                         {
@@ -473,7 +473,7 @@ namespace TCBB_TagesAnsicht
                                 colorizationNumbersArray.Add(colorizationNumbers);
 
                                 outputString.Append(rowStringArray[rowIndex]);
-                                currentIndex += rowStringArray[rowIndex].Length - 1; // because rowStringArray was the rowStringArray[rowIndex] + "\n"
+                                currentIndex += rowStringArray[rowIndex].Length; // the row and its line break
                             }
                             else
                             {
@@ -485,7 +485,7 @@ namespace TCBB_TagesAnsicht
                                 colorizationNumbersArray.Add(colorizationNumbers);
 
                                 outputString.Append(rowStringArray[rowIndex]);
-                                currentIndex += rowStringArray[rowIndex].Length - 1; // because rowStringArray was the rowStringArray[rowIndex] + "\n"
+                                currentIndex += rowStringArray[rowIndex].Length; // the row and its line break
                             }
                         }
                     }
