@@ -652,12 +652,11 @@ public partial class FormMain : Form
     {
         TabPageTraceFile tabPageTraceFile = GetSelectedTabPageTraceFile();
         // Mono closes the dialog before its OK handler refuses the line (-1), so a refused line
-        // shows the dialog again until a valid line or Cancel
-        FormGotoLine formGotoLine = new FormGotoLine(this);
+        // asks again in a new dialog until a valid line or Cancel
         do
         {
             lineNumber = 0;
-            formGotoLine.ShowDialog(this);
+            new FormGotoLine(this).ShowDialog(this);
         }
         while (lineNumber == -1);
         if (lineNumber > 0)
