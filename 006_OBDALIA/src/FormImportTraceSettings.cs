@@ -612,12 +612,7 @@ public class FormImportTraceSettings : Form
       // setup appears in it.
       if (mpFormMain.bIsCustomerVersion == false)
       {
-         mpFormMain.runToolStripMenuItem.DropDownItems.Clear();
-         mpFormMain.runToolStripMenuItem.DropDownItems.AddRange(new System.Windows.Forms.ToolStripItem[] {
-                      mpFormMain.addExecutableToolStripMenuItem,
-                      mpFormMain.removeExecutableToolStripMenuItem,
-                      mpFormMain.toolStripSeparator11});
-         mpFormMain.AddExecutablesToMenuRun();
+         mpFormMain.RebuildMenuRun();
       }
    }
 

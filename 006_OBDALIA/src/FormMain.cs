@@ -429,6 +429,14 @@ public partial class FormMain : Form
     private void ShowFormChangeExecutableInRunMenu(ToolStripMenuItem toolStripMenuItem)
     {
         new FormChangeExecutableInRunMenu(this, toolStripMenuItem).ShowDialog(this);
+        RebuildMenuRun();
+    }
+
+    /// <summary>
+    /// The Run menu's three fixed items, then the executables the registry holds.
+    /// </summary>
+    public void RebuildMenuRun()
+    {
         runToolStripMenuItem.DropDownItems.Clear();
         runToolStripMenuItem.DropDownItems.AddRange(new ToolStripItem[] { addExecutableToolStripMenuItem, removeExecutableToolStripMenuItem, toolStripSeparator11 });
         AddExecutablesToMenuRun();
