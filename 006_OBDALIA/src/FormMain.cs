@@ -215,6 +215,12 @@ public partial class FormMain : Form
         {
             toolStripStatusLabel.Text = string.Empty;
         }
+        else
+        {
+            // Mono focuses the tabs as another tab is selected, not as the first is shown; a click
+            // gives its text no focus where a closed dialog left none in the window
+            tabControlClosable.Focus();
+        }
     }
 
     //

@@ -1053,7 +1053,10 @@ public class TabPageTraceFile : TabPage
         }
         else if (sender.ToString() == TraceConceptDefines.CONTEXT_PASTE)
         {
-            richTextBox.Paste();
+            // as Edit > Paste: the clipboard's text; drawn anew, as Mono leaves the lines it moved
+            // below this menu drawn as they were
+            richTextBox.Paste(DataFormats.GetFormat(DataFormats.UnicodeText));
+            richTextBox.Invalidate();
         }
     }
 

@@ -135,8 +135,9 @@ public class TabPageVersions : TabPage
 
     private void StartExplorer()
     {
-        // MultiSelect is false, so there is at most one selected item.
-        ListViewItem selectedItem = listViewVersions.SelectedItems[0];
+        // MultiSelect is false, so there is at most one selected item; Mono activates with none
+        // on a double-click below the rows.
+        ListViewItem selectedItem = listViewVersions.SelectedItems.Count > 0 ? listViewVersions.SelectedItems[0] : null;
         if(selectedItem == null) return;
         string path = selectedItem.SubItems[4].Text;
         // Rows whose file could not be read carry an empty path and open nothing.

@@ -153,6 +153,9 @@ namespace Tests.TraceModules
                 ListViewItem row = listViewVersions.Items.Cast<ListViewItem>().Single(item => item.Text == moduleName);
                 Assert.Equal(FileVersionInfo.GetVersionInfo(moduleFile).FileVersion, row.SubItems[1].Text);
                 Assert.Equal(moduleFile, row.SubItems[4].Text);
+
+                // a double-click below the rows: Mono activates the list with no row selected
+                typeof(ListView).GetMethod("OnItemActivate", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(listViewVersions, new object[] { EventArgs.Empty });
             });
         }
 

@@ -2,6 +2,7 @@ using System;
 using System.Drawing;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Security.Cryptography;
 using System.Text;
 using System.Windows.Forms;
@@ -101,19 +102,50 @@ namespace Tests.TraceViewer
         [Fact]
         public void PasteInsertsWhatWasCopiedAndNothingAfterACopyOfNothing()
         {
+            string file = Path.Combine(Ui.NewFolder("paste"), "paste.txt");
+            File.WriteAllText(file, "one\ntwo\n");
+
             WithMainWindow(formMain =>
             {
-                AdvRichTextBox richTextBox = NewTextTab(formMain, "one\ntwo\n").richTextBox;
+                formMain.FileOpenStringArray(new[] { file });
+                TabPageTraceFile tabPageTraceFile = formMain.GetSelectedTabPageTraceFile();
+                AdvRichTextBox richTextBox = tabPageTraceFile.richTextBox;
+                // the editor's context menu pastes as Edit > Paste does
+                ToolStripMenuItem contextPaste = (ToolStripMenuItem)typeof(TabPageTraceFile).GetField("pasteToolStripMenuItem", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(tabPageTraceFile);
+
                 richTextBox.Select(richTextBox.TextLength, 0);
                 formMain.copyToolStripMenuItem.PerformClick();
                 formMain.pasteToolStripMenuItem.PerformClick();
+                contextPaste.PerformClick();
                 Assert.Equal("one\ntwo\n", richTextBox.Text);
+                Assert.Equal("paste.txt", tabPageTraceFile.Text);
 
                 richTextBox.Select(4, 3);
                 formMain.copyToolStripMenuItem.PerformClick();
                 richTextBox.Select(richTextBox.TextLength, 0);
                 formMain.pasteToolStripMenuItem.PerformClick();
-                Assert.Equal("one\ntwo\ntwo", richTextBox.Text);
+                richTextBox.Select(3, 0);
+                contextPaste.PerformClick();
+                Assert.Equal("onetwo\ntwo\ntwo", richTextBox.Text);
+                Assert.Equal(6, richTextBox.SelectionStart);
+            });
+        }
+
+        [Fact]
+        public void AClickGivesTheFocusToATabOpenedAfterTheLastChangedTabWasClosed()
+        {
+            WithMainWindow(formMain =>
+            {
+                formMain.Show();
+                NewTextTab(formMain, "changed").richTextBox.Focus();
+                Ui.OnDialog(f => f.GetType().Name == "MessageBoxForm", f => f.Controls.OfType<Button>().Single(button => button.Text.Contains("No")).PerformClick());
+                formMain.closeToolStripMenuItem.PerformClick();
+                Assert.Equal(0, formMain.tabControlClosable.TabCount);
+
+                AdvRichTextBox richTextBox = NewTextTab(formMain, string.Empty).richTextBox;
+                // what a click with the left button does in Mono
+                typeof(Control).GetMethod("Select", BindingFlags.NonPublic | BindingFlags.Instance, null, new[] { typeof(bool), typeof(bool) }, null).Invoke(richTextBox, new object[] { true, true });
+                Assert.True(richTextBox.Focused);
             });
         }
 
