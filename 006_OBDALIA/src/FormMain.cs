@@ -207,6 +207,7 @@ public partial class FormMain : Form
     public void PrintVersionInfoInMainForm(bool bShow)
     {
         bool bShowVersionInfo = bShow && tabControlClosable.TabCount == 0;
+        bool bShowTabsAgain = !bShowVersionInfo && !tabControlClosable.Visible;
 
         labelVersionInfo.Text = Application.ProductName + Environment.NewLine + Assembly.GetExecutingAssembly().GetName().Version.ToString();
         labelVersionInfo.Visible = bShowVersionInfo;
@@ -215,7 +216,7 @@ public partial class FormMain : Form
         {
             toolStripStatusLabel.Text = string.Empty;
         }
-        else
+        if (bShowTabsAgain)
         {
             // Mono focuses the tabs as another tab is selected, not as the first is shown; a click
             // gives its text no focus where a closed dialog left none in the window
