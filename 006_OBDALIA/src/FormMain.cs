@@ -619,9 +619,7 @@ public partial class FormMain : Form
 
     private void pasteToolStripMenuItem_Click(object sender, EventArgs e)
     {
-        // the text the clipboard holds: Mono pastes its rich text with a line break added, and a
-        // line break alone where a copy of nothing left empty rich text
-        GetSelectedTabPageTraceFile().richTextBox.Paste(DataFormats.GetFormat(DataFormats.UnicodeText));
+        GetSelectedTabPageTraceFile().PasteText();
     }
 
     private void contextMenuToolStripMenuItem_Click(object sender, EventArgs e)

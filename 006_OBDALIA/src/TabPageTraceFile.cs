@@ -1053,11 +1053,19 @@ public class TabPageTraceFile : TabPage
         }
         else if (sender.ToString() == TraceConceptDefines.CONTEXT_PASTE)
         {
-            // as Edit > Paste: the clipboard's text; drawn anew, as Mono leaves the lines it moved
-            // below this menu drawn as they were
-            richTextBox.Paste(DataFormats.GetFormat(DataFormats.UnicodeText));
-            richTextBox.Invalidate();
+            PasteText();
         }
+    }
+
+    /// <summary>
+    /// Pastes the text the clipboard holds (Edit > Paste and this menu): Mono pastes its rich text
+    /// with a line break added, and a line break alone where a copy of nothing left empty rich
+    /// text. Drawn anew, as Mono leaves the lines it moved below a closing menu drawn as they were.
+    /// </summary>
+    public void PasteText()
+    {
+        richTextBox.Paste(DataFormats.GetFormat(DataFormats.UnicodeText));
+        richTextBox.Invalidate();
     }
 
     private void JumpBackwardForwardToolStripMenuItemClick(object sender, EventArgs e)
