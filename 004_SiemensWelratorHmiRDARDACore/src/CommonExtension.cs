@@ -19,15 +19,15 @@ namespace Siemens.Welrator.Hmi.RDA.RDACore
             {
                 switch (logType)
                 {
-                    case LogTypeEnum.WARNING:
-                        log.LogSeverity = resourceManager.GetString("Warning") ?? LogTypeEnum.WARNING.ToString();
+                    case LogTypeEnum.Warning:
+                        log.LogSeverity = resourceManager.GetString("Warning") ?? LogTypeEnum.Warning.ToString();
                         break;
-                    case LogTypeEnum.ERROR:
-                        log.LogSeverity = resourceManager.GetString("Error") ?? LogTypeEnum.ERROR.ToString();
+                    case LogTypeEnum.Error:
+                        log.LogSeverity = resourceManager.GetString("Error") ?? LogTypeEnum.Error.ToString();
                         break;
-                    case LogTypeEnum.INFO:
+                    case LogTypeEnum.Info:
                     default:
-                        log.LogSeverity = resourceManager.GetString("Info") ?? LogTypeEnum.INFO.ToString();
+                        log.LogSeverity = resourceManager.GetString("Info") ?? LogTypeEnum.Info.ToString();
                         break;
                 }
             }

@@ -319,7 +319,7 @@ namespace Siemens.Welrator.Hmi.RDA.RDACore
         /// </summary>
         private static Result<T> InvalidParamResult<T>()
         {
-            LogFileHelper.Instance.WriteRemoteDebugLog(LogTypeEnum.TRACE, $"Invoke Rdaclient with empty param");
+            LogFileHelper.Instance.WriteRemoteDebugLog(LogTypeEnum.Info, $"Invoke Rdaclient with empty param");
             return new Result<T> { Success = false, Message = SimicasClientExceptionResourceManager.GetString("InvalidParam") };
         }
 

@@ -98,7 +98,7 @@ namespace Siemens.Welrator.Hmi.RDA.RDACore
       catch (Exception ex)
       {
         string message = "Close s7dos error: " + ex.Message + " " + ex.StackTrace;
-        LogFileHelper.Instance.WriteLocalLog(LogTypeEnum.Err, message);
+        LogFileHelper.Instance.WriteLocalLog(LogTypeEnum.Error, message);
         return false;
       }
       return true;
@@ -132,7 +132,7 @@ namespace Siemens.Welrator.Hmi.RDA.RDACore
       catch (Exception ex)
       {
         string message = "Get network adapters error: " + ex.Message + " " + ex.StackTrace;
-        LogFileHelper.Instance.WriteLocalLog(LogTypeEnum.Err, message);
+        LogFileHelper.Instance.WriteLocalLog(LogTypeEnum.Error, message);
       }
       nicName = isMatchMSTCP ? name : string.Empty;
       return resultCode != 0 ? S7DosError.S7DOS_e_Fail : S7DosError.S7DOS_e_Success;
@@ -165,7 +165,7 @@ namespace Siemens.Welrator.Hmi.RDA.RDACore
       catch (Exception ex)
       {
         string message = String.Format("Open s7dos({0}) error: {1} {2}", nic, ex.Message, ex.StackTrace);
-        LogFileHelper.Instance.WriteLocalLog(LogTypeEnum.Err, message);
+        LogFileHelper.Instance.WriteLocalLog(LogTypeEnum.Error, message);
       }
       return result != 0 ? S7DosError.S7DOS_e_Fail : S7DosError.S7DOS_e_Success;
     }
@@ -242,7 +242,7 @@ namespace Siemens.Welrator.Hmi.RDA.RDACore
       catch (Exception ex)
       {
         string message = $"Error when reset default network params: {adapter} {ex.Message} {ex.StackTrace}";
-        LogFileHelper.Instance.WriteLocalLog(LogTypeEnum.Err, message);
+        LogFileHelper.Instance.WriteLocalLog(LogTypeEnum.Error, message);
       }
 
       return deviceProps;
@@ -269,7 +269,7 @@ namespace Siemens.Welrator.Hmi.RDA.RDACore
       catch (Exception ex)
       {
         string message = $"Error when reset default network params: {adapter} {ex.Message} {ex.StackTrace}";
-        LogFileHelper.Instance.WriteLocalLog(LogTypeEnum.Err, message);
+        LogFileHelper.Instance.WriteLocalLog(LogTypeEnum.Error, message);
       }
 
       return success;
@@ -296,7 +296,7 @@ namespace Siemens.Welrator.Hmi.RDA.RDACore
           if (!GetIeParams(adapter, node, device))
           {
             string message = "Can't get more ieParam! Adapter:" + adapter + " StationName:" + device.StationName;
-            LogFileHelper.Instance.WriteLocalLog(LogTypeEnum.Exception, message);
+            LogFileHelper.Instance.WriteLocalLog(LogTypeEnum.Error, message);
             continue;
           }
           device.StationName = Encoding.Default.GetString(node.NameOfStation).Trim('\0');
@@ -306,7 +306,7 @@ namespace Siemens.Welrator.Hmi.RDA.RDACore
       catch (Exception ex)
       {
         string message = "Get device Advanced info error:" + ex.Message + " " + ex.StackTrace;
-        LogFileHelper.Instance.WriteLocalLog(LogTypeEnum.Exception, message);
+        LogFileHelper.Instance.WriteLocalLog(LogTypeEnum.Error, message);
       }
       return deviceList;
     }
@@ -419,7 +419,7 @@ namespace Siemens.Welrator.Hmi.RDA.RDACore
         catch (Exception ex)
         {
           string message = "Get ie params error:" + ex.Message + " " + ex.StackTrace;
-          LogFileHelper.Instance.WriteLocalLog(LogTypeEnum.Exception, message);
+          LogFileHelper.Instance.WriteLocalLog(LogTypeEnum.Error, message);
         }
       }
 
@@ -454,7 +454,7 @@ namespace Siemens.Welrator.Hmi.RDA.RDACore
         catch (Exception ex)
         {
           string message = "Set device flash error:" + ex.Message + " " + ex.StackTrace;
-          LogFileHelper.Instance.WriteLocalLog(LogTypeEnum.Exception, message);
+          LogFileHelper.Instance.WriteLocalLog(LogTypeEnum.Error, message);
         }
       }
       return false;

@@ -93,7 +93,7 @@ namespace Siemens.Welrator.Hmi.RDA.RDACore
                     }
                     catch (Exception e)
                     {
-                        LogFileHelper.Instance.WriteRemoteUserLog(LogTypeEnum.ERROR, "Network check failed: " + e.Message + " " + e.StackTrace);
+                        LogFileHelper.Instance.WriteRemoteUserLog(LogTypeEnum.Error, "Network check failed: " + e.Message + " " + e.StackTrace);
                     }
                 }
             }

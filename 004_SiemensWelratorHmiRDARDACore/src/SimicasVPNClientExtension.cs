@@ -33,13 +33,13 @@ namespace Siemens.Welrator.Hmi.RDA.RDACore
                 if (e is SimicasClientException && (e as SimicasClientException)!.ExceptionType == SimicasExceptionTypeEnum.SimicasCertDateInvalid)
                 {
                     _ = LogMessageHelper.Instance.WriteRemoteUserMessage(
-                        LogTypeEnum.ERROR,
+                        LogTypeEnum.Error,
                         RdaClient.SimicasClientExceptionResourceManager.GetString(SimicasExceptionTypeEnum.SimicasCertDateInvalid.ToString()),
                         "",
                         true);
                 }
                 var msg = "VPN client certificate date is invalid: " + e.Message + " " + e.StackTrace;
-                LogFileHelper.Instance.WriteRemoteUserLog(LogTypeEnum.ERROR, msg);
+                LogFileHelper.Instance.WriteRemoteUserLog(LogTypeEnum.Error, msg);
                 return false;
             }
             return true;

@@ -44,7 +44,7 @@ namespace Siemens.Welrator.Hmi.RDA.RDACore
             }
             catch (Exception e)
             {
-                LogFileHelper.Instance.WriteRemoteUserLog(LogTypeEnum.ERROR, $"Ping {panelIp} failed: {e.Message} {e.StackTrace}");
+                LogFileHelper.Instance.WriteRemoteUserLog(LogTypeEnum.Error, $"Ping {panelIp} failed: {e.Message} {e.StackTrace}");
                 return false;
             }
         }
@@ -60,7 +60,7 @@ namespace Siemens.Welrator.Hmi.RDA.RDACore
             }
             catch (Exception e)
             {
-                LogFileHelper.Instance.WriteRemoteUserLog(LogTypeEnum.ERROR, $"Ip {panelIp} connected failed: {e.Message} {e.StackTrace}");
+                LogFileHelper.Instance.WriteRemoteUserLog(LogTypeEnum.Error, $"Ip {panelIp} connected failed: {e.Message} {e.StackTrace}");
                 return false;
             }
         }
