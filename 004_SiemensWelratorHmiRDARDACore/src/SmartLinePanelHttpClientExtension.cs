@@ -5,6 +5,7 @@ using System.Net.NetworkInformation;
 using System.Security.Cryptography.X509Certificates;
 using System.Threading.Tasks;
 using Siemens.Welrator.Hmi.RDA.RDACommon;
+using Siemens.Welrator.Hmi.RDA.RDACore.Transfer;
 
 namespace Siemens.Welrator.Hmi.RDA.RDACore
 {
@@ -13,7 +14,7 @@ namespace Siemens.Welrator.Hmi.RDA.RDACore
         private static readonly HttpClientHandler defaultHandler = new HttpClientHandler()
         {
             //解决自定义证书问题
-            ServerCertificateCustomValidationCallback = (msg, cert, chain, errors) => cert != null
+            ServerCertificateCustomValidationCallback = TransferClient.ServerCertificateValidationCallbackHandle
         };
         private static readonly HttpClient smartLinePanelHttpClient = new HttpClient(defaultHandler)
         {
