@@ -175,14 +175,15 @@ public class PassthroughManager : IAsyncDisposable
             LogFileHelper.Instance.WriteApplicationLog(ex, null);
             connectResult = ActionResult.Fail(Enums.ActionErrorCode.TunnelConnectFault);
         }
-        // Failure path: detach the handler and keep-alive, then remove the entry so a retry can
-        // add the device again.
+        // Failure path: detach the handler and keep-alive, remove the entry so a retry can add
+        // the device again, and stop the passthrough started on the device above.
         conn.OnDisconnected -= OnConnDisconnected;
         conn.KeepAliveAction = null;
         if (_dicConnections.ContainsKey(setting.DeviceID))
         {
             _dicConnections.Remove(setting.DeviceID);
         }
+        await _deviceAPI.StopPassthroughAsync(setting.DeviceIP, _globalCancellationTokenSource.Token);
         var failCode = OperationCode.Failed_Passthroguh;
         // A tunnel open fault is reported as a connect failure; every other failure becomes a
         // generic passthrough failure.
@@ -207,14 +208,14 @@ public class PassthroughManager : IAsyncDisposable
             return OperationResult.Success(OperationSource.Passthrough, deviceId);
         }
         // Muted during the stop, presumably so the connection does not raise its own disconnect;
-        // it is unmuted again only when the connection ends up Closed.
+        // it is unmuted again only when the connection stays open.
         conn.Muted = true;
         var stopesult = await _deviceAPI.StopPassthroughAsync(conn.Setting.DeviceIP, _globalCancellationTokenSource.Token);
         if (stopesult.Status == OperationStatus.Success)
         {
             await conn.DisconnectAsync();
         }
-        if (conn.ConnectionState != Enums.ConnectState.Closed)
+        if (conn.ConnectionState == Enums.ConnectState.Disconnected)
         {
             conn.OnDisconnected -= OnConnDisconnected;
             _dicConnections.Remove(deviceId);
