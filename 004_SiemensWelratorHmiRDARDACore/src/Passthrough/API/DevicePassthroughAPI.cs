@@ -142,8 +142,17 @@ namespace Siemens.Welrator.Hmi.RDA.RDACore.Passthrough.API
                 {
                     var options = new JsonSerializerOptions { PropertyNameCaseInsensitive = true };
                     // The 403 body is passed to the login prompt so it can show why access was
-                    // refused.
-                    var progress = JsonSerializer.Deserialize<ProgressModel>(result.ResponseMessage, options);
+                    // refused; a body that is not JSON ends as plain Failed, as in the 400 branch.
+                    ProgressModel progress;
+                    try
+                    {
+                        progress = JsonSerializer.Deserialize<ProgressModel>(result.ResponseMessage, options);
+                    }
+                    catch (JsonException e)
+                    {
+                        LogFileHelper.Instance.WriteApplicationLog(LogTypeEnum.Error, $"Deserialize forbidden response message failed, Exception: {e.Message}, Response:{result.ResponseMessage}");
+                        return OperationResult.Fail(OperationSource.Passthrough, OperationCode.Failed);
+                    }
                     // Cleared so that, if the retry does not succeed, the final log shows the
                     // retry's message rather than this stale one.
                     result.ResponseMessage = string.Empty;
