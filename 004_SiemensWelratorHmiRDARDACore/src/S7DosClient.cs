@@ -91,9 +91,14 @@ namespace Siemens.Welrator.Hmi.RDA.RDACore
         // A known adapter closes only its own handle and returns that result. Any other name
         // closes every stored handle and returns true whatever those calls return.
         if (rhs7dosList.ContainsKey(adapter))
-          return S7DosFuncs.S7db_close(rhs7dosList[adapter], IntPtr.Zero, IntPtr.Zero) == 0;
+        {
+          bool closed = S7DosFuncs.S7db_close(rhs7dosList[adapter], IntPtr.Zero, IntPtr.Zero) == 0;
+          rhs7dosList.Remove(adapter);
+          return closed;
+        }
         foreach (KeyValuePair<string, IntPtr> keyValuePair in rhs7dosList)
           S7DosFuncs.S7db_close(keyValuePair.Value, IntPtr.Zero, IntPtr.Zero);
+        rhs7dosList.Clear();
       }
       catch (Exception ex)
       {
@@ -157,15 +162,22 @@ namespace Siemens.Welrator.Hmi.RDA.RDACore
       };
       int size = Marshal.SizeOf<S7DosStruct.DB_INFO_BLK>(Information);
       IntPtr handle = IntPtr.Zero;
+      if (rhs7dosList.ContainsKey(nic))
+        CloseS7DosDB(nic);
       try
       {   // db_mode 88H: S7 and test and commission communication
         result = S7DosFuncs.S7db_open(IntPtr.Zero, IntPtr.Zero, 0, ref targetObj, ref handle, ref Information, 0x88);
-        rhs7dosList[nic] = handle;
+        if (result == 0)
+          rhs7dosList[nic] = handle;
       }
       catch (Exception ex)
       {
         string message = String.Format("Open s7dos({0}) error: {1} {2}", nic, ex.Message, ex.StackTrace);
         LogFileHelper.Instance.WriteLocalLog(LogTypeEnum.Error, message);
+      }
+      finally
+      {
+        Marshal.FreeHGlobal(targetObj.device_str);
       }
       return result != 0 ? S7DosError.S7DOS_e_Fail : S7DosError.S7DOS_e_Success;
     }
