@@ -190,9 +190,9 @@ namespace Siemens.Welrator.Hmi.RDA.RDACore
             if (userMessage != null)
             {
                 var userMessageRollingFileAppender = userMessage.Logger.Repository.GetAppenders()[0] as RollingFileAppender;
-                // This is a substring test on the file path, so any current path containing
-                // username keeps the current logger. A non-rolling appender also keeps it.
-                if (userMessageRollingFileAppender == null || userMessageRollingFileAppender.File.Contains(username))
+                // Only a current file named after username keeps the current logger. A
+                // non-rolling appender also keeps it.
+                if (userMessageRollingFileAppender == null || Path.GetFileNameWithoutExtension(userMessageRollingFileAppender.File) == username)
                 {
                     return;
                 }

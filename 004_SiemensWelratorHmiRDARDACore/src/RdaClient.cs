@@ -332,14 +332,14 @@ namespace Siemens.Welrator.Hmi.RDA.RDACore
         }
 
         /// <summary>
-        /// Builds the failure for a device lookup. When the error code parses as
-        /// SimicasErrorCodeEnum, the code comes first, as in "80005 text"; otherwise only the
+        /// Builds the failure for a device lookup. When SimicasErrorCodeEnum defines the error
+        /// code, the code comes first, as in "80005 text"; otherwise only the
         /// service message is used.
         /// </summary>
         private static Result<T> InvalidParamResult<T>(SimicasHttpResult<PageDevices> deviceResult)
         {
             var result = new Result<T>() { Success = false };
-            if (Enum.TryParse(deviceResult.ErrorCode.ToString(), out SimicasErrorCodeEnum errCode))
+            if (Enum.TryParse(deviceResult.ErrorCode.ToString(), out SimicasErrorCodeEnum errCode) && Enum.IsDefined(typeof(SimicasErrorCodeEnum), errCode))
             {
                 result.Message = $"{deviceResult.ErrorCode} {deviceResult.Message}";
             }
