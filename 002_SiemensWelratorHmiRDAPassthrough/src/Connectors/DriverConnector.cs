@@ -316,21 +316,21 @@ namespace Siemens.Welrator.Hmi.RDA.Passthrough.Library.Connectors
             if (result.Status == ActionStatus.Fail || token.IsCancellationRequested)
             {
                 _deviceHandle.Close();
-                return result;
+                return result.Status == ActionStatus.Fail ? result : ActionResult.Fail(ActionErrorCode.GeneralError, "Connect cancelled");
             }
 
             result = SetTimeout();
             if (result.Status == ActionStatus.Fail || token.IsCancellationRequested)
             {
                 _deviceHandle.Close();
-                return result;
+                return result.Status == ActionStatus.Fail ? result : ActionResult.Fail(ActionErrorCode.GeneralError, "Connect cancelled");
             }
 
             result = SetCommunicationMask();
             if (result.Status == ActionStatus.Fail || token.IsCancellationRequested)
             {
                 _deviceHandle.Close();
-                return result;
+                return result.Status == ActionStatus.Fail ? result : ActionResult.Fail(ActionErrorCode.GeneralError, "Connect cancelled");
             }
 
             if (ShouldSyncSetting)
@@ -339,7 +339,7 @@ namespace Siemens.Welrator.Hmi.RDA.Passthrough.Library.Connectors
                 if (result.Status == ActionStatus.Fail || token.IsCancellationRequested)
                 {
                     _deviceHandle.Close();
-                    return result;
+                    return result.Status == ActionStatus.Fail ? result : ActionResult.Fail(ActionErrorCode.GeneralError, "Connect cancelled");
                 }
             }
 
@@ -354,8 +354,10 @@ namespace Siemens.Welrator.Hmi.RDA.Passthrough.Library.Connectors
             // Start command control loop in a separate thread
             _cts = new CancellationTokenSource();
             // LongRunning gives the loop its own thread, because WaitCommEvent and
-            // GetOverlappedResult block while waiting. When the loop ends for any reason, the
-            // continuation disconnects the connector.
+            // GetOverlappedResult block while waiting. When the loop ends on its own, the
+            // continuation disconnects the connector; after a disconnect, or once a reconnect has
+            // opened a new handle, it leaves the connector alone.
+            var handle = _deviceHandle;
             _ = Task.Factory.StartNew(
                 async () => await CommandControlAsync(_cts.Token), // Async operation in separate thread
                _cts.Token,
@@ -364,7 +366,10 @@ namespace Siemens.Welrator.Hmi.RDA.Passthrough.Library.Connectors
             ).Unwrap() // Unwrap the Task<Task> to Task
             .ContinueWith(async (t) =>
             {
-                await DisconnectAsync();
+                if (handle == _deviceHandle && IsConnected)
+                {
+                    await DisconnectAsync();
+                }
             });
 
             return ActionResult.Success();
@@ -428,7 +433,7 @@ namespace Siemens.Welrator.Hmi.RDA.Passthrough.Library.Connectors
             try
             {
                 // Copy managed array to unmanaged memory
-                Marshal.Copy(data.Source, 0, ptrData, data.Length);
+                Marshal.Copy(data.Source, data.StartIndex, ptrData, data.Length);
 
                 if (WriteFile(_deviceHandle, ptrData, (uint)data.Length, out bytesWritten, ref overlapped))
                 {
@@ -794,8 +799,9 @@ namespace Siemens.Welrator.Hmi.RDA.Passthrough.Library.Connectors
                                 errorCode = Marshal.GetLastWin32Error();
                                 var error = $"CommandControlAsync GetOverlappedResult Failed: {GetLastErrorMessage()} (Error Code: {errorCode})";
                                 LogFileHelper.Instance.WriteApplicationLog(LogTypeEnum.ERROR, error);
-                                // Failures are logged and the loop retries. A lasting failure that
-                                // does not also invalidate the handle repeats without delay.
+                                // Failures are logged and the loop retries after a short wait, so a
+                                // lasting failure that does not invalidate the handle does not spin.
+                                await Task.Delay(WAIT_TIMEOUT);
                                 continue;
                             }
                         }
@@ -803,6 +809,7 @@ namespace Siemens.Welrator.Hmi.RDA.Passthrough.Library.Connectors
                         {
                             var error = $"WaitCommEvent Failed: {GetLastErrorMessage()} (Error Code: {errorCode})";
                             LogFileHelper.Instance.WriteApplicationLog(LogTypeEnum.ERROR, error);
+                            await Task.Delay(WAIT_TIMEOUT);
                             continue;
                         }
                     }
