@@ -37,10 +37,10 @@ public class EscParseFilter : BaseChainFilter
             return await base.ProcessReadMessageAsync(receivedMsg);
         }
         List<byte> tempData = new List<byte>(receivedData.Length);
-        // Only Length bytes are read starting from index 0, not from StartIndex.
+        // Length bytes are read starting from StartIndex.
         for (int i = 0; i < receivedData.Length; i++)
         {
-            byte b = receivedData.Source[i];
+            byte b = receivedData.Source[receivedData.StartIndex + i];
             switch (_state)
             {
                 case 0:

@@ -93,8 +93,8 @@ namespace Siemens.Welrator.Hmi.RDA.Passthrough.Library.Connectors.Filters
         private enum TelnetState
         {
             /// <summary>
-            /// Parser state is local to each call, so a command split across two received messages
-            /// is not joined up.
+            /// Parser state is kept across calls, so a command split across two received messages
+            /// is joined up.
             /// </summary>
             Normal,
             IAC,
@@ -132,6 +132,14 @@ namespace Siemens.Welrator.Hmi.RDA.Passthrough.Library.Connectors.Filters
         public ParityType? CurParity { get; private set; }
 
         #endregion
+
+        /// <summary>
+        /// Parser state and the bytes of a command not yet finished, kept for the next received
+        /// message.
+        /// </summary>
+        private TelnetState _telnetState = TelnetState.Normal;
+        private byte[] _commandHead = Array.Empty<byte>();
+
         public Rfc2217ProtocalFilter(IConnectorFilter nextFilter = null) : base(nextFilter)
         {
         }
@@ -148,12 +156,14 @@ namespace Siemens.Welrator.Hmi.RDA.Passthrough.Library.Connectors.Filters
             }
 
             List<byte> rxData = new List<byte>();
-            int commandStartIndex = -1;
-            TelnetState telnetState = TelnetState.Normal;
-            for (int i = 0; i < receivedData.Length; i++)
+            // The unfinished command of the previous message goes before this message's bytes, so
+            // the command is extracted whole.
+            byte[] source = [.. _commandHead, .. receivedData.Source.Skip(receivedData.StartIndex).Take(receivedData.Length)];
+            int commandStartIndex = _commandHead.Length > 0 ? 0 : -1;
+            TelnetState telnetState = _telnetState;
+            for (int i = _commandHead.Length; i < source.Length; i++)
             {
-                // The loop indexes Source from zero up to Length and ignores StartIndex.
-                byte currentByte = receivedData.Source[i];
+                byte currentByte = source[i];
                 switch (telnetState)
                 {
                     case TelnetState.Normal:
@@ -181,8 +191,9 @@ namespace Siemens.Welrator.Hmi.RDA.Passthrough.Library.Connectors.Filters
                             case TelnetCommand.EraseCharacter:
                             case TelnetCommand.EraseLine:
                             case TelnetCommand.GoAhead:
-                                // Single-byte commands are dropped and the state stays IAC, so the
-                                // next byte is read as another command byte.
+                                // Single-byte commands are dropped and the next byte is read as
+                                // data again.
+                                telnetState = TelnetState.Normal;
                                 break;
 
                             case TelnetCommand.SB:
@@ -208,7 +219,7 @@ namespace Siemens.Welrator.Hmi.RDA.Passthrough.Library.Connectors.Filters
                             case TelnetCommand.SE:
                                 // IAC SE seen: the span from the starting IAC up to but not
                                 // including this SE byte is forwarded as a control message.
-                                await ExtractTelnetCommandAsync(receivedData.Source, commandStartIndex, i);
+                                await ExtractTelnetCommandAsync(source, commandStartIndex, i);
                                 telnetState = TelnetState.Normal;
                                 commandStartIndex = -1;
                                 break;
@@ -236,15 +247,11 @@ namespace Siemens.Welrator.Hmi.RDA.Passthrough.Library.Connectors.Filters
                         break;
 
                     case TelnetState.SB_IGNORE:
-                        // Inside a subnegotiation every byte is skipped until SE; the IAC before
-                        // SE is not checked.
-                        if (currentByte == (byte)TelnetCommand.SE)
+                        // Inside a subnegotiation every byte is skipped until IAC SE; an IAC moves
+                        // on to SB_IGNORE_IAC, which checks the byte after it.
+                        if (currentByte == (byte)TelnetCommand.IAC)
                         {
-                            // Here commandEndIndex is the SE byte, so the forwarded span ends with
-                            // the IAC before it.
-                            await ExtractTelnetCommandAsync(receivedData.Source, commandStartIndex, i);
-                            telnetState = TelnetState.Normal;
-                            commandStartIndex = -1;
+                            telnetState = TelnetState.SB_IGNORE_IAC;
                         }
                         break;
 
@@ -253,6 +260,20 @@ namespace Siemens.Welrator.Hmi.RDA.Passthrough.Library.Connectors.Filters
                         break;
 
                     case TelnetState.SB_IGNORE_IAC:
+                        // Only SE after the IAC ends the subnegotiation; any other byte, such as
+                        // the second 255 of an escaped IAC IAC, is payload.
+                        if (currentByte == (byte)TelnetCommand.SE)
+                        {
+                            // Here commandEndIndex is the SE byte, so the forwarded span ends with
+                            // the IAC before it.
+                            await ExtractTelnetCommandAsync(source, commandStartIndex, i);
+                            telnetState = TelnetState.Normal;
+                            commandStartIndex = -1;
+                        }
+                        else
+                        {
+                            telnetState = TelnetState.SB_IGNORE;
+                        }
                         break;
 
                     default:
@@ -261,6 +282,8 @@ namespace Siemens.Welrator.Hmi.RDA.Passthrough.Library.Connectors.Filters
                         break;
                 }
             }
+            _telnetState = telnetState;
+            _commandHead = telnetState == TelnetState.Normal ? Array.Empty<byte>() : source[commandStartIndex..];
             // Input made only of telnet commands produces no data message and reports success.
             if (rxData.Count == 0)
             {
@@ -343,8 +366,8 @@ namespace Siemens.Welrator.Hmi.RDA.Passthrough.Library.Connectors.Filters
                     {
                         // Doubling each 255 byte keeps payload bytes from being read as IAC by the
                         // remote telnet parser; for example 41 FF 42 is sent as 41 FF FF 42.
-                        List<byte> bytes = new List<byte>(data.Length - data.StartIndex);
-                        for (int i = data.StartIndex; i < data.Length; i++)
+                        List<byte> bytes = new List<byte>(data.Length);
+                        for (int i = data.StartIndex; i < data.StartIndex + data.Length; i++)
                         {
                             byte currentChar = data.Source[i];
                             bytes.Add(currentChar);
