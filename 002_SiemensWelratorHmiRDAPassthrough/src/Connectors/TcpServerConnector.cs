@@ -44,8 +44,10 @@ namespace Siemens.Welrator.Hmi.RDA.Passthrough.Library.Connectors
             }
 
             // A fresh source on each connect, since a disconnect leaves the previous one
-            // cancelled.
+            // cancelled. The loop and its continuation keep to this one, even once a reconnect has
+            // replaced the field.
             _cts = new CancellationTokenSource();
+            var cts = _cts;
 
             // Start the client handling loop as a long-running task
             _ = Task.Factory
@@ -53,10 +55,10 @@ namespace Siemens.Welrator.Hmi.RDA.Passthrough.Library.Connectors
                 {
                     // Serves one client at a time: the next accept only happens after the current
                     // client's read loop has returned.
-                    while (!_cts.Token.IsCancellationRequested)
+                    while (!cts.Token.IsCancellationRequested)
                     {
                         await AcceptClientAsync();
-                        await HandleClientAsync(_cts.Token);
+                        await HandleClientAsync(cts.Token);
                     }
                 },
                 _cts.Token,
@@ -65,8 +67,12 @@ namespace Siemens.Welrator.Hmi.RDA.Passthrough.Library.Connectors
                 .Unwrap()
                 .ContinueWith(async t =>
                 {
-                    // If we exit the client loop, stop the listener
-                    await DisconnectAsync();
+                    // If we exit the client loop on our own, stop the listener; after a disconnect
+                    // it is stopped already.
+                    if (!cts.IsCancellationRequested)
+                    {
+                        await DisconnectAsync();
+                    }
                 });
 
             // Only starting the listener is awaited here; no client needs to be connected for this
@@ -194,12 +200,12 @@ namespace Siemens.Welrator.Hmi.RDA.Passthrough.Library.Connectors
                     catch (IOException)
                     {
                         // the socket call was canceled -> stop
-                        return;
+                        break;
                     }
                     catch (SocketException)
                     {
                         // the socket call was canceled -> stop
-                        return;
+                        break;
                     }
 
                     if (bytesRead > 0)
@@ -220,6 +226,12 @@ namespace Siemens.Welrator.Hmi.RDA.Passthrough.Library.Connectors
                 }
                 else
                 {
+                    // A client that closed its side reads as readable with nothing to read; the
+                    // loop then ends and the client is closed below.
+                    if (client.Client.Poll(0, SelectMode.SelectRead) && client.Available == 0)
+                    {
+                        break;
+                    }
                     // Cancelling this delay throws, which ends the loop without reaching the close
                     // below.
                     await Task.Delay(10, token); // Slight delay to avoid busy-waiting
