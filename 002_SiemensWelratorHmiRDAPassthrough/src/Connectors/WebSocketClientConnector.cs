@@ -27,26 +27,32 @@ public class WebSocketClientConnector : BaseConnector
     }
     public override async Task<ActionResult> ConnectAsync(CancellationToken token = default)
     {
-        if (_wsClient == null)
+        // A client that was aborted or failed to connect cannot connect again, so it is replaced.
+        if (_wsClient == null || _wsClient.State is WebSocketState.Aborted or WebSocketState.Closed)
         {
+            _wsClient?.Dispose();
             _wsClient = new ClientWebSocket();
             // Without a caller callback, only certificates with no SSL policy errors are accepted.
             _wsClient.Options.RemoteCertificateValidationCallback = _validateServerCertificateFunc ?? ValidateServerCertificate;
             _wsClient.Options.Cookies = _cookieContainer;
             _wsClient.Options.KeepAliveInterval = TimeSpan.FromSeconds(30);
         }
-        // The client is created once and reused, so a second connect while open is refused instead
-        // of reconnecting.
+        // An open client is kept, so a second connect while open is refused instead of
+        // reconnecting.
         if (_wsClient.State == WebSocketState.Open)
         {
             return ActionResult.Fail(ActionErrorCode.InvalidOperation, "Already connected");
         }
         // A fresh token source per connect, since DisconnectAsync leaves the previous one
-        // cancelled.
+        // cancelled. The receive loop and its continuation keep to this one, even once a reconnect
+        // has replaced the field.
         _cts = new CancellationTokenSource();
+        var cts = _cts;
         try
         {
-            await _wsClient.ConnectAsync(ServerUri, _cts.Token);
+            // The caller's token can cancel the connect too.
+            using var connectCts = CancellationTokenSource.CreateLinkedTokenSource(_cts.Token, token);
+            await _wsClient.ConnectAsync(ServerUri, connectCts.Token);
         }
         catch (Exception ex)
         {
@@ -54,11 +60,11 @@ public class WebSocketClientConnector : BaseConnector
             return ActionResult.Fail(ActionErrorCode.Exception, "Connection exception");
         }
         // Start background task to receive data
-        _ = Task.Factory.StartNew(async () => await ReceiveDataAsync(_cts.Token), _cts.Token, TaskCreationOptions.LongRunning, TaskScheduler.Default)
+        _ = Task.Factory.StartNew(async () => await ReceiveDataAsync(cts.Token), _cts.Token, TaskCreationOptions.LongRunning, TaskScheduler.Default)
                             .Unwrap()
-                            .ContinueWith(async t => await DisconnectAsync(true));
+                            .ContinueWith(async t => { if (cts == _cts) await DisconnectAsync(true); });
         // Whatever ends the receive loop (close frame, error, cancellation), the continuation runs
-        // DisconnectAsync so the base connector is told.
+        // DisconnectAsync so the base connector is told, unless a reconnect has begun since.
         return await base.ConnectAsync(token);
     }
     public override async Task<ActionResult> DisconnectAsync(bool notify = true)

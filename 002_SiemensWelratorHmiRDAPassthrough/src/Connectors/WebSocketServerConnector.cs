@@ -46,12 +46,23 @@ public class WebSocketServerConnector : BaseConnector
         }
         // Start is attempted even if Add failed on a previous call with a non-null listener, since
         // only construction is guarded.
-        _httpListener.Start();
+        try
+        {
+            _httpListener.Start();
+        }
+        catch (Exception ex)
+        {
+            LogFileHelper.Instance.WriteApplicationLog(ex, null);
+            return ActionResult.Fail(ActionErrorCode.Exception, $"Failed to start HttpListener: {ex.Message}");
+        }
 
         _cts = new CancellationTokenSource();
+        // The loop and its continuation keep to this source, even once a reconnect has replaced
+        // the field.
+        var cts = _cts;
         _ = Task.Factory.StartNew(async () =>
         {
-            while (!_cts.Token.IsCancellationRequested)
+            while (!cts.Token.IsCancellationRequested)
             {
                 try
                 {
@@ -61,10 +72,11 @@ public class WebSocketServerConnector : BaseConnector
                     if (context.Request.IsWebSocketRequest)
                     {
                         var wsContext = await context.AcceptWebSocketAsync(null);
-                        // Replaces any earlier socket reference, so sends always go to the most
+                        // Disposes and replaces any earlier socket, so sends always go to the most
                         // recent client.
+                        _webSocket?.Dispose();
                         _webSocket = wsContext.WebSocket;
-                        await ReceiveDataAsync(_cts.Token);
+                        await ReceiveDataAsync(cts.Token);
                     }
                     else
                     {
@@ -82,7 +94,7 @@ public class WebSocketServerConnector : BaseConnector
             }
         }, _cts.Token, TaskCreationOptions.LongRunning, TaskScheduler.Default)
         .Unwrap()
-        .ContinueWith(async t => await DisconnectAsync(true));
+        .ContinueWith(async t => { if (cts == _cts) await DisconnectAsync(true); });
         return await base.ConnectAsync(token);
     }
 
