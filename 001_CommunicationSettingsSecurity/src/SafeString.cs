@@ -12,6 +12,7 @@ namespace CommunicationSettings.Security
     public sealed class SafeString
     {
         private byte[]         m_Encrypted;
+        private int            m_EncryptedMode;
         public readonly SecureString   m_SecureValue;
 
         #region Encryption modes
@@ -89,8 +90,13 @@ namespace CommunicationSettings.Security
 
         public byte[]   Encrypt(int mode)
         {
-            // The first result is cached; later calls with a different mode still return the bytes
-            // from the first mode. A null result is not cached, so it is retried on the next call.
+            // The result is cached for its mode; a call with another mode encrypts anew. A null
+            // result is not cached, so it is retried on the next call.
+            if (m_SecureValue != null && mode != m_EncryptedMode)
+            {
+                m_Encrypted = null;
+                m_EncryptedMode = mode;
+            }
             return m_Encrypted ?? (m_Encrypted = EncryptCore(mode));
         }
 

@@ -43,12 +43,12 @@ namespace CommunicationSettings.Security
                 // string for the password...
                 if (m_SecureValue != null)
                 {
-                    // Unlike SafeString, this returns the real character count, and returns 0 when
-                    // built from encrypted bytes even if those bytes are non-empty.
+                    // Unlike SafeString, this returns the real character count.
                     return m_SecureValue.Length;
                 }
                 else
-                    return 0;
+                    // Built from encrypted bytes: a temporary 5-length when they are not empty, as in SafeString.
+                    return (m_Encrypted != null && m_Encrypted.Any() ? 5 : 0);
             }
         }
 

@@ -33,6 +33,8 @@ namespace Tests.Security
         public void EncryptedTextDecryptsBackByTheMatchingMode(int encryptMode, int decryptMode)
         {
             SafeString safe = new SafeString(Secure(Text));
+            // An earlier call by another mode on the same instance leaves this mode its own bytes.
+            safe.Encrypt(SafeString.EncryptionModes.PLAIN2BASE);
 
             byte[] encrypted = safe.Encrypt(encryptMode);
 
@@ -48,6 +50,7 @@ namespace Tests.Security
 
             Assert.Equal(Encoding.UTF8.GetByteCount(Text), encrypted.Length);
             Assert.NotEqual(Encoding.UTF8.GetBytes(Text), encrypted);
+            Assert.Equal("12345", new SafeStringP12(encrypted).ToString());
         }
 
         [Fact]
