@@ -33,9 +33,8 @@ namespace Siemens.Welrator.Hmi.RDA.RDACommon
 
         public static void WriteLog(this log4net.ILog logWriter, LogTypeEnum logType, string message)
         {
-            // All three types pass through this one Info check, so raising the threshold above
-            // Info drops warnings and errors here too.
-            if (logWriter.IsInfoEnabled)
+            // Error is enabled whenever Info or Warn is; each call below still checks its own level.
+            if (logWriter.IsErrorEnabled)
             {
                 switch (logType)
                 {

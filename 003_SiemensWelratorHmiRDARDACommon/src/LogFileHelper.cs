@@ -154,9 +154,9 @@ namespace Siemens.Welrator.Hmi.RDA.RDACommon
         {
             try
             {
-                // Rebuilds only when no user log exists or the first appender's file name lacks
-                // the username; a user seen earlier gets their existing repository back.
-                if (userLog == null || (userLog.Logger.Repository.GetAppenders()[0] is RollingFileAppender appender && appender.File.Contains(username) == false))
+                // Rebuilds only when no user log exists or the first appender is not this user's;
+                // a user seen earlier gets their existing repository back.
+                if (userLog == null || (userLog.Logger.Repository.GetAppenders()[0] is RollingFileAppender appender && appender.Name != "UserAppender_" + username))
                 {
                     string repositoryNamere = "UserRepository_" + username;
                     string appenderName = "UserAppender_" + username;
