@@ -103,8 +103,12 @@ namespace Tests.RDA
         [Theory]
         [InlineData("txt_IP", "")]
         [InlineData("txt_IP", "192.168.0.300")]
+        [InlineData("txt_IP", "192.168.1")]
+        [InlineData("txt_IP", "fe80::1")]
         [InlineData("txt_SubnetMask", "255.255.255.x")]
+        [InlineData("txt_SubnetMask", "255.255.255")]
         [InlineData("txt_Gateway", "10.0.0.256")]
+        [InlineData("txt_Gateway", "10.0.1")]
         public void DeviceDialogRefusesAnEmptyOrInvalidAddress(string box, string text)
         {
             var device = new LocalDevice { DeviceID = "d1", IPAddress = "192.168.0.30", SubnetMask = "255.255.0.0" };

@@ -33,7 +33,7 @@ namespace Siemens.Welrator.Hmi.RDA.RDAWindows.Controls
       InitializeComponent();
       linkLabel.Click += OpenHelpDocument;
       closeLabel.Click += Close;
-      delayCloseTimer = new Timer();
+      delayCloseTimer = new Timer(components);
     }
 
     public void ShowPopup(
@@ -97,6 +97,7 @@ namespace Siemens.Welrator.Hmi.RDA.RDAWindows.Controls
         // Must match the 40 added for the link row in OnPaint.
         num4 += 40;
       }
+      graphics.Dispose();
       return num4;
     }
 

@@ -3,6 +3,7 @@ using Siemens.Welrator.Hmi.RDA.RDAWindows.Helper;
 using Siemens.Welrator.Hmi.RDA.RDAWindows.Properties;
 using System.ComponentModel;
 using System.Net;
+using System.Net.Sockets;
 using Siemens.Welrator.Hmi.RDA.RDACore;
 
 namespace Siemens.Welrator.Hmi.RDA.RDAWindows.Forms
@@ -97,7 +98,7 @@ namespace Siemens.Welrator.Hmi.RDA.RDAWindows.Forms
                 return;
             }
 
-            if (!IPAddress.TryParse(ipString, out var ip))
+            if (!IPAddress.TryParse(ipString, out var ip) || ip.AddressFamily != AddressFamily.InterNetwork || ipString.Split('.').Length != 4)
             {
                 MessageHelper.ShowErrorTips(dxErrorProvider, txt_IP, TextResource.ERROR_IP_INVALID);
                 return;
@@ -108,7 +109,7 @@ namespace Siemens.Welrator.Hmi.RDA.RDAWindows.Forms
             //子网掩码可以为空
             if (!string.IsNullOrEmpty(subnetMask))
             {
-                if (!IPAddress.TryParse(subnetMask, out var mask))
+                if (!IPAddress.TryParse(subnetMask, out var mask) || mask.AddressFamily != AddressFamily.InterNetwork || subnetMask.Split('.').Length != 4)
                 {
                     MessageHelper.ShowErrorTips(dxErrorProvider, txt_SubnetMask, TextResource.ERROR_SUBNETMASK_INVALID);
                     return;
@@ -119,7 +120,7 @@ namespace Siemens.Welrator.Hmi.RDA.RDAWindows.Forms
             //网关可以为空
             if (!string.IsNullOrEmpty(gateway))
             {
-                if (!IPAddress.TryParse(gateway, out var gw))
+                if (!IPAddress.TryParse(gateway, out var gw) || gw.AddressFamily != AddressFamily.InterNetwork || gateway.Split('.').Length != 4)
                 {
                     MessageHelper.ShowErrorTips(dxErrorProvider, txt_Gateway, TextResource.ERROR_GATEWAY_INVALID);
                     return;
