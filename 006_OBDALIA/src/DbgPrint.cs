@@ -723,58 +723,72 @@ public class DbgPrint
 
 		System.Threading.Monitor.Enter(this);
 
-		if (linesInFile >= 20000 || traceFileName == null)
+		// a trace file that cannot be opened or written (its folder removed, the file locked by another
+		// program) loses the line; the next line starts a new file
+		try
 		{
-			traceFileName = GetTraceFileName();
-
-			linesInFile = 0;
-
-			fileCounter += 1;
-
-			if (!bDbgPrintTraceToRingFile)
+			if (linesInFile >= 20000 || traceFileName == null)
 			{
-				if (fileCounter == 100)
-				{
-					fileCounter = 0;
+				traceFileName = GetTraceFileName();
 
-					if (!HasEnoughDiskSpace())
+				linesInFile = 0;
+
+				fileCounter += 1;
+
+				if (!bDbgPrintTraceToRingFile)
+				{
+					if (fileCounter == 100)
 					{
-						object[] aParams = new object[1];
-						aParams[0] = 2;
-						formMain.Invoke(formMain.updateControlsFromOutsideDelegate, aParams);
+						fileCounter = 0;
+
+						if (!HasEnoughDiskSpace())
+						{
+							object[] aParams = new object[1];
+							aParams[0] = 2;
+							formMain.Invoke(formMain.updateControlsFromOutsideDelegate, aParams);
+						}
 					}
 				}
 			}
-		}
 
-		if (bDbgPrintTraceToRingFile && linesInFile == 0)
+			if (bDbgPrintTraceToRingFile && linesInFile == 0)
+			{
+				traceFile = System.IO.File.Open(traceFileName,
+										System.IO.FileMode.Create,
+										System.IO.FileAccess.ReadWrite,
+										System.IO.FileShare.ReadWrite);
+			}
+			else
+			{
+				traceFile = System.IO.File.Open(traceFileName,
+										System.IO.FileMode.OpenOrCreate,
+										System.IO.FileAccess.ReadWrite,
+										System.IO.FileShare.ReadWrite);
+			}
+
+			linesInFile += 1;
+
+			traceFile.Seek(0, System.IO.SeekOrigin.End);
+
+			for (int j = 0; j < stringBuilder.Length; ++j)
+			{
+				traceFile.WriteByte(System.Convert.ToByte(stringBuilder[j]));
+			}
+
+			traceFile.Flush();
+			traceFile.Close();
+		}
+		catch (System.IO.IOException)
 		{
-			traceFile = System.IO.File.Open(traceFileName,
-									System.IO.FileMode.Create,
-									System.IO.FileAccess.ReadWrite,
-									System.IO.FileShare.ReadWrite);
+			traceFileName = null;
 		}
-		else
+		finally
 		{
-			traceFile = System.IO.File.Open(traceFileName,
-									System.IO.FileMode.OpenOrCreate,
-									System.IO.FileAccess.ReadWrite,
-									System.IO.FileShare.ReadWrite);
+			if (traceFile != null)
+				traceFile.Close();
+
+			System.Threading.Monitor.Exit(this);
 		}
-
-		linesInFile += 1;
-
-		traceFile.Seek(0, System.IO.SeekOrigin.End);
-
-		for (int j = 0; j < stringBuilder.Length; ++j)
-		{
-			traceFile.WriteByte(System.Convert.ToByte(stringBuilder[j]));
-		}
-
-		traceFile.Flush();
-		traceFile.Close();
-
-		System.Threading.Monitor.Exit(this);
 	}
 
 	string GetTraceFileName()
@@ -924,7 +938,7 @@ public class DbgPrint
 
 		CloseHandle(driverhandleObject);
 
-		return true;
+		return m_bReturn;
 	}
 
 }

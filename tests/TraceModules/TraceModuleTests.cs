@@ -354,6 +354,14 @@ namespace Tests.TraceModules
                 sendMessage("TestModule Info: step 2\n");
                 Ui.WaitFor(() => dbgPrintTab.richTextBox.Text.Contains("TestModule Info: step 2"));
 
+                // the log folder removed while the capture runs: that line is lost, the capture
+                // goes on in a new file
+                Directory.Delete(dbgPrintFolder, true);
+                sendMessage("TestModule Info: step 3\n");
+                sendMessage("TestModule Info: step 4\n");
+                Ui.WaitFor(() => Directory.Exists(dbgPrintFolder) && Directory.GetFiles(dbgPrintFolder, "*.log", SearchOption.AllDirectories)
+                    .Any(file => File.ReadAllText(file).Contains("TestModule Info: step 4")));
+
                 // no trace driver here: the kernel capture stays off
                 formMain.kernelMessagesToolStripMenuItem.PerformClick();
                 Assert.False(formMain.kernelMessagesToolStripMenuItem.Checked);
