@@ -469,27 +469,33 @@ public class GeneralControl : UserControl
 		// progress. The count is reset to 0 before filling, so only the first
 		// driverDevicesListCount slots are valid.
 		Monitor.Enter(this);
-		ManagementObjectCollection managementObjectCollection = new ManagementObjectSearcher(mb.mh.iD()).Get();
-		// The array is sized to every WMI result, but only matching devices are stored. The unused
-		// slots stay null past driverDevicesListCount.
-		driverDevicesList = new ManagementObject[managementObjectCollection.Count];
-		driverDevicesListCount = 0;
-		foreach (ManagementObject managementObject in managementObjectCollection)
+		try
 		{
-			string text = (string)managementObject[mb.mh.id()];
-			string text2 = (string)managementObject[mb.mh.iE()];
-			string text3 = (string)managementObject[mb.mh.ie()];
-			string text4 = (string)managementObject[mb.mh.iF()];
-			// A device is kept only when its service name matches the registry value, ignoring
-			// case, and the other three properties are present. driverGuid ends up holding the
-			// value from the last match.
-			if (text2 != null && text2.Equals(stringFromRegistry, StringComparison.CurrentCultureIgnoreCase) && text != null && text3 != null && text4 != null)
+			ManagementObjectCollection managementObjectCollection = new ManagementObjectSearcher(mb.mh.iD()).Get();
+			// The array is sized to every WMI result, but only matching devices are stored. The unused
+			// slots stay null past driverDevicesListCount.
+			driverDevicesList = new ManagementObject[managementObjectCollection.Count];
+			driverDevicesListCount = 0;
+			foreach (ManagementObject managementObject in managementObjectCollection)
 			{
-				driverDevicesList[driverDevicesListCount++] = managementObject;
-				driverGuid = text4;
+				string text = (string)managementObject[mb.mh.id()];
+				string text2 = (string)managementObject[mb.mh.iE()];
+				string text3 = (string)managementObject[mb.mh.ie()];
+				string text4 = (string)managementObject[mb.mh.iF()];
+				// A device is kept only when its service name matches the registry value, ignoring
+				// case, and the other three properties are present. driverGuid ends up holding the
+				// value from the last match.
+				if (text2 != null && text2.Equals(stringFromRegistry, StringComparison.CurrentCultureIgnoreCase) && text != null && text3 != null && text4 != null)
+				{
+					driverDevicesList[driverDevicesListCount++] = managementObject;
+					driverGuid = text4;
+				}
 			}
 		}
-		Monitor.Exit(this);
+		finally
+		{
+			Monitor.Exit(this);
+		}
 	}
 
 	private void UpdatePlugPlayDevicesList()
@@ -500,20 +506,26 @@ public class GeneralControl : UserControl
 			return;
 		}
 		Monitor.Enter(this);
-		ManagementObjectCollection managementObjectCollection = new ManagementObjectSearcher(mb.mh.iG()).Get();
-		driverDevicesList = new ManagementObject[managementObjectCollection.Count];
-		driverDevicesListCount = 0;
-		foreach (ManagementObject managementObject in managementObjectCollection)
+		try
 		{
-			// The cast and Contains throw if that property is null. Such an exception leaves
-			// Monitor.Exit unreached.
-			if (((string)managementObject[mb.mh.id()]).Contains(stringFromRegistry) && (string)managementObject[mb.mh.ie()] != null)
+			ManagementObjectCollection managementObjectCollection = new ManagementObjectSearcher(mb.mh.iG()).Get();
+			driverDevicesList = new ManagementObject[managementObjectCollection.Count];
+			driverDevicesListCount = 0;
+			foreach (ManagementObject managementObject in managementObjectCollection)
 			{
-				driverGuid = mb.mh.ig();
-				driverDevicesList[driverDevicesListCount++] = managementObject;
+				// A device whose property is null is not kept.
+				string text = (string)managementObject[mb.mh.id()];
+				if (text != null && text.Contains(stringFromRegistry) && (string)managementObject[mb.mh.ie()] != null)
+				{
+					driverGuid = mb.mh.ig();
+					driverDevicesList[driverDevicesListCount++] = managementObject;
+				}
 			}
 		}
-		Monitor.Exit(this);
+		finally
+		{
+			Monitor.Exit(this);
+		}
 	}
 
 	private void UpdateListViewModuleFilterDevice(int taskType, int returnValue)
@@ -896,6 +908,8 @@ public class GeneralControl : UserControl
 		}
 		else
 		{
+			ResumeLayout(false);
+			PerformLayout();
 			return;
 		}
 		// The shared module entry holds 50 process slots. A zero id marks an empty slot. Process
@@ -1009,8 +1023,8 @@ public class GeneralControl : UserControl
 		}
 		catch (Exception)
 		{
-			labelFileVersion.Text = mb.mh.ia();
-			labelFileDate.Text = mb.mh.ia();
+			labelDevelopmentFileVersion.Text = mb.mh.ia();
+			labelDevelopmentFileDate.Text = mb.mh.ia();
 			moduleDevelopmentFileLengthString = mb.mh.ia();
 			buttonLoadDevelopmentFile.Enabled = false;
 		}
@@ -1057,8 +1071,9 @@ public class GeneralControl : UserControl
 
 	private void buttonStart_Click(object sender, EventArgs e)
 	{
-		// Start and stop block the UI thread in WaitForStatus. The progress thread's Invoke calls
-		// queue up until that wait ends.
+		// Start and stop block the UI thread in WaitForStatus, for at most 30 seconds; a service that
+		// does not get there by then counts as failed. The progress thread's Invoke calls queue up
+		// until that wait ends.
 		ChangingDeviceStateProgressBar(2);
 		changingDeviceStateProgressBar = new Thread(ChangingDeviceStateProgressBarThread);
 		changingDeviceStateProgressBar.Start();
@@ -1067,7 +1082,7 @@ public class GeneralControl : UserControl
 			if (serviceController.Status.Equals(ServiceControllerStatus.Stopped) || serviceController.Status.Equals(ServiceControllerStatus.StopPending))
 			{
 				serviceController.Start();
-				serviceController.WaitForStatus(ServiceControllerStatus.Running);
+				serviceController.WaitForStatus(ServiceControllerStatus.Running, TimeSpan.FromSeconds(30));
 			}
 		}
 		catch (Exception)
@@ -1092,7 +1107,7 @@ public class GeneralControl : UserControl
 			if (serviceController.Status.Equals(ServiceControllerStatus.Running) || serviceController.Status.Equals(ServiceControllerStatus.Paused))
 			{
 				serviceController.Stop();
-				serviceController.WaitForStatus(ServiceControllerStatus.Stopped);
+				serviceController.WaitForStatus(ServiceControllerStatus.Stopped, TimeSpan.FromSeconds(30));
 			}
 		}
 		catch (Exception)
