@@ -141,20 +141,20 @@ namespace DeviceSetup
 
 
         [DllImport("setupapi.dll")]
-        public static extern int SetupDiCreateDeviceInfoList(
+        public static extern IntPtr SetupDiCreateDeviceInfoList(
            ref System.Guid ClassGUID,
            Int32 hwndParent
            );
 
         [DllImport("setupapi.dll")]
         public static extern Int32 SetupDiDestroyDeviceInfoList(
-           int DeviceInfoSet
+           IntPtr DeviceInfoSet
            );
 
 
         [DllImport("setupapi.dll")]
         public static extern Int32 SetupDiEnumDeviceInfo(
-           Int32 DeviceInfoSet,
+           IntPtr DeviceInfoSet,
            int MemberIndex,
            ref SP_DEVINFO_DATA DeviceInfoData
            );
@@ -162,7 +162,7 @@ namespace DeviceSetup
 
         [DllImport("setupapi.dll")]
         public static extern Int32 SetupDiEnumDeviceInterfaces(
-           Int32 DeviceInfoSet,
+           IntPtr DeviceInfoSet,
            Int32 DeviceInfoData,
            ref System.Guid ClassGuid,
            Int32 MemberIndex,
@@ -171,7 +171,7 @@ namespace DeviceSetup
 
 
         [DllImport("setupapi.dll", CharSet = CharSet.Auto)]
-        public static extern Int32 SetupDiGetClassDevs(
+        public static extern IntPtr SetupDiGetClassDevs(
            ref System.Guid ClassGuid,
            string Enumerator,
            Int32 hwndParent,
@@ -180,7 +180,7 @@ namespace DeviceSetup
 
         [DllImport("setupapi.dll", CharSet = CharSet.Auto, SetLastError = true)]
         public static extern Boolean SetupDiGetDeviceInterfaceDetail(
-            Int32 DeviceInfoSet,
+            IntPtr DeviceInfoSet,
             ref SP_DEVICE_INTERFACE_DATA DeviceInterfaceData,
             ref SP_DEVICE_INTERFACE_DETAIL_DATA DeviceInterfaceDetailData,
             uint DeviceInterfaceDetailDataSize,
@@ -190,7 +190,7 @@ namespace DeviceSetup
 
         [DllImport("setupapi.dll", CharSet = CharSet.Auto, SetLastError = true)]
         public static extern Boolean SetupDiGetDeviceRegistryProperty(
-            Int32 DeviceInfoSet,
+            IntPtr DeviceInfoSet,
             ref SP_DEVINFO_DATA DeviceInfoData,
             uint Property,
             out Int32 PropertyRegDataType,
@@ -207,7 +207,7 @@ namespace DeviceSetup
 
         [DllImport("setupapi.dll", CharSet = CharSet.Auto, SetLastError = true)]
         public static extern Boolean SetupDiSetClassInstallParams(
-           Int32 DeviceInfoSet,
+           IntPtr DeviceInfoSet,
            ref SP_DEVINFO_DATA DeviceInfoData,
            ref SP_PROPCHANGE_PARAMS ClassInstallParams,
            Int32 ClassInstallParamsSize
@@ -216,7 +216,7 @@ namespace DeviceSetup
 
         [DllImport("setupapi.dll", EntryPoint = "SetupDiGetClassInstallParamsW", CharSet = CharSet.Unicode, SetLastError = true)]
         public static extern Boolean SetupDiGetClassInstallParams(
-           Int32 DeviceInfoSet,
+           IntPtr DeviceInfoSet,
            ref SP_DEVINFO_DATA DeviceInfoData,
            ref SP_PROPCHANGE_PARAMS ClassInstallParams,
            Int32 ClassInstallParamsSize,
@@ -227,7 +227,7 @@ namespace DeviceSetup
         [DllImport("setupapi.dll", CharSet = CharSet.Auto, SetLastError = true)]
         public static extern Boolean SetupDiCallClassInstaller(
            UInt32 InstallFunction,
-           Int32 DeviceInfoSet,
+           IntPtr DeviceInfoSet,
            ref SP_DEVINFO_DATA DeviceInfoData
            );
 
@@ -237,7 +237,7 @@ namespace DeviceSetup
 
         [DllImport("setupapi.dll", EntryPoint = "SetupDiGetDeviceInstallParamsA", CharSet = CharSet.Ansi, SetLastError = true)]
         public static extern Boolean SetupDiGetDeviceInstallParams(
-           Int32 DeviceInfoSet,
+           IntPtr DeviceInfoSet,
            ref SP_DEVINFO_DATA DeviceInfo_Data,
            ref SP_DEVINSTALL_PARAMS DevInstallParams
            );
@@ -286,8 +286,8 @@ namespace DeviceSetup
         {
             bool lSuccess = false;
 
-            Int32 DevInfo = SetupDiGetClassDevs(ref classGUID, null, 0, DIGCF_PRESENT);
-            if (DevInfo == INVALID_HANDLE_VALUE)
+            IntPtr DevInfo = SetupDiGetClassDevs(ref classGUID, null, 0, DIGCF_PRESENT);
+            if (DevInfo == (IntPtr)INVALID_HANDLE_VALUE)
                 return false;
 
             bool bError = false;
@@ -298,7 +298,7 @@ namespace DeviceSetup
             do
             {
                 SP_DEVINFO_DATA DeviceInfoData = new SP_DEVINFO_DATA();
-                DeviceInfoData.cbSize = 28;
+                DeviceInfoData.cbSize = (IntPtr.Size == 4) ? 28 : 32;
 
                 int lRC;
 
@@ -339,8 +339,8 @@ namespace DeviceSetup
         {
             bool bRes = false;
 
-            int deviceInfoSet = SetupApi.SetupDiGetClassDevs(ref classGuid, null, 0, SetupApi.DIGCF_PRESENT);
-            if (deviceInfoSet == INVALID_HANDLE_VALUE)
+            IntPtr deviceInfoSet = SetupApi.SetupDiGetClassDevs(ref classGuid, null, 0, SetupApi.DIGCF_PRESENT);
+            if (deviceInfoSet == (IntPtr)INVALID_HANDLE_VALUE)
                 return false;
 
 
@@ -399,7 +399,10 @@ namespace DeviceSetup
                         lHardwareID = SharedMemory.GetStringFromByteArrayUnicode(lRegData, 0);
 
                         if (lHardwareID == null)
+                        {
+                            index++;
                             continue;
+                        }
 
                         if (hardwareIdCompare(lHardwareID, hardwareId))
                         {
@@ -435,7 +438,10 @@ namespace DeviceSetup
                             theDeviceInstanceID = SharedMemory.GetStringFromByteArrayUnicode(lRegData, 0);
 
                             if (theDeviceInstanceID == null)
+                            {
+                                index++;
                                 continue;
+                            }
 
                             if (theDeviceInstanceID.Equals(instanceId, StringComparison.CurrentCultureIgnoreCase))
                             {
