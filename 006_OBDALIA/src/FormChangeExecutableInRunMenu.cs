@@ -78,13 +78,14 @@ public class FormChangeExecutableInRunMenu : Form
             return;
         }
 
-        // The duplicate check runs only when adding, because the Delete button is enabled only in
-        // edit mode. When editing, the old entry is removed before the new one is written, so its
+        // The duplicate check runs when adding and when editing. When editing (the Delete button is
+        // enabled only in edit mode), the old entry is removed before the new one is written, so its
         // own name must not count as a clash.
-        if((executables.Count > 0) && !buttonDeleteExecutable.Enabled)
+        if(executables.Count > 0)
         {
             foreach(TraceConceptDefines.Executable process in executables)
             {
+                if(buttonDeleteExecutable.Enabled && (toolStripMenuItem.Text == process.menuName)) continue;
                 // Names are compared lower-cased with a fixed culture and with ampersands
                 // stripped, because an ampersand only marks a menu mnemonic. For example
                 // "&Notepad" and "notepad" count as the same name.
@@ -110,9 +111,16 @@ public class FormChangeExecutableInRunMenu : Form
         string regPath    = TraceConceptDefines.REGISTRY_PATH_TRACE_CONCEPT + TraceConceptDefines.Resources.REGISTRY_PATH_TRACE_CONCEPT_RUN + textBoxMenuName.Text;
 
         // The key path ends with the menu name, so the name must be a valid registry key name.
-        // Writing to the machine hive can need elevated rights. A null key is reported and the
-        // save is abandoned.
-        rk = Registry.LocalMachine.CreateSubKey(regPath);
+        // Writing to the machine hive can need elevated rights. A key that cannot be created (null
+        // or refused) is reported and the save is abandoned.
+        try
+        {
+            rk = Registry.LocalMachine.CreateSubKey(regPath);
+        }
+        catch(Exception)
+        {
+            rk = null;
+        }
         if(rk == null)
         {
             MessageBox.Show(TraceConceptDefines.Resources.CANNOT_WRITE_TO_REGISTRY + regPath + TraceConceptDefines.Resources.EXPLAIN_WRITE_TO_REGISTRY, TraceConceptDefines.Resources.FormChangeExecutableInRunMenu_EditExecutable, MessageBoxButtons.OK, MessageBoxIcon.Warning);

@@ -146,7 +146,7 @@ namespace Tests.TraceViewer
         }
 
         [Fact]
-        public void RunMenuRefusesANameThatDiffersOnlyInCaseOrAmpersand()
+        public void RunMenuRefusesANameInUseWhenAddingOrEditingEvenInOtherCaseOrWithAmpersand()
         {
             string menuName = "Tool " + Guid.NewGuid().ToString("N").Substring(0, 6);
 
@@ -171,8 +171,29 @@ namespace Tests.TraceViewer
 
                 Assert.Equal(TraceConceptDefines.Resources.MENU_NAME + "&" + menuName.ToUpperInvariant() + TraceConceptDefines.Resources.ALREADY_IN_USE, message);
                 Assert.Single(formMain.runToolStripMenuItem.DropDownItems.OfType<ToolStripMenuItem>(), item => item.Text.Replace("&", "").Equals(menuName, StringComparison.OrdinalIgnoreCase));
+
+                // an entry edited to the name of another is refused too, and both stay as they were
+                Ui.OnDialog<FormChangeExecutableInRunMenu>(formChange =>
+                {
+                    Ui.Find<TextBox>(formChange, "textBoxMenuName").Text = menuName + " 2";
+                    Ui.Find<TextBox>(formChange, "textBoxExecutablePath").Text = "/bin/false";
+                    formChange.AcceptButton.PerformClick();
+                });
+                formMain.addExecutableToolStripMenuItem.PerformClick();
+                Ui.OnDialog<FormChangeExecutableInRunMenu>(formChange =>
+                {
+                    Ui.Find<TextBox>(formChange, "textBoxMenuName").Text = menuName;
+                    Ui.OnMessageBox(text => message = text);
+                    formChange.AcceptButton.PerformClick();
+                    formChange.CancelButton.PerformClick();
+                });
+                formMain.removeExecutableToolStripMenuItem.ShowDropDown();
+                formMain.removeExecutableToolStripMenuItem.DropDownItems.OfType<ToolStripMenuItem>().First(item => item.Text.Equals(menuName + " 2", StringComparison.OrdinalIgnoreCase)).PerformClick();
+                Assert.Equal(TraceConceptDefines.Resources.MENU_NAME + menuName + TraceConceptDefines.Resources.ALREADY_IN_USE, message);
+                Assert.Equal(new[] { "/bin/true", "/bin/false" }, new[] { menuName, menuName + " 2" }.Select(name => FormMain.GetExecutablesFromRegistry().Single(exe => exe.menuName.Equals(name, StringComparison.OrdinalIgnoreCase)).executablePath));
             });
             Registry.LocalMachine.DeleteSubKeyTree(TraceConceptDefines.REGISTRY_PATH_TRACE_CONCEPT + TraceConceptDefines.Resources.REGISTRY_PATH_TRACE_CONCEPT_RUN + menuName, false);
+            Registry.LocalMachine.DeleteSubKeyTree(TraceConceptDefines.REGISTRY_PATH_TRACE_CONCEPT + TraceConceptDefines.Resources.REGISTRY_PATH_TRACE_CONCEPT_RUN + menuName + " 2", false);
         }
 
         [Fact]
