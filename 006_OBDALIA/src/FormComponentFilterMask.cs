@@ -76,7 +76,8 @@ public class FormComponentFilterMask : Form {
 	
 	/// <summary>
 	/// Values are written in order and the first failure stops the rest, so earlier masks may
-	/// already be saved; the dialog still closes through DialogResult.OK.
+	/// already be saved; the dialog stays open then, and closes with DialogResult.OK once all are
+	/// written.
 	/// </summary>
 	private void OnClick_Ok( object sender, EventArgs e ) {
 		if ( !WriteToRegistry( textBoxProcessorFilterMask, "buildtime.ProcessorFilterMask" ) ) {
@@ -102,6 +103,7 @@ public class FormComponentFilterMask : Form {
 		}
 		
 		MessageBox.Show( "Please load the setting (using \"Settings -> Load Settings from Registry\" from the main window) to apply the changes of the component mask.", "Attention", MessageBoxButtons.OK, MessageBoxIcon.Information );
+		DialogResult = DialogResult.OK;
 	}
 	
 	/// <summary>
@@ -137,15 +139,21 @@ public class FormComponentFilterMask : Form {
 			return false;
 		}
 		
-		// CreateSubKey needs write access to HKLM and opens the key if it already exists.
-		regKey = Registry.LocalMachine.CreateSubKey( "Software\\Microsoft\\TestBench" );
+		// CreateSubKey needs write access to HKLM and opens the key if it already exists; without
+		// that access it throws, and the key stays null.
+		try {
+			regKey = Registry.LocalMachine.CreateSubKey( "Software\\Microsoft\\TestBench" );
+		} catch ( Exception ) {
+		}
 		if ( regKey == null ) {
 			MessageBox.Show( "Write access to reg key \"HKLM\\Software\\Microsoft\\TestBench\" failed... please choose manual setting!", "Attention", MessageBoxButtons.OK, MessageBoxIcon.Warning );
 			return false;
 		}
 		try {
-			regKey.SetValue( regValueName, value, RegistryValueKind.DWord );
+			// A DWord is stored through int; the cast keeps the bits, as ReadFromRegistry reads them.
+			regKey.SetValue( regValueName, unchecked( (int)value ), RegistryValueKind.DWord );
 		} catch ( Exception ) {
+			MessageBox.Show( "Write access to reg key \"HKLM\\Software\\Microsoft\\TestBench\" failed... please choose manual setting!", "Attention", MessageBoxButtons.OK, MessageBoxIcon.Warning );
 			regKey.Close();
 			return false;
 		}
@@ -161,7 +169,7 @@ public class FormComponentFilterMask : Form {
 		RegistryKey regKey = null;
 		uint value = 0;
 	
-		regKey = Registry.LocalMachine.OpenSubKey( "Software\\Microsoft\\TestBench", true );
+		regKey = Registry.LocalMachine.OpenSubKey( "Software\\Microsoft\\TestBench" );
 		if ( regKey == null ) {
 			return;
 		}
@@ -227,7 +235,7 @@ public class FormComponentFilterMask : Form {
 		groupBoxDefaults.SuspendLayout();
 		groupBoxProcFilterMask.SuspendLayout();
 		SuspendLayout();
-		buttonOk.DialogResult = DialogResult.OK;
+		buttonOk.DialogResult = DialogResult.None;
 		buttonOk.Location = new Point( 340, 359 );
 		buttonOk.Name = "buttonOk";
 		buttonOk.Size = new Size( 76, 24 );

@@ -425,6 +425,41 @@ namespace Tests.TraceViewer
         }
 
         [Fact]
+        public void ComponentFilterMasksStoreAHighMaskAfterAnInvalidValueIsFixed()
+        {
+            WithMainWindow(formMain =>
+            {
+                string message = null;
+                DialogResult resultOfInvalidValue = DialogResult.None;
+                Ui.OnDialog<FormComponentFilterMask>(formMask =>
+                {
+                    Ui.Find<TextBox>(formMask, "textBoxComp0Mask").Text = "0x80000000";
+                    Ui.Find<TextBox>(formMask, "textBoxComp1Mask").Text = "0xzz";
+                    Ui.OnMessageBox(text => message = text);
+                    Ui.Find<Button>(formMask, "buttonOk").PerformClick();
+                    resultOfInvalidValue = formMask.DialogResult;
+                    Ui.Find<TextBox>(formMask, "textBoxComp1Mask").Text = "2";
+                    Ui.OnMessageBox(text => { });
+                    Ui.Find<Button>(formMask, "buttonOk").PerformClick();
+                });
+                formMain.componentFilterMaskToolStripMenuItem.PerformClick();
+                Assert.Equal("The given value is incorrect... please fix it!", message);
+                Assert.Equal(DialogResult.None, resultOfInvalidValue);
+
+                // the dialog shows the stored masks again
+                string[] shown = null;
+                Ui.OnDialog<FormComponentFilterMask>(formMask =>
+                {
+                    shown = new[] { "textBoxComp0Mask", "textBoxComp1Mask" }.Select(name => Ui.Find<TextBox>(formMask, name).Text).ToArray();
+                    formMask.CancelButton.PerformClick();
+                });
+                formMain.componentFilterMaskToolStripMenuItem.PerformClick();
+                Assert.Equal(new[] { "0x80000000", "0x2" }, shown);
+            });
+            Registry.LocalMachine.DeleteSubKeyTree("Software\\Microsoft\\TestBench", false);
+        }
+
+        [Fact]
         public void EncryptedTraceFilesOfBothVersionsOpenDecrypted()
         {
             using (RSACryptoServiceProvider keyPair = new RSACryptoServiceProvider(1024))
