@@ -573,8 +573,9 @@ public class RegistryTraceConcept
 						{
 							// Each value has the form "name#hexbits#description", for example
 							// "Init#0010#Start up" gives level 0x10. Any value not splitting into
-							// exactly three parts makes the whole result null.
-							string[] traceLevelInfo = ((string)(myKeyModuleTraceLevels.GetValue(valueName)))
+							// exactly three parts, or whose bits are not hex, makes the whole result
+							// null; a value that is not text never has three parts.
+							string[] traceLevelInfo = Convert.ToString(myKeyModuleTraceLevels.GetValue(valueName))
 							.Split(new char[] { '#' });
 
 							if (traceLevelInfo.GetLength(0) != 3)
@@ -584,7 +585,15 @@ public class RegistryTraceConcept
 							}
 
 							traceLevels[itemCount].traceLevelName = traceLevelInfo[0];
-							traceLevels[itemCount].traceLevel = Convert.ToUInt32(traceLevelInfo[1], 16);
+							try
+							{
+								traceLevels[itemCount].traceLevel = Convert.ToUInt32(traceLevelInfo[1], 16);
+							}
+							catch (Exception)
+							{
+								traceLevels = null;
+								break;
+							}
 							traceLevels[itemCount].traceLevelDescription = traceLevelInfo[2];
 
 							itemCount++;

@@ -188,6 +188,21 @@ namespace Tests.TraceModules
             Assert.Equal(1u, moduleEntry.traceToDbgPrint);
         }
 
+        [Fact]
+        public void TraceSettingsOpenWithoutLevelsWhenALevelIsNotHex()
+        {
+            RegisterModule(temporaryDirectory, 0x1);
+            new RegistryTraceConcept(moduleName, registryPath + TraceConceptDefines.REGISTRY_PATH_TRACE_CONCEPT__LEVELS).SetStringInRegistry(PCMDefines.REGISTRY_VALUE_TRACE_LEVEL_NAME + "3", "Broken#zz#Not hex");
+
+            WithMainWindow(() =>
+            {
+                SelectModule();
+                formMain.moduleTraceSettingsToolStripMenuItem.PerformClick();
+                TraceSettingsControl traceSettings = (TraceSettingsControl)formMain.tabControlClosable.SelectedTab.Controls[0];
+                Assert.Empty(traceSettings.listViewTraceLevels.Items);
+            });
+        }
+
         /// <summary>
         /// A line is kept only if it holds an include string and no exclude string; a stop trigger
         /// switches the file and debug outputs of every module off, in the registry and in the
