@@ -38,7 +38,7 @@ public class FormSetDevelopmentProject : System.Windows.Forms.Form
         this.InitializeComponent();
 
         this.Text = mb.mh.IS() + this.moduleName;            
-        this.rkCurrentSettings = Registry.LocalMachine.OpenSubKey(this.registryPath, true);
+        this.rkCurrentSettings = Registry.LocalMachine.OpenSubKey(this.registryPath);
         if (this.rkCurrentSettings == null)
         {
             _ = MessageBox.Show(mb.mh.FM() + this.registryPath + mb.mh.Fm(), mb.mh.FG(), MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
@@ -70,6 +70,7 @@ public class FormSetDevelopmentProject : System.Windows.Forms.Form
     {
         this.ofdDevelopmentProjectLocation.Multiselect = false;
         this.ofdDevelopmentProjectLocation.Title = mb.mh.It() + this.moduleName;
+        this.ofdDevelopmentProjectLocation.Filter = string.Empty;
 
         if (this.ofdDevelopmentProjectLocation.ShowDialog() != DialogResult.OK)
         {
@@ -93,7 +94,15 @@ public class FormSetDevelopmentProject : System.Windows.Forms.Form
 
     private void btnSubmit_Click(object sender, EventArgs e)
     {
-        this.rkCurrentSettings = Registry.LocalMachine.OpenSubKey(this.registryPath, true);
+        try
+        {
+            this.rkCurrentSettings = Registry.LocalMachine.OpenSubKey(this.registryPath, true);
+        }
+        catch (Exception)
+        {
+            // without write access to the machine hive the key cannot be opened for writing
+            this.rkCurrentSettings = null;
+        }
         if (this.rkCurrentSettings == null)
         {
             _ = MessageBox.Show(mb.mh.FM() + this.registryPath + mb.mh.Fm(), mb.mh.FF(), MessageBoxButtons.OK, MessageBoxIcon.Exclamation);

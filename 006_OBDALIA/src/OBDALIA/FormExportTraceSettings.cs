@@ -276,9 +276,9 @@ namespace OBDALIA
 			string[] astrSubKeys;
 			int iValue;
 
-			// Opened writable, so reading needs write access to this HKLM key; if it cannot be
-			// opened it returns null and the branch is silently skipped.
-			registryKey = Registry.LocalMachine.OpenSubKey(strRegistryPath, true);
+			// Opened for reading only; if it cannot be opened it returns null and the branch is
+			// silently skipped.
+			registryKey = Registry.LocalMachine.OpenSubKey(strRegistryPath);
 			if (registryKey == null) {
 				return;
 			}
