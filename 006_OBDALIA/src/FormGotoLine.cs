@@ -62,7 +62,8 @@ public class FormGotoLine : Form
 
   /// <summary>
   /// The lineNumber of -1 marks rejected input. Cancelling the close keeps the dialog open, even
-  /// though the OK button's DialogResult would otherwise close it.
+  /// though the OK button's DialogResult would otherwise close it; the mark is then cleared, so
+  /// the close box or Alt+F4 still closes the dialog as a cancel.
   /// </summary>
   private void FormGotoLine_Closing(object sender, System.Windows.Forms.FormClosingEventArgs e)
   {
@@ -70,6 +71,7 @@ public class FormGotoLine : Form
     {
       lineTextBox.SelectAll();
       e.Cancel = true;
+      formMain.lineNumber = 0;
     }
   }
 

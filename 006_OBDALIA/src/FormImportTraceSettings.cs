@@ -477,7 +477,8 @@ public class FormImportTraceSettings : Form
          case 10:
          case 11:
          case 12:
-            registry.SetDWORDinRegistry(TraceConceptDefines.TRACE_LEVEL, (uint)moduleInfo.iTraceLevelDim1);
+            if (moduleInfo.iTraceLevelDim1 != -1)
+               registry.SetDWORDinRegistry(TraceConceptDefines.TRACE_LEVEL, (uint)moduleInfo.iTraceLevelDim1);
             registry.SetDWORDinRegistry(TraceConceptDefines.TRACE_TO_DBG_PRINT, (uint)moduleInfo.iTraceToDbgPrint);
             if (moduleInfo.bTraceKeyHidden == true)
                registry.SetDWORDinRegistry(TraceConceptDefines.TRACE_KEY_HIDDEN, moduleInfo.iTraceKeyHidden);

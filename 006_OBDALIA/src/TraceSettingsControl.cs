@@ -557,7 +557,7 @@ public class TraceSettingsControl : UserControl
             }
             else
             {
-               traceLevels = traceLevels ^ traceLevel.traceLevel; 
+               traceLevels = traceLevels & ~traceLevel.traceLevel; 
             }
             this.registryTraceConceptToTraceLevel.SetDWORDinRegistry(TraceConceptDefines.TRACE_LEVEL_REGISTRY_VALUE_NAME, traceLevels);
             this.SetTraceLevelInSharedMemoryAndModuleEntry(traceLevels);
