@@ -69,7 +69,7 @@ public class TabPageFindInFiles : TabPage
   {
     if (findFilesThread != null)
     {
-      // Thread.Abort can end the search anywhere, including with the file still open.
+      // Thread.Abort can end the search anywhere; the worker then still closes its open file.
       findFilesThread.Abort();
       findFilesThread.Join();
       findFilesThread = null;
@@ -82,6 +82,9 @@ public class TabPageFindInFiles : TabPage
       return;
     StopFindInFilesThread();
     textBox.Clear();
+    // The result lines of a new search are counted from the start.
+    colorTagIndex = 0;
+    selectedLine  = 0;
     formMain.splitContainerMain.Panel2Collapsed = false;
     fileInfo = GetFileInfo();
     // No matching files means no thread starts and the progress bar stays hidden.
@@ -208,122 +211,136 @@ public class TabPageFindInFiles : TabPage
     incompleteCharacter      = -1;
     bReadNext                = true;
 
-    while(true)
+    try
     {
-      if (bReadNext)
+      while(true)
       {
-        // Holds the byte before the current one, used to test a whole-word start.
-        incompleteCharacter = returnCharacter;
-        returnCharacter = file.ReadByte();
-        byteCount++;
-      }
-      bReadNext = true;
+        if (bReadNext)
+        {
+          // Holds the byte before the current one, used to test a whole-word start.
+          incompleteCharacter = returnCharacter;
+          returnCharacter = file.ReadByte();
+          byteCount++;
+        }
+        bReadNext = true;
 
-      // Skip the UTF-8 byte order mark
-      if (byteCount == 1 && returnCharacter == 239
-          || byteCount == 2 && returnCharacter == 187
-          || byteCount == 3 && returnCharacter == 191)
-      {
-        continue;
-      }
+        // Skip the UTF-8 byte order mark
+        if (byteCount == 1 && returnCharacter == 239
+            || byteCount == 2 && returnCharacter == 187
+            || byteCount == 3 && returnCharacter == 191)
+        {
+          continue;
+        }
 
-      // end of File
-      if (returnCharacter == -1)
-      {
-        break;
-      }
-      else if (returnCharacter == 13) // '\r'
-      {
-        // CR is dropped so CRLF files number lines like LF files.
-        continue;
-      }
-      else if (returnCharacter == 10) // '\n'
-      {
-        // Only lines with a match are listed; the format must keep the path, line number and
-        // marker that AnalyseFindInFilesResult parses on double-click.
+        // end of File; a match on a last line without a line break is first listed as at a line end
+        if (returnCharacter == -1 && !bStartAppend)
+        {
+          break;
+        }
+        else if (returnCharacter == 13) // '\r'
+        {
+          // CR is dropped so CRLF files number lines like LF files.
+          continue;
+        }
+        else if (returnCharacter == 10 || returnCharacter == -1) // '\n', or the end of a last line with a match
+        {
+          // Only lines with a match are listed; the format must keep the path, line number and
+          // marker that AnalyseFindInFilesResult parses on double-click.
+          if (bStartAppend)
+          {
+            step = 0;
+
+            sLine = String.Format(Mod_VersionInfo.findInFiles, fullName, lineNumber, fileLine.ToString());
+            obj[0] = sLine;
+            obj[1] = step;
+            textBox.Invoke(delegateFillTextBox, obj);
+          }
+          bStartAppend = false;
+          fileLine.Length = 0;
+          lineNumber++;
+          findWhatCharIndex = 0;
+          continue;
+        }
+
+        // Store the actual character for printing/appending into a string
+        fileLine.Append((char)returnCharacter);
+
+        // After a match the rest of the line is only stored
         if (bStartAppend)
         {
-          step = 0;
-
-          sLine = String.Format(Mod_VersionInfo.findInFiles, fullName, lineNumber, fileLine.ToString());
-          obj[0] = sLine;
-          obj[1] = step;
-          textBox.Invoke(delegateFillTextBox, obj);
+          continue;
         }
-        bStartAppend = false;
-        fileLine.Length = 0;
-        lineNumber++;
-        findWhatCharIndex = 0;
-        continue;
-      }
 
-      // Store the actual character for printing/appending into a string
-      fileLine.Append((char)returnCharacter);
-
-      // After a match the rest of the line is only stored
-      if (bStartAppend)
-      {
-        continue;
-      }
-
-      // MATCH CASE CHECK // the :findWhatChar array ist always converted to lowercase, so the readed char has to be converted only if bMatchCase is disabled.
-      if (!formFind.bMatchCase)
-      {
-        // Only ASCII A to Z are lowered, matching the ToLower search text for plain ASCII.
-        if ((returnCharacter >= 65) && (returnCharacter <= 90))
+        // MATCH CASE CHECK // the :findWhatChar array ist always converted to lowercase, so the readed char has to be converted only if bMatchCase is disabled.
+        if (!formFind.bMatchCase)
         {
-          returnCharacter = returnCharacter + 32;
+          // Only ASCII A to Z are lowered, matching the ToLower search text for plain ASCII.
+          if ((returnCharacter >= 65) && (returnCharacter <= 90))
+          {
+            returnCharacter = returnCharacter + 32;
+          }
         }
-      }
 
-      // compare the readed char with the char of the string to search for
-      if (findWhatChar[findWhatCharIndex] != returnCharacter)
-      {
-        findWhatCharIndex = 0;
-        continue;
-      }
+        // compare the readed char with the char of the string to search for
+        if (findWhatChar[findWhatCharIndex] != returnCharacter)
+        {
+          // A broken partial match is searched again from its second byte, so a match that begins
+          // inside it is found; the byte before that start is the partial match's first one.
+          if (findWhatCharIndex != 0)
+          {
+            file.Seek(-findWhatCharIndex, SeekOrigin.Current);
+            fileLine.Length -= findWhatCharIndex;
+            returnCharacter  = findWhatChar[0];
+          }
+          findWhatCharIndex = 0;
+          continue;
+        }
 
-      if (formFind.bMatchWholeWordOnly)
-      {
-        // At the first character of the searched string the previous character must not belong to a name
-        if ((findWhatCharIndex == 0)                                   // first character occurrence
-            && (   ((incompleteCharacter >= 48) && (incompleteCharacter <= 57))              // '0'-'9'
-                || ((incompleteCharacter >= 65) && (incompleteCharacter <= 90))              // 'A'-'Z'
-                || ((incompleteCharacter >= 97) && (incompleteCharacter <= 122))))           // 'a'-'z' // With readed char a valid object or function name character
+        if (formFind.bMatchWholeWordOnly)
+        {
+          // At the first character of the searched string the previous character must not belong to a name
+          if ((findWhatCharIndex == 0)                                   // first character occurrence
+              && (   ((incompleteCharacter >= 48) && (incompleteCharacter <= 57))              // '0'-'9'
+                  || ((incompleteCharacter >= 65) && (incompleteCharacter <= 90))              // 'A'-'Z'
+                  || ((incompleteCharacter >= 97) && (incompleteCharacter <= 122))))           // 'a'-'z' // With readed char a valid object or function name character
+          {
+            continue;
+          }
+        }
+
+        findWhatCharIndex ++;
+        if (findWhatChar.GetLength(0) != findWhatCharIndex)
         {
           continue;
         }
-      }
 
-      findWhatCharIndex ++;
-      if (findWhatChar.GetLength(0) != findWhatCharIndex)
-      {
-        continue;
-      }
-
-      findWhatCharIndex     = 0;
-      incompleteCharacter   = returnCharacter;
-      // Looks ahead one byte to test the word end; bReadNext keeps that byte for the next pass so
-      // it is still handled.
-      returnCharacter       = file.ReadByte();
-      // The character after the match is processed in the next pass
-      bReadNext             = false;
-      if (formFind.bMatchWholeWordOnly)
-      {
-        if (    ((returnCharacter >= 48) && (returnCharacter <= 57))              // '0'-'9'
-             || ((returnCharacter >= 65) && (returnCharacter <= 90))              // 'A'-'Z'
-             || ((returnCharacter >= 97) && (returnCharacter <= 122)))            // 'a'-'z' // With readed char a valid object or function name character
+        findWhatCharIndex     = 0;
+        incompleteCharacter   = returnCharacter;
+        // Looks ahead one byte to test the word end; bReadNext keeps that byte for the next pass so
+        // it is still handled.
+        returnCharacter       = file.ReadByte();
+        // The character after the match is processed in the next pass
+        bReadNext             = false;
+        if (formFind.bMatchWholeWordOnly)
         {
-          continue;
+          if (    ((returnCharacter >= 48) && (returnCharacter <= 57))              // '0'-'9'
+               || ((returnCharacter >= 65) && (returnCharacter <= 90))              // 'A'-'Z'
+               || ((returnCharacter >= 97) && (returnCharacter <= 122)))            // 'a'-'z' // With readed char a valid object or function name character
+          {
+            continue;
+          }
         }
-      }
-      bStartAppend = true;
-      matchCount ++;
+        bStartAppend = true;
+        matchCount ++;
 
 
-    } // End: read file
-
-    file.Close();
+      } // End: read file
+    }
+    finally
+    {
+      // Closed also when the search is aborted or a read fails.
+      file.Close();
+    }
   }
 
   /// <summary>

@@ -229,6 +229,9 @@ namespace Tests.TraceViewer
             File.WriteAllText(match, "nothing\nthe needle is here\n");
             File.WriteAllText(Path.Combine(folder, "other.txt"), "no hit\n");
             File.WriteAllText(Path.Combine(folder, "skipped.log"), "needle\n");
+            string tailFolder = Ui.NewFolder("findinfiles");
+            string tail = Path.Combine(tailFolder, "tail.txt");
+            File.WriteAllText(tail, "first\nlast nneedle");
 
             WithMainWindow(formMain =>
             {
@@ -250,6 +253,20 @@ namespace Tests.TraceViewer
                 TabPageTraceFile tabPageTraceFile = formMain.GetSelectedTabPageTraceFile();
                 Assert.Equal(match, tabPageTraceFile.fileName);
                 Assert.Equal(1, tabPageTraceFile.richTextBox.GetLineFromCharIndex(tabPageTraceFile.richTextBox.SelectionStart));
+
+                // a second search in the same tab: a match after a repeated first letter, on a
+                // last line without a line break, listed and opened as its first result
+                Ui.OnDialog<FormFind>(formFind =>
+                {
+                    Ui.Type(formFind.comboBoxFindWhat, "needle");
+                    Ui.Type(Ui.Find<ComboBox>(formFind, "comboBoxFolder"), tailFolder);
+                    formFind.AcceptButton.PerformClick();
+                });
+                formMain.findInFilesToolStripMenuItem.PerformClick();
+                Ui.WaitFor(() => results.Text.Contains(string.Format(Mod_VersionInfo.numberOfMatches, 1)));
+                Assert.Contains(tail + Mod_VersionInfo.semiColon + "2" + Mod_VersionInfo.searchInFilesAfterPath + "last nneedle", results.Text);
+                formMain.nextFindInFilesResultToolStripMenuItem.PerformClick();
+                Assert.Equal(tail, formMain.GetSelectedTabPageTraceFile().fileName);
             });
         }
 
@@ -268,6 +285,22 @@ namespace Tests.TraceViewer
 
                 Assert.Equal(new[] { "keep alpha", "" }, tabPageTraceFile.richTextBox.Lines);
 
+                // an incomplete regular expression is refused with a message and filters nothing
+                string message = null;
+                Ui.Find<CheckBox>(formOfflineFilter, "checkBox_Exclude_UseRegularExpressions").Checked = true;
+                Ui.Find<TextBox>(formOfflineFilter, "textBox_Exclude").Text = "(keep";
+                Ui.OnMessageBox(text => message = text);
+                Ui.Find<Button>(formOfflineFilter, "button_OK").PerformClick();
+                Assert.StartsWith(Mod_VersionInfo.regularExpression, message);
+                Assert.Equal(new[] { "keep alpha", "" }, tabPageTraceFile.richTextBox.Lines);
+
+                // an invalid replace line keeps the dialog open on Save and Close
+                Ui.Find<TextBox>(formOfflineFilter, "textBox_Replace").Text = "no split character";
+                Ui.OnMessageBox(text => message = text);
+                Ui.Find<Button>(formOfflineFilter, "button_SaveAndClose").PerformClick();
+                Assert.True(formMain.IsOfflineFilterWindowRunning());
+
+                Ui.Find<TextBox>(formOfflineFilter, "textBox_Replace").Text = string.Empty;
                 Ui.Find<Button>(formOfflineFilter, "button_SaveAndClose").PerformClick();
                 Assert.False(formMain.IsOfflineFilterWindowRunning());
             });

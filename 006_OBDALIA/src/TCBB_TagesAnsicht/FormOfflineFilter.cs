@@ -145,7 +145,9 @@ namespace TCBB_TagesAnsicht
 
         private void Button_SaveAndClose_Click(object sender, EventArgs e)
         {
-            this.WriteFilterStringsToText();
+            // An invalid replace line keeps the dialog open, so the line can be mended and saved.
+            if (!this.WriteFilterStringsToText())
+                return;
             // The main form's reference is cleared before closing so it no longer points to a
             // closed dialog.
             formMain.formOfflineFilter = null;
@@ -160,7 +162,16 @@ namespace TCBB_TagesAnsicht
                 return;
 
             this.ApplyFilterStringsFromTextBox();
-            this.applyAllFilters();
+            try
+            {
+                this.applyAllFilters();
+            }
+            catch (ArgumentException exp)
+            {
+                // An incomplete regular expression stops the filtering before the text is changed.
+                MessageBox.Show(Mod_VersionInfo.regularExpression + exp.Message, TraceConceptDefines.TEXT_OfflineFilter_Error_Title, MessageBoxButtons.OK, MessageBoxIcon.Warning);
+                return;
+            }
 
             // Bugfix #2321090 TCBB Complete Restart of Checking Types
             tabPageTraceFile.richTextBox.SelectionLength = 0;
@@ -386,6 +397,9 @@ namespace TCBB_TagesAnsicht
                             break;
                         }
                     }
+                    // A row marked for removal skips the later stages, as in the include stage.
+                    if (charIndex != excludeStringArray.Length)
+                        continue;
                 }
 
                 if ((replaceStringSourceArray.Length != 0) && (replaceStringSourceArray[0] != TraceConceptDefines.STRING_EMPTY))
