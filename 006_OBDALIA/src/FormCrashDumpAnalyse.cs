@@ -159,8 +159,8 @@ public class FormCrashDumpAnalyse : Form
 						//
 						if (!isCrashDumpEntryHeaderFound)
 						{
-							// The matcher resets to 0 on a mismatch without re-testing the current
-							// byte, so a header that begins inside a partial match is missed.
+							// On a mismatch the matcher searches a partial match again from its second
+							// byte, so a header that begins inside it is found.
 							if (fileByte == crashDumpEntryHeader[iCrashDumpEntryHeaderCounter])
 							{
 								iCrashDumpEntryHeaderCounter = iCrashDumpEntryHeaderCounter + 1; //found char
@@ -189,6 +189,10 @@ public class FormCrashDumpAnalyse : Form
 							}
 							else //fileByte != crashDumpEntryHeader[iCrashDumpEntryHeaderCounter]
 							{
+								if (iCrashDumpEntryHeaderCounter > 0)
+								{
+									fileStreamIn.Seek(-iCrashDumpEntryHeaderCounter, SeekOrigin.Current);
+								}
 								iCrashDumpEntryHeaderCounter = 0; //reset the counter because when we are here a char did not match
 							}
 							// While no header has been found, every byte is consumed by the header
