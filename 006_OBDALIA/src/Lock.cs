@@ -19,7 +19,7 @@ public class Lock
     [DllImport("kernel32", CharSet = CharSet.Unicode, SetLastError = true)]
     internal static extern uint GetLastError();
     [DllImport("kernel32")] internal static extern UInt32 WaitForSingleObject(Int32 hHandle, UInt32 dwMilliseconds);
-    [DllImport("kernel32")] internal static extern Int32 CreateMutex(ref SECURITY_ATTRIBUTES lpMutexAttributes, bool bInitialOwner, string lpName);
+    [DllImport("kernel32", SetLastError = true)] internal static extern Int32 CreateMutex(ref SECURITY_ATTRIBUTES lpMutexAttributes, bool bInitialOwner, string lpName);
     [DllImport("kernel32")] internal static extern bool ReleaseMutex(Int32 hMutex);
     [DllImport("kernel32")] internal static extern bool CloseHandle(Int32 handle);
     [DllImport("advapi32", SetLastError = true)] private static extern bool InitializeSecurityDescriptor(IntPtr pSecurityDescriptor, Int32 dwRevision);
@@ -38,7 +38,7 @@ public class Lock
         m_ModuleMutexName = _moduleMutexName;
         if(false == BuildMutexDescriptor()) return;
         m_Mutex = CreateMutex(ref m_SecurityAttributes, false, m_ModuleMutexName);
-        m_LastWin32CreateMutexError = GetLastError();
+        m_LastWin32CreateMutexError = (UInt32)Marshal.GetLastWin32Error();
         if(0 == m_Mutex)
         {
             System.Diagnostics.Debug.WriteLine(String.Format("Failed to create Mutex: {0}", m_ModuleMutexName));

@@ -476,7 +476,8 @@ public class SharedMemory
     foreach (string tempArrayItem in stringArray)
     {
       // A failure affects only the current string; the others still go in and the result is false.
-      // A failing string does not advance stringIndex, so the next string overwrites its slot.
+      // A failing string does not advance stringIndex and its slot is cleared, so the next string
+      // takes the slot.
       try 
       {
         int charIndex = 0;
@@ -493,7 +494,7 @@ public class SharedMemory
         if (stringIndex == 24)
           break;
       }
-      catch (Exception) { retVal = false; }
+      catch (Exception) { retVal = false; Array.Clear(byteArray, stringIndex*256, 256); }
     }
 
     return retVal;
@@ -554,13 +555,13 @@ public class SharedMemory
   public static string GetStringFromByteArrayUnicode(byte[] byteArray, int startIndex)
   {
     int numberOfChars = 0;
-    // Counts bytes until a zero pair starting at any byte, not only even offsets.
+    // Counts bytes until a zero pair at an even offset, one UTF-16 unit at a time.
     while ((byteArray[numberOfChars+startIndex] != '\0') || (byteArray[numberOfChars+startIndex+1] != '\0'))
-      numberOfChars ++;
+      numberOfChars += 2;
     if (numberOfChars == 0)
       return Mod_VersionInfo.emptyString;
-    // Decodes the counted bytes plus one so the final byte of the last UTF-16 unit is kept; e.g.
-    // "A" as 41 00 00 00 counts 1 and decodes 2 bytes.
-    return System.Text.Encoding.Unicode.GetString(byteArray, startIndex, numberOfChars+1);
+    // Decodes the counted bytes, whole UTF-16 units; e.g. "A" as 41 00 00 00 counts and decodes 2
+    // bytes.
+    return System.Text.Encoding.Unicode.GetString(byteArray, startIndex, numberOfChars);
   }
 }

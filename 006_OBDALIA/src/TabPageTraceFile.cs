@@ -553,6 +553,10 @@ public class TabPageTraceFile : TabPage
     {
         if (!System.IO.File.Exists(fullPath))
         {
+            if (fileSystemWatcher != null && bOnline && !bOnlineTemporaryDisabled) // the change event turned it off
+            {
+                fileSystemWatcher.EnableRaisingEvents = true;
+            }
             return;
         }
 
@@ -566,9 +570,10 @@ public class TabPageTraceFile : TabPage
             }
             sb.Length = 0;
 
+            FileStream fileStream = null;
             try
             {
-                var fileStream = System.IO.File.Open(fullPath, FileMode.Open, FileAccess.Read, FileShare.ReadWrite);
+                fileStream = System.IO.File.Open(fullPath, FileMode.Open, FileAccess.Read, FileShare.ReadWrite);
                 fileStream.Seek(lastReadPosition, SeekOrigin.Begin);
                 int read = fileStream.ReadByte();
                 if (read == -1)
@@ -641,6 +646,10 @@ public class TabPageTraceFile : TabPage
             }
             catch (Exception)
             {
+                if (fileStream != null)
+                {
+                    fileStream.Close();
+                }
                 lastFileName = null;
             }
             break;

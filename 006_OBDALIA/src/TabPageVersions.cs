@@ -584,7 +584,16 @@ public class TraceFilters
                     // Invoke runs the delegate on the UI thread and blocks until it returns. This
                     // monitor is held meanwhile, so a UI-thread handler that calls
                     // FillCommonTraceFilter would wait on this thread.
-                    formMain.Invoke(formMain.updateControlsFromOutsideDelegate, args);
+                    try
+                    {
+                        formMain.Invoke(formMain.updateControlsFromOutsideDelegate, args);
+                    }
+                    catch(Exception)
+                    {
+                        // the window is closing or gone: the monitor is released before the error goes on
+                        Monitor.Exit(this);
+                        throw;
+                    }
                     break;
                 }
             }

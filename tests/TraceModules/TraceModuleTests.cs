@@ -287,6 +287,13 @@ namespace Tests.TraceModules
                 Assert.Equal(shown, onlineTab.richTextBox.Text);
                 formMain.toolStripButtonFileSetOnline.PerformClick();
                 Assert.Contains("Error: written offline", onlineTab.richTextBox.Text);
+
+                // the module's next file, still empty: the tab shows it empty and keeps no handle
+                traceFile = Path.Combine(Path.GetDirectoryName(traceFile), "TestModule_3.log");
+                File.WriteAllText(traceFile, string.Empty);
+                Ui.WaitFor(() => onlineTab.richTextBox.Text.Length == 0);
+                Pump(1500);
+                File.Open(traceFile, FileMode.Open, FileAccess.ReadWrite, FileShare.None).Close();
             });
         }
 

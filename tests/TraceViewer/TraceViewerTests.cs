@@ -96,6 +96,17 @@ namespace Tests.TraceViewer
                 tabPageTraceFile.richTextBox.Focus();
                 formMain.closeToolStripMenuItem.PerformClick();
                 Assert.Equal(0, formMain.tabControlClosable.TabCount);
+
+                // a file whose text cannot be shown (only a byte order mark) opens as a new text,
+                // so Save asks for a name and leaves the file as it was
+                string unshown = Path.Combine(folder, "unshown.txt");
+                File.WriteAllBytes(unshown, new byte[] { 0xEF, 0xBB, 0xBF });
+                Ui.OnMessageBox(text => { });
+                formMain.FileOpenStringArray(new[] { unshown });
+                formMain.GetSelectedTabPageTraceFile().richTextBox.Text = "typed";
+                Ui.ChooseFile(Path.Combine(folder, "typed.txt"));
+                formMain.saveToolStripMenuItem.PerformClick();
+                Assert.Equal(3, new FileInfo(unshown).Length);
             });
         }
 
