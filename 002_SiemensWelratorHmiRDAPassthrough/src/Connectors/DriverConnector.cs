@@ -305,7 +305,7 @@ namespace Siemens.Welrator.Hmi.RDA.Passthrough.Library.Connectors
             {
                 int errorCode = Marshal.GetLastWin32Error();
                 string? error = $"ConnectAsync Failed, Device cannot visit, it may not exist. {GetLastErrorMessage()} (Error Code: {errorCode})";
-                LogFileHelper.Instance.WriteApplicationLog(LogTypeEnum.ERROR, error);
+                LogFileHelper.Instance.WriteApplicationLog(LogTypeEnum.Error, error);
                 return ActionResult.Fail(ActionErrorCode.InvalidOperation, error);
             }
 
@@ -414,7 +414,7 @@ namespace Siemens.Welrator.Hmi.RDA.Passthrough.Library.Connectors
                 // one from this method.
                 int errorCode = Marshal.GetLastWin32Error();
                 string? error = $"ProcessSendMessageAsync Failed, Device cannot visit, it may not exist. {GetLastErrorMessage()} (Error Code: {errorCode})";
-                LogFileHelper.Instance.WriteApplicationLog(LogTypeEnum.ERROR, error);
+                LogFileHelper.Instance.WriteApplicationLog(LogTypeEnum.Error, error);
                 return Task.FromResult(ActionResult.Fail(ActionErrorCode.InvalidOperation, error));
             }
 
@@ -454,7 +454,7 @@ namespace Siemens.Welrator.Hmi.RDA.Passthrough.Library.Connectors
                 }
 
                 var error = $"Failed to write data using WriteFile: {GetLastErrorMessage()} (Error Code: {errorCode})";
-                LogFileHelper.Instance.WriteApplicationLog(LogTypeEnum.ERROR, error);
+                LogFileHelper.Instance.WriteApplicationLog(LogTypeEnum.Error, error);
                 return Task.FromResult(ActionResult.Fail(ActionErrorCode.GeneralError, error));
             }
             finally
@@ -498,7 +498,7 @@ namespace Siemens.Welrator.Hmi.RDA.Passthrough.Library.Connectors
             {
                 int errorCode = Marshal.GetLastWin32Error();
                 string? error = $"Failed to get comm state: {GetLastErrorMessage()} (Error Code: {errorCode})";
-                LogFileHelper.Instance.WriteApplicationLog(LogTypeEnum.ERROR, error);
+                LogFileHelper.Instance.WriteApplicationLog(LogTypeEnum.Error, error);
                 return ActionResult.Fail(ActionErrorCode.GeneralError, error);
             }
 
@@ -532,7 +532,7 @@ namespace Siemens.Welrator.Hmi.RDA.Passthrough.Library.Connectors
             {
                 int errorCode = Marshal.GetLastWin32Error();
                 string? error = $"Failed to set comm state: {GetLastErrorMessage()} (Error Code: {errorCode})";
-                LogFileHelper.Instance.WriteApplicationLog(LogTypeEnum.ERROR, error);
+                LogFileHelper.Instance.WriteApplicationLog(LogTypeEnum.Error, error);
                 return ActionResult.Fail(ActionErrorCode.GeneralError, error);
             }
             return ActionResult.Success();
@@ -550,7 +550,7 @@ namespace Siemens.Welrator.Hmi.RDA.Passthrough.Library.Connectors
             {
                 int errorCode = Marshal.GetLastWin32Error();
                 string? error = $"Failed to get comm timeouts: {GetLastErrorMessage()} (Error Code: {errorCode})";
-                LogFileHelper.Instance.WriteApplicationLog(LogTypeEnum.ERROR, error);
+                LogFileHelper.Instance.WriteApplicationLog(LogTypeEnum.Error, error);
                 return ActionResult.Fail(ActionErrorCode.GeneralError, error);
             }
             // With both ReadIntervalTimeout and ReadTotalTimeoutMultiplier at MAXDWORD, and a
@@ -567,7 +567,7 @@ namespace Siemens.Welrator.Hmi.RDA.Passthrough.Library.Connectors
             {
                 int errorCode = Marshal.GetLastWin32Error();
                 string? error = $"Failed to set comm timeouts: {GetLastErrorMessage()} (Error Code: {errorCode})";
-                LogFileHelper.Instance.WriteApplicationLog(LogTypeEnum.ERROR, error);
+                LogFileHelper.Instance.WriteApplicationLog(LogTypeEnum.Error, error);
                 return ActionResult.Fail(ActionErrorCode.GeneralError, error);
             }
 
@@ -657,7 +657,7 @@ namespace Siemens.Welrator.Hmi.RDA.Passthrough.Library.Connectors
                     else
                     {
                         string? error = $"Failed to set esc mode: {GetLastErrorMessage()} (Error Code: {errorCode})";
-                        LogFileHelper.Instance.WriteApplicationLog(LogTypeEnum.ERROR, error);
+                        LogFileHelper.Instance.WriteApplicationLog(LogTypeEnum.Error, error);
                         return ActionResult.Fail(ActionErrorCode.GeneralError, error);
                     }
                 }
@@ -727,7 +727,7 @@ namespace Siemens.Welrator.Hmi.RDA.Passthrough.Library.Connectors
                     else
                     {
                         string? error = $"Failed to get LSRMST caps: {GetLastErrorMessage()} (Error Code: {errorCode})";
-                        LogFileHelper.Instance.WriteApplicationLog(LogTypeEnum.ERROR, error);
+                        LogFileHelper.Instance.WriteApplicationLog(LogTypeEnum.Error, error);
                         return ActionResult.Fail(ActionErrorCode.GeneralError, error);
                     }
                 }
@@ -773,7 +773,7 @@ namespace Siemens.Welrator.Hmi.RDA.Passthrough.Library.Connectors
             {
                 int errorCode = Marshal.GetLastWin32Error();
                 string error = $"Failed to set comm mask: {GetLastErrorMessage()} (Error Code: {errorCode})";
-                LogFileHelper.Instance.WriteApplicationLog(LogTypeEnum.ERROR, error);
+                LogFileHelper.Instance.WriteApplicationLog(LogTypeEnum.Error, error);
                 return ActionResult.Fail(ActionErrorCode.InvalidOperation, error);
             }
             return ActionResult.Success();
@@ -798,7 +798,7 @@ namespace Siemens.Welrator.Hmi.RDA.Passthrough.Library.Connectors
                             {
                                 errorCode = Marshal.GetLastWin32Error();
                                 var error = $"CommandControlAsync GetOverlappedResult Failed: {GetLastErrorMessage()} (Error Code: {errorCode})";
-                                LogFileHelper.Instance.WriteApplicationLog(LogTypeEnum.ERROR, error);
+                                LogFileHelper.Instance.WriteApplicationLog(LogTypeEnum.Error, error);
                                 // Failures are logged and the loop retries after a short wait, so a
                                 // lasting failure that does not invalidate the handle does not spin.
                                 await Task.Delay(WAIT_TIMEOUT);
@@ -808,7 +808,7 @@ namespace Siemens.Welrator.Hmi.RDA.Passthrough.Library.Connectors
                         else
                         {
                             var error = $"WaitCommEvent Failed: {GetLastErrorMessage()} (Error Code: {errorCode})";
-                            LogFileHelper.Instance.WriteApplicationLog(LogTypeEnum.ERROR, error);
+                            LogFileHelper.Instance.WriteApplicationLog(LogTypeEnum.Error, error);
                             await Task.Delay(WAIT_TIMEOUT);
                             continue;
                         }
@@ -863,7 +863,7 @@ namespace Siemens.Welrator.Hmi.RDA.Passthrough.Library.Connectors
                         if (errorCode != ERROR_IO_PENDING)
                         {
                             var error = $"Failed to read data: {GetLastErrorMessage()} (Error Code: {errorCode})";
-                            LogFileHelper.Instance.WriteApplicationLog(LogTypeEnum.ERROR, error);
+                            LogFileHelper.Instance.WriteApplicationLog(LogTypeEnum.Error, error);
                             return;
                         }
 

@@ -139,7 +139,7 @@ public class WebSocketClientConnector : BaseConnector
             }
             if (result.MessageType == WebSocketMessageType.Close)
             {
-                LogFileHelper.Instance.WriteApplicationLog(LogTypeEnum.DEBUG, $"WebSocket Client ReceiveData close: {result.CloseStatus} - {result.CloseStatusDescription}");
+                LogFileHelper.Instance.WriteApplicationLog(LogTypeEnum.Info, $"WebSocket Client ReceiveData close: {result.CloseStatus} - {result.CloseStatusDescription}");
                 await DisconnectAsync(true);
                 break;
             }
