@@ -32,8 +32,8 @@ public class TabPageFindInFiles : TabPage
   int[]                     findWhatChar;
 
   /// <summary>
-  /// Counts text lines appended to the box; after a search it is reduced by 2 so it equals the
-  /// number of the last result line.
+  /// Counts the result lines appended to the box: a search starts it at -1 for its header line and
+  /// takes its final count line off, so it equals the number of the last result line.
   /// </summary>
   int                       colorTagIndex;
   int                       selectedLine;
@@ -82,8 +82,9 @@ public class TabPageFindInFiles : TabPage
       return;
     StopFindInFilesThread();
     textBox.Clear();
-    // The result lines of a new search are counted from the start.
-    colorTagIndex = 0;
+    // The result lines of a new search are counted from the start; the header line appended first
+    // is not one of them, so lines 1 to colorTagIndex are the results listed so far.
+    colorTagIndex = -1;
     selectedLine  = 0;
     formMain.splitContainerMain.Panel2Collapsed = false;
     fileInfo = GetFileInfo();
@@ -153,11 +154,10 @@ public class TabPageFindInFiles : TabPage
     step = 2;
     obj[0] = line;
     obj[1] = step;
+    // The final count line is no result: it is taken off the line total before it is appended, so
+    // once it shows, lines 1 to colorTagIndex are the results.
+    colorTagIndex -= 1;
     textBox.Invoke(delegateFillTextBox, obj);
-
-    // Removes the header and the final count from the result line total, so lines 1 to
-    // colorTagIndex are the results.
-    colorTagIndex -= 2;
 
   }
 
@@ -511,7 +511,7 @@ public class TabPageFindInFiles : TabPage
     string selText;
     int    lineNumber = 0;
     // With no results there is nothing to step through.
-    if (colorTagIndex == 0)
+    if (colorTagIndex <= 0)
       return;
     if (bNext)
     {
@@ -524,8 +524,9 @@ public class TabPageFindInFiles : TabPage
     }
     else
     {
+      // From no selection (0) the first step back goes to the last result as well.
       selectedLine--;
-      if (selectedLine == 0)
+      if (selectedLine <= 0)
       {
         selectedLine = colorTagIndex;
       }

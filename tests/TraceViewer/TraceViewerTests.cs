@@ -266,7 +266,7 @@ namespace Tests.TraceViewer
                 Assert.Equal(1, tabPageTraceFile.richTextBox.GetLineFromCharIndex(tabPageTraceFile.richTextBox.SelectionStart));
 
                 // a second search in the same tab: a match after a repeated first letter, on a
-                // last line without a line break, listed and opened as its first result
+                // last line without a line break, listed and opened
                 Ui.OnDialog<FormFind>(formFind =>
                 {
                     Ui.Type(formFind.comboBoxFindWhat, "needle");
@@ -276,7 +276,8 @@ namespace Tests.TraceViewer
                 formMain.findInFilesToolStripMenuItem.PerformClick();
                 Ui.WaitFor(() => results.Text.Contains(string.Format(Mod_VersionInfo.numberOfMatches, 1)));
                 Assert.Contains(tail + Mod_VersionInfo.semiColon + "2" + Mod_VersionInfo.searchInFilesAfterPath + "last nneedle", results.Text);
-                formMain.nextFindInFilesResultToolStripMenuItem.PerformClick();
+                // the first step back after a search goes to the last result
+                formMain.previousFindInFilesResultToolStripMenuItem.PerformClick();
                 Assert.Equal(tail, formMain.GetSelectedTabPageTraceFile().fileName);
             });
         }
