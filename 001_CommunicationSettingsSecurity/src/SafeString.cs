@@ -54,12 +54,12 @@ namespace CommunicationSettings.Security
         /// Built from bytes, m_SecureValue stays null, so Encrypt returns these bytes unchanged
         /// whatever mode is given.
         /// </summary>
-        public SafeString(byte[] encypted)
+        public SafeString(byte[] encrypted)
         {
-                if (encypted == null)
-                    throw new ArgumentNullException("encypted");
+                if (encrypted == null)
+                    throw new ArgumentNullException("encrypted");
 
-            m_Encrypted = encypted;
+            m_Encrypted = encrypted;
         }
 
         public int      Length               // The same from CSX

@@ -26,12 +26,12 @@ namespace CommunicationSettings.Security
             m_SecureValue = secureString;
         }
 
-        public SafeStringP12(byte[] encypted)
+        public SafeStringP12(byte[] encrypted)
         {
-                if (encypted == null)
-                    throw new ArgumentNullException("encypted");
+                if (encrypted == null)
+                    throw new ArgumentNullException("encrypted");
 
-            m_Encrypted = encypted;
+            m_Encrypted = encrypted;
         }
 
         public int Length               // The same from CSX
