@@ -307,8 +307,7 @@ namespace CommunicationSettings.Security
 
             if (mode == SafeString.EncryptionModes.BASE2PLAIN)
             {
-                byte[] cipherBytes = encryptedArray;
-                int cipherLen = cipherBytes.Length;
+                int cipherLen = encryptedArray.Length;
 
                 // A null encryptedArray throws NullReferenceException on the line above, before
                 // any allocation.
@@ -318,7 +317,7 @@ namespace CommunicationSettings.Security
 
                 try
                 {
-                    Marshal.Copy(cipherBytes, 0, inputPtr, cipherLen);
+                    Marshal.Copy(encryptedArray, 0, inputPtr, cipherLen);
 
                     int maxOutputSize = Math.Max(4096, cipherLen * 2);
                     outputPtr = Marshal.AllocHGlobal(maxOutputSize);
@@ -345,8 +344,7 @@ namespace CommunicationSettings.Security
 
             if (mode == SafeString.EncryptionModes.SDB2PLAINSTREAM)
             {
-                byte[] cipherBytes = encryptedArray;
-                int cipherLen = cipherBytes.Length;
+                int cipherLen = encryptedArray.Length;
 
                 IntPtr inputPtr = Marshal.AllocHGlobal(cipherLen);
                 IntPtr outputPtr = IntPtr.Zero;
@@ -354,7 +352,7 @@ namespace CommunicationSettings.Security
 
                 try
                 {
-                    Marshal.Copy(cipherBytes, 0, inputPtr, cipherLen);
+                    Marshal.Copy(encryptedArray, 0, inputPtr, cipherLen);
 
                     int maxOutputSize = Math.Max(4096, cipherLen * 2);
                     outputPtr = Marshal.AllocHGlobal(maxOutputSize);
@@ -379,8 +377,7 @@ namespace CommunicationSettings.Security
 
             if (mode == SafeString.EncryptionModes.SDB2PLAINSTREAMBASE64)
             {
-                byte[] cipherBytes = encryptedArray;
-                int cipherLen = cipherBytes.Length;
+                int cipherLen = encryptedArray.Length;
 
                 IntPtr inputPtr = Marshal.AllocHGlobal(cipherLen);
                 IntPtr outputPtr = IntPtr.Zero;
@@ -388,7 +385,7 @@ namespace CommunicationSettings.Security
 
                 try
                 {
-                    Marshal.Copy(cipherBytes, 0, inputPtr, cipherLen);
+                    Marshal.Copy(encryptedArray, 0, inputPtr, cipherLen);
 
                     int maxOutputSize = Math.Max(4096, cipherLen * 2);
                     outputPtr = Marshal.AllocHGlobal(maxOutputSize);
