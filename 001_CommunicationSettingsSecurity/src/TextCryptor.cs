@@ -108,7 +108,7 @@ namespace CommunicationSettings.Security
                     Marshal.Copy(localId, 0, localIdPtr, ArraySize);
 
                     // Call wrapped function
-                    int result = (Is64BitSystem() == true) ? CryptPlainToLcc64(ref inputPtr, length, ref localIdPtr, 0, ref outputPtr, outputSizePtr) :
+                    int result = Is64BitSystem() ? CryptPlainToLcc64(ref inputPtr, length, ref localIdPtr, 0, ref outputPtr, outputSizePtr) :
                                                            CryptPlainToLcc(ref inputPtr, length, ref localIdPtr, 0, ref outputPtr, outputSizePtr);
 
                     // Any non-zero return is turned into a Win32Exception carrying that code; the
@@ -163,7 +163,7 @@ namespace CommunicationSettings.Security
                     // example 3000 input bytes give 6000.
                     outputPtr = Marshal.AllocHGlobal(maxOutputSize);
 
-                    int result = (Is64BitSystem() == true) ? CryptPlainToBase64(ref inputPtr, length, ref outputPtr, outputSizePtr) :
+                    int result = Is64BitSystem() ? CryptPlainToBase64(ref inputPtr, length, ref outputPtr, outputSizePtr) :
                                                            CryptPlainToBase(ref inputPtr, length, ref outputPtr, outputSizePtr);
 
                     if (result != 0)
@@ -198,7 +198,7 @@ namespace CommunicationSettings.Security
 
                     // On non-AMD64 systems result is -1, which the check below throws as a
                     // Win32Exception.
-                    int result = (Is64BitSystem() == true) ? CryptPlainStreamToSdb(ref inputPtr, length, ref outputPtr, outputSizePtr) : -1;
+                    int result = Is64BitSystem() ? CryptPlainStreamToSdb(ref inputPtr, length, ref outputPtr, outputSizePtr) : -1;
 
                     if (result != 0)
                         throw new System.ComponentModel.Win32Exception(result);
@@ -231,7 +231,7 @@ namespace CommunicationSettings.Security
                     int maxOutputSize = Math.Max(4096, length * 2);
                     outputPtr = Marshal.AllocHGlobal(maxOutputSize);
 
-                    int result = (Is64BitSystem() == true) ? CryptPlainStreamToSdbBase64(ref inputPtr, length, ref outputPtr, outputSizePtr) : -1;
+                    int result = Is64BitSystem() ? CryptPlainStreamToSdbBase64(ref inputPtr, length, ref outputPtr, outputSizePtr) : -1;
 
                     if (result != 0)
                         throw new System.ComponentModel.Win32Exception(result);
@@ -273,7 +273,7 @@ namespace CommunicationSettings.Security
             try
             {   Marshal.Copy(inputBytes, 0, inputPtr, ArraySize);
 
-                int result = (Is64BitSystem() == true) ? CryptPlainToP12(ref inputPtr, length, ref outputPtr, outputSizePtr) : -1;
+                int result = Is64BitSystem() ? CryptPlainToP12(ref inputPtr, length, ref outputPtr, outputSizePtr) : -1;
                 if (result != 0)
                 {
                     throw (new System.ComponentModel.Win32Exception(result));
@@ -322,7 +322,7 @@ namespace CommunicationSettings.Security
                     int maxOutputSize = Math.Max(4096, cipherLen * 2);
                     outputPtr = Marshal.AllocHGlobal(maxOutputSize);
 
-                    int result = (Is64BitSystem() == true) ? CryptBaseToPlain64(ref inputPtr, cipherLen, ref outputPtr, outputSizePtr) : -1;
+                    int result = Is64BitSystem() ? CryptBaseToPlain64(ref inputPtr, cipherLen, ref outputPtr, outputSizePtr) : -1;
                     if (result != 0)
                         throw new System.ComponentModel.Win32Exception(result);
 
@@ -357,7 +357,7 @@ namespace CommunicationSettings.Security
                     int maxOutputSize = Math.Max(4096, cipherLen * 2);
                     outputPtr = Marshal.AllocHGlobal(maxOutputSize);
 
-                    int result = (Is64BitSystem() == true) ? CryptSdbToPlainStream(ref inputPtr, cipherLen, ref outputPtr, outputSizePtr) : -1;
+                    int result = Is64BitSystem() ? CryptSdbToPlainStream(ref inputPtr, cipherLen, ref outputPtr, outputSizePtr) : -1;
                     if (result != 0)
                         throw new System.ComponentModel.Win32Exception(result);
 
@@ -390,7 +390,7 @@ namespace CommunicationSettings.Security
                     int maxOutputSize = Math.Max(4096, cipherLen * 2);
                     outputPtr = Marshal.AllocHGlobal(maxOutputSize);
 
-                    int result = (Is64BitSystem() == true) ? CryptSdbToPlainStreamBase64(ref inputPtr, cipherLen, ref outputPtr, outputSizePtr) : -1;
+                    int result = Is64BitSystem() ? CryptSdbToPlainStreamBase64(ref inputPtr, cipherLen, ref outputPtr, outputSizePtr) : -1;
                     if (result != 0)
                         throw new System.ComponentModel.Win32Exception(result);
 
@@ -419,7 +419,7 @@ namespace CommunicationSettings.Security
             /// </summary>
             private static bool Is64BitSystem()
         {
-             return (Environment.GetEnvironmentVariable("PROCESSOR_ARCHITECTURE") == "AMD64" ? true : false);
+             return Environment.GetEnvironmentVariable("PROCESSOR_ARCHITECTURE") == "AMD64";
         }
 
         #endregion
