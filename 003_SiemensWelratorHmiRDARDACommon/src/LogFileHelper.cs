@@ -31,7 +31,7 @@ namespace Siemens.Welrator.Hmi.RDA.RDACommon
         private readonly ILog applicationLog;
         private readonly ILog localLog;
         private ILog userLog;
-        private readonly string logFilederPath;
+        private readonly string logFolderPath;
         private const string APPLICATION_NAME = "ApplicationRepository";
         private const string LOCAL_NAME = "LocalRepository";
 
@@ -45,14 +45,14 @@ namespace Siemens.Welrator.Hmi.RDA.RDACommon
             {
                 // The trailing separator lets file names be appended by plain string
                 // concatenation.
-                logFilederPath = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), @"Siemens\SMART LINE Assistant\");
+                logFolderPath = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), @"Siemens\SMART LINE Assistant\");
                 // One layout shared by every logger: timestamp, level padded to five characters,
                 // then the message.
                 this.layout = new PatternLayout("%date %-5level %message%newline");
 
                 //Create applicationLog
-                this.applicationLog = this.CreateLogger(APPLICATION_NAME, "ApplicationAppender", logFilederPath + "application.Log", layout);
-                this.localLog = this.CreateLogger(LOCAL_NAME, "LocalAppender", logFilederPath + "slaLocal.Log", layout);
+                this.applicationLog = this.CreateLogger(APPLICATION_NAME, "ApplicationAppender", logFolderPath + "application.Log", layout);
+                this.localLog = this.CreateLogger(LOCAL_NAME, "LocalAppender", logFolderPath + "slaLocal.Log", layout);
             }
             catch
             { }
@@ -160,7 +160,7 @@ namespace Siemens.Welrator.Hmi.RDA.RDACommon
                 {
                     string repositoryNamere = "UserRepository_" + username;
                     string appenderName = "UserAppender_" + username;
-                    this.userLog = this.CreateLogger(repositoryNamere, appenderName, logFilederPath + username + ".Log", layout);
+                    this.userLog = this.CreateLogger(repositoryNamere, appenderName, logFolderPath + username + ".Log", layout);
                 }
             }
             catch { }
