@@ -158,9 +158,9 @@ namespace Siemens.Welrator.Hmi.RDA.RDACommon
                 // a user seen earlier gets their existing repository back.
                 if (userLog == null || (userLog.Logger.Repository.GetAppenders()[0] is RollingFileAppender appender && appender.Name != "UserAppender_" + username))
                 {
-                    string repositoryNamere = "UserRepository_" + username;
+                    string repositoryName = "UserRepository_" + username;
                     string appenderName = "UserAppender_" + username;
-                    this.userLog = this.CreateLogger(repositoryNamere, appenderName, logFolderPath + username + ".Log", layout);
+                    this.userLog = this.CreateLogger(repositoryName, appenderName, logFolderPath + username + ".Log", layout);
                 }
             }
             catch { }
