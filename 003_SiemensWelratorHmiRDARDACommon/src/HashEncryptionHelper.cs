@@ -20,8 +20,7 @@ namespace Siemens.Welrator.Hmi.RDA.RDACommon
                 hash = sha512.ComputeHash(bytes);
             }
             // Lowercase hex without separators, so 64 hash bytes become 128 characters.
-            string result = BitConverter.ToString(hash).Replace("-", "").ToLower();
-            return result;
+            return BitConverter.ToString(hash).Replace("-", "").ToLower();
         }
 
     }

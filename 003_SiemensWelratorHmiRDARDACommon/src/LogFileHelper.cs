@@ -179,12 +179,11 @@ namespace Siemens.Welrator.Hmi.RDA.RDACommon
             }
 
             // otherMessage is written before the exception message on the same line.
-            string contents = $"Exception Type: {e.GetType()}\n" +
+            return $"Exception Type: {e.GetType()}\n" +
                                  $"Message: {otherMessage} {e.Message}\n" +
                               $"Source: {e.Source}\n" +
                               $"Stack Trace: {e.StackTrace}\n" +
                               $"Inner Exception: {e.InnerException?.ToString() ?? "None"}";
-            return contents;
         }
 
         #endregion Static Methods
