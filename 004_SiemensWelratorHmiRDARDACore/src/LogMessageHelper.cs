@@ -15,7 +15,7 @@ namespace Siemens.Welrator.Hmi.RDA.RDACore
         private static LogMessageHelper instance = null;
         private readonly ILog localMessage;
         private ILog userMessage;
-        private static readonly string logFilederPath = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "Siemens\\SMART LINE Assistant\\");
+        private static readonly string logFolderPath = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "Siemens\\SMART LINE Assistant\\");
         private static readonly string LOCAL_MESSAGE_NAME = "LocalMessageRepository";
         private readonly PatternLayout layout;
         private ResourceManager resourceManager = new ResourceManager(typeof(ApplicationLog).FullName, typeof(ApplicationLog).Assembly);
@@ -53,10 +53,10 @@ namespace Siemens.Welrator.Hmi.RDA.RDACore
             layout = new PatternLayout("%message%newline");
             try
             {
-                localMessage = CreateLogger(LOCAL_MESSAGE_NAME, "LocalMessageAppender", logFilederPath + "slaLocalMessage.txt", layout);
+                localMessage = CreateLogger(LOCAL_MESSAGE_NAME, "LocalMessageAppender", logFolderPath + "slaLocalMessage.txt", layout);
                 // localPath is set only after CreateLogger succeeds; if it throws, localPath stays
                 // null and the helper has no local log.
-                localPath = logFilederPath + "slaLocalMessage.txt";
+                localPath = logFolderPath + "slaLocalMessage.txt";
                 System.IO.File.ReadAllLines(localPath);
             }
             catch
@@ -203,7 +203,7 @@ namespace Siemens.Welrator.Hmi.RDA.RDACore
                 var loggerAppenderName = "UserMessageAppender_" + username;
                 // Each user gets a file named after them in the shared folder, next to the local
                 // message file.
-                userMessage = CreateLogger(loggerName, loggerAppenderName, logFilederPath + username + ".txt", layout);
+                userMessage = CreateLogger(loggerName, loggerAppenderName, logFolderPath + username + ".txt", layout);
                 var userMessageRollingFileAppender = userMessage.Logger.Repository.GetAppenders()[0] as RollingFileAppender;
                 if (userMessageRollingFileAppender != null)
                 {
