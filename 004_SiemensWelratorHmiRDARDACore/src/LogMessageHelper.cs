@@ -230,21 +230,21 @@ namespace Siemens.Welrator.Hmi.RDA.RDACore
             {
                 // A missing or unreadable file ends in the catch below, which returns an empty
                 // list.
-                string[] array = File.ReadAllLines(logMessageName);
-                if (array == null || array.Count() == 0)
+                string[] lines = File.ReadAllLines(logMessageName);
+                if (lines == null || lines.Count() == 0)
                 {
                     return logMessageList;
                 }
-                foreach (var single in array.Reverse().ToList().Take(200).ToList())
+                foreach (var line in lines.Reverse().ToList().Take(200).ToList())
                 {
                     // Empty fields are dropped, so a line with a blank field, or with a tab inside
                     // the text, does not give three parts and is skipped.
-                    var strs = single.Split('\t', StringSplitOptions.RemoveEmptyEntries);
-                    if (strs.Length == 3)
+                    var fields = line.Split('\t', StringSplitOptions.RemoveEmptyEntries);
+                    if (fields.Length == 3)
                     {
-                        var logTime = strs[0];
+                        var logTime = fields[0];
                         // A time that does not parse is shown as it was written.
-                        if (DateTime.TryParse(strs[0], out var dateTime))
+                        if (DateTime.TryParse(fields[0], out var dateTime))
                         {
                             logTime = dateTime.ToString(resourceManager.GetString("DATE_TIME_FORMAT"));
                         }
@@ -252,8 +252,8 @@ namespace Siemens.Welrator.Hmi.RDA.RDACore
                         logMessageList.Add(new ApplicationLog
                         {
                             LogTime = logTime,
-                            LogSeverity = strs[1],
-                            LogMessage = strs[2]
+                            LogSeverity = fields[1],
+                            LogMessage = fields[2]
                         });
                     }
                 }
