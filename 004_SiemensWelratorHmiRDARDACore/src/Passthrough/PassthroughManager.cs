@@ -96,9 +96,9 @@ public class PassthroughManager : IAsyncDisposable
         {
             candidatePorts.Add($"COM{i}");
         }
-        var availabelPorts = System.IO.Ports.SerialPort.GetPortNames();
+        var availablePorts = System.IO.Ports.SerialPort.GetPortNames();
         var usedVirtualPorts = GetVirtualPortList().Select(p => p.Name).ToArray();
-        var result = candidatePorts.Except(availabelPorts).Except(usedVirtualPorts);
+        var result = candidatePorts.Except(availablePorts).Except(usedVirtualPorts);
         return result.ToList();
     }
 
@@ -210,8 +210,8 @@ public class PassthroughManager : IAsyncDisposable
         // Muted during the stop, presumably so the connection does not raise its own disconnect;
         // it is unmuted again only when the connection stays open.
         conn.Muted = true;
-        var stopesult = await _deviceAPI.StopPassthroughAsync(conn.Setting.DeviceIP, _globalCancellationTokenSource.Token);
-        if (stopesult.Status == OperationStatus.Success)
+        var stopResult = await _deviceAPI.StopPassthroughAsync(conn.Setting.DeviceIP, _globalCancellationTokenSource.Token);
+        if (stopResult.Status == OperationStatus.Success)
         {
             await conn.DisconnectAsync();
         }
@@ -225,7 +225,7 @@ public class PassthroughManager : IAsyncDisposable
         {
             conn.Muted = false;
         }
-        return stopesult;
+        return stopResult;
     }
 
 
