@@ -171,7 +171,7 @@ namespace Siemens.Welrator.Hmi.RDA.RDACore.Passthrough.API
                     }
                 }
 			}
-            else if (result.Status == 901) // error code: 901
+            else if (result.Status == TransferClient.HttpStatusCode_CertInvalid) // error code: 901
 			{
                 return OperationResult.Fail(OperationSource.Passthrough, OperationCode.Failed_CertInvalid);
             }
@@ -195,7 +195,7 @@ namespace Siemens.Welrator.Hmi.RDA.RDACore.Passthrough.API
 
             var authorizationResult = AuthorizationFunc.Invoke(progress, tryTimes);
 
-            if (authorizationResult.Result == 0)
+            if (authorizationResult.Result == AuthorizationResult.CANCELED)
             {
                 return OperationCode.Failed_UserCancelled;
             }
