@@ -126,9 +126,9 @@ namespace Siemens.Welrator.Hmi.RDA.RDACore
         resultCode = S7DosFuncs.LogDeviceGetEnum("H1", index, ref name, ref requiredLen);
         if (resultCode == 0)
         {
-          int requiredLen2 = 200;
+          int deviceIdLen = 200;
           string deviceID = null;
-          if (S7DosFuncs.LogDeviceGetValue(name, "DeviceID", ref deviceID, ref requiredLen2) == 0)
+          if (S7DosFuncs.LogDeviceGetValue(name, "DeviceID", ref deviceID, ref deviceIdLen) == 0)
           { 
             isMatchMSTCP = deviceID.Equals("MSTCP");
           }
@@ -379,12 +379,12 @@ namespace Siemens.Welrator.Hmi.RDA.RDACore
           if (result == 0 && resGetIeParams.LengthOfIpStruct > 0)
           {
             device.AdapterName = adapter;
-            uint val2 = (uint)System.Net.IPAddress.HostToNetworkOrder((int)resGetIeParams.IpStruct.LocalIpAddress);
-            device.IPAddress = new System.Net.IPAddress(val2).ToString();
-            uint val3 = (uint)System.Net.IPAddress.HostToNetworkOrder((int)resGetIeParams.IpStruct.LocalSubnetMask);
-            device.SubnetMask = new System.Net.IPAddress(val3).ToString();
-            uint val4 = (uint)System.Net.IPAddress.HostToNetworkOrder((int)resGetIeParams.IpStruct.LocalDefaultRouter);
-            device.Gateway = new System.Net.IPAddress(val4).ToString().ToString();
+            uint ipAddressValue = (uint)System.Net.IPAddress.HostToNetworkOrder((int)resGetIeParams.IpStruct.LocalIpAddress);
+            device.IPAddress = new System.Net.IPAddress(ipAddressValue).ToString();
+            uint subnetMaskValue = (uint)System.Net.IPAddress.HostToNetworkOrder((int)resGetIeParams.IpStruct.LocalSubnetMask);
+            device.SubnetMask = new System.Net.IPAddress(subnetMaskValue).ToString();
+            uint gatewayValue = (uint)System.Net.IPAddress.HostToNetworkOrder((int)resGetIeParams.IpStruct.LocalDefaultRouter);
+            device.Gateway = new System.Net.IPAddress(gatewayValue).ToString().ToString();
             device.DhcpActive = resGetIeParams.DhcpStruct.DhcpActive;
             byte[] totalStruct = new byte[resGetIeParams.DhcpStruct.optionvalue1.Length + 1];
             totalStruct[0] = resGetIeParams.DhcpStruct.optionlength1;
