@@ -80,7 +80,7 @@ namespace Siemens.Welrator.Hmi.RDA.RDACore
     public async Task<bool> SetS7DosConnectionAsync(string adapter)
     {
       S7DosError result = await AsyncSetS7DosConnection(adapter);
-      return S7DosError.S7DOS_e_Success.Equals(result) ? true : false;
+      return S7DosError.S7DOS_e_Success.Equals(result);
     }
 
     [System.Security.SecurityCritical]
@@ -384,7 +384,7 @@ namespace Siemens.Welrator.Hmi.RDA.RDACore
             uint subnetMaskValue = (uint)System.Net.IPAddress.HostToNetworkOrder((int)resGetIeParams.IpStruct.LocalSubnetMask);
             device.SubnetMask = new System.Net.IPAddress(subnetMaskValue).ToString();
             uint gatewayValue = (uint)System.Net.IPAddress.HostToNetworkOrder((int)resGetIeParams.IpStruct.LocalDefaultRouter);
-            device.Gateway = new System.Net.IPAddress(gatewayValue).ToString().ToString();
+            device.Gateway = new System.Net.IPAddress(gatewayValue).ToString();
             device.DhcpActive = resGetIeParams.DhcpStruct.DhcpActive;
             byte[] totalStruct = new byte[resGetIeParams.DhcpStruct.optionvalue1.Length + 1];
             totalStruct[0] = resGetIeParams.DhcpStruct.optionlength1;
