@@ -93,7 +93,7 @@ namespace Siemens.Welrator.Hmi.RDA.RDACore
             {
                 // Anything that is not an integer from 1 to 65535 ("0", "65536", "abc", null)
                 // falls back to "443". A valid value is stored as the string given.
-                if (int.TryParse(value, out int num) && num >= 1 && num <= 65535)
+                if (int.TryParse(value, out int port) && port >= 1 && port <= 65535)
                 {
                     SimicasHttpClient.Instance.Port = value;
                 }
@@ -239,7 +239,7 @@ namespace Siemens.Welrator.Hmi.RDA.RDACore
         /// </summary>
         private static Result<T> Convert<T>(SimicasHttpResult<T> source)
         {
-            var resource = new Result<T>() { Success = source.HttpRequestSuccess };
+            var result = new Result<T>() { Success = source.HttpRequestSuccess };
             if (source.ErrorCode != 0)
             {
                 // The code in brackets is followed by four spaces and then the localized text.
@@ -254,63 +254,63 @@ namespace Siemens.Welrator.Hmi.RDA.RDACore
                 {
                     message += SimicasClientExceptionResourceManager.GetString(UNKNOWN_ERR_MSG);
                 }
-                resource.Message = message;
+                result.Message = message;
                 //only error_code = 80005 gets SUGGEST_TIP appended
                 if (source.ErrorCode == 80005)
                 {
-                    resource.Message += SimicasErrorCodeResourceManager.GetString(SUGGEST_TIP);
+                    result.Message += SimicasErrorCodeResourceManager.GetString(SUGGEST_TIP);
                 }
 
                 else if (Enum.IsDefined(typeof(SimicasExceptionTypeEnum), source.ErrorCode))
                 {
-                    resource.Message = SimicasClientExceptionResourceManager.GetString(((SimicasExceptionTypeEnum)source.ErrorCode).ToString());
+                    result.Message = SimicasClientExceptionResourceManager.GetString(((SimicasExceptionTypeEnum)source.ErrorCode).ToString());
                 }
             }
             else if (!string.IsNullOrEmpty(source.Message))
             {
                 // Message is used as a resource key first; if no resource exists, the raw text is
                 // shown.
-                resource.Message = SimicasClientExceptionResourceManager.GetString(source.Message) ?? source.Message;
+                result.Message = SimicasClientExceptionResourceManager.GetString(source.Message) ?? source.Message;
             }
 
             // Only the first matching branch applies, so an HTTP 401 reports TokenInvalidOrExpired
             // even when ErrorCode is 1002.
             if (source.Status == System.Net.HttpStatusCode.Unauthorized)
             {
-                resource.ErrorCode = ExternalErrorCodeEnum.TokenInvalidOrExpired;
+                result.ErrorCode = ExternalErrorCodeEnum.TokenInvalidOrExpired;
             }
             else if (source.ErrorCode == 1002)
             {
-                resource.ErrorCode = ExternalErrorCodeEnum.AccountLoginByOtherClient;
+                result.ErrorCode = ExternalErrorCodeEnum.AccountLoginByOtherClient;
             }
             else if ("UserCancelLogin".Equals(source.Message))
             {
-                resource.ErrorCode = ExternalErrorCodeEnum.UserCancelLogin;
+                result.ErrorCode = ExternalErrorCodeEnum.UserCancelLogin;
             }
             else if ("OpenVpnCertInvalid".Equals(source.Message))
             {
                 // A certificate error keeps the ErrorCode that Result starts with and only gets
                 // its message localized with the suggestion tip added.
-                resource.Message = (SimicasClientExceptionResourceManager.GetString(source.Message) ?? source.Message) + SimicasClientExceptionResourceManager.GetString(SUGGEST_TIP);
+                result.Message = (SimicasClientExceptionResourceManager.GetString(source.Message) ?? source.Message) + SimicasClientExceptionResourceManager.GetString(SUGGEST_TIP);
             }
             else if (Enum.IsDefined(typeof(SimicasExceptionTypeEnum), source.ErrorCode))
             {
                 // Exception-type codes share numeric values with ExternalErrorCodeEnum, so the
                 // cast keeps the number unchanged.
-                resource.ErrorCode = (ExternalErrorCodeEnum)source.ErrorCode;
+                result.ErrorCode = (ExternalErrorCodeEnum)source.ErrorCode;
             }
             else
             {
-                resource.ErrorCode = null; //by default
+                result.ErrorCode = null; //by default
             }
 
             // Always set, even for 0 or for values the enum does not define; callers can read the
             // raw code from this field.
-            resource.SimicasErrorCode = (SimicasErrorCodeEnum)source.ErrorCode;
+            result.SimicasErrorCode = (SimicasErrorCodeEnum)source.ErrorCode;
 
-            resource.Data = source.Embedded;
+            result.Data = source.Embedded;
 
-            return resource;
+            return result;
         }
 
         /// <summary>
