@@ -256,7 +256,7 @@ namespace Siemens.Welrator.Hmi.RDA.RDACore
                 }
                 result.Message = message;
                 //only error_code = 80005 gets SUGGEST_TIP appended
-                if (source.ErrorCode == 80005)
+                if (source.ErrorCode == (int)SimicasErrorCodeEnum.VPN_CERTIFICATE_GENERATION_FAILED)
                 {
                     result.Message += SimicasErrorCodeResourceManager.GetString(SUGGEST_TIP);
                 }
