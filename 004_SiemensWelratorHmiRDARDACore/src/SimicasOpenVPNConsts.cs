@@ -19,7 +19,7 @@ namespace Siemens.Welrator.Hmi.RDA.RDACore
 
         public const string OPEN_VPN_DISCONNECT_LOG_PREFIX = "Inactivity timeout (--ping-restart), restarting";
 
-        public const string COROSS_THREAD_OPENVPN_THREAD_EXECUTE_SIGANL_COMMAND_UNKNOWN_RESPONSE_TEXT = "ERROR: unknown command, enter 'help' for more options";
+        public const string CROSS_THREAD_OPENVPN_THREAD_EXECUTE_SIGNAL_COMMAND_UNKNOWN_RESPONSE_TEXT = "ERROR: unknown command, enter 'help' for more options";
 
         public const string OPEN_VPN_NETWORK_ERROR_LOG_PREFIX_PATTERN = @"CreateFile failed on tap-windows\d+ device:";
 
@@ -29,11 +29,11 @@ namespace Siemens.Welrator.Hmi.RDA.RDACore
 
         public const string EMPTY_WINDOWS_CMD_COMMAND = @":NoOp";
 
-        public const string COROSS_THREAD_OPENVPN_THEREAD_START_CONF_FILE_SUFFIX = "client.ovpn";
+        public const string CROSS_THREAD_OPENVPN_THREAD_START_CONF_FILE_SUFFIX = "client.ovpn";
 
-        public const string COROSS_THREAD_OPENVPN_THEREAD_START_CONF_CREIDENT_AUTH_FILE_SUFFIX = "userPassword.txt";
+        public const string CROSS_THREAD_OPENVPN_THREAD_START_CONF_CREDENTIAL_AUTH_FILE_SUFFIX = "userPassword.txt";
 
-        public const string COROSS_THREAD_OPENVPN_THEREAD_START_CONF_MANAGEMENT_AUTH_FILE_SUFFIX = "mi.txt";
+        public const string CROSS_THREAD_OPENVPN_THREAD_START_CONF_MANAGEMENT_AUTH_FILE_SUFFIX = "mi.txt";
 
         public const string EMPTY_STRING_CONST_FOR_SIMICAS_VPN_CLIENT = "";
 
