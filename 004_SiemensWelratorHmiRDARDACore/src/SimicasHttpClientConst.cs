@@ -32,7 +32,7 @@ namespace Siemens.Welrator.Hmi.RDA.RDACore
         /// <summary>
         /// 默认的登录算法使用的字符集
         /// </summary>
-        public static readonly System.Text.Encoding DO_LOGIN_ENCOER_TYPE_CONST = System.Text.Encoding.UTF8;
+        public static readonly System.Text.Encoding DO_LOGIN_ENCODER_TYPE_CONST = System.Text.Encoding.UTF8;
 
         /// <summary>
         /// 接口状态设置超时
