@@ -58,8 +58,7 @@ namespace Siemens.Welrator.Hmi.RDA.RDACore
         {
             return deviceCodes.Select(code =>
             {
-                var topic = "/vpn/" + code + "/up/data/sync";
-                return topic;
+                return "/vpn/" + code + "/up/data/sync";
             }).ToList();
         }
 
@@ -67,8 +66,7 @@ namespace Siemens.Welrator.Hmi.RDA.RDACore
         {
             return deviceCodes.Select(code =>
             {
-                var topic = "/vpn/" + code + "/down/response";
-                return topic;
+                return "/vpn/" + code + "/down/response";
             }).ToList();
         }
 
@@ -76,8 +74,7 @@ namespace Siemens.Welrator.Hmi.RDA.RDACore
         {
             return deviceCodes.Select(code =>
             {
-                var topic = "/vpn/" + code + "/state/broadcast";
-                return topic;
+                return "/vpn/" + code + "/state/broadcast";
             }).ToList();
         }
 
