@@ -43,7 +43,7 @@ namespace Siemens.Welrator.Hmi.RDA.RDACore.Transfer
         private TransferClient()
         {
             CookieContainer = new CookieContainer();
-            var handle = new HttpClientHandler
+            var handler = new HttpClientHandler
             {
                 ClientCertificateOptions = ClientCertificateOption.Manual,
                 UseCookies = true,
@@ -53,7 +53,7 @@ namespace Siemens.Welrator.Hmi.RDA.RDACore.Transfer
             };
             // The timeout is infinite here because each call builds its own linked timeout, which
             // keeps per-call cancellation possible.
-            httpClient = new HttpClient(handle)
+            httpClient = new HttpClient(handler)
             {
                 Timeout = Timeout.InfiniteTimeSpan
             };
