@@ -82,23 +82,23 @@ namespace Siemens.Welrator.Hmi.RDA.RDAWindows.Controls
     public int CaculateHeight()
     {
       Graphics graphics = titleLabel.CreateGraphics();
-      SizeF sizeF = graphics.MeasureString(titleLabel.Text, titleLabel.Font);
+      SizeF textSize = graphics.MeasureString(titleLabel.Text, titleLabel.Font);
       // Width minus 80 is left for the text beside the icon and close button. A parent is required
       // when UseParentWidth is true.
-      int num1 = (useParentWidth ? Parent.Width : Width) - 80;
+      int textWidth = (useParentWidth ? Parent.Width : Width) - 80;
       // Estimated wrapped line count, e.g. text 700 wide in 320 gives 3 lines.
-      int num2 = (int) Math.Ceiling(sizeF.Width / num1);
+      int lineCount = (int) Math.Ceiling(textSize.Width / textWidth);
       // A single line uses a fixed 32 row height.
-      int num3 = num2 == 1 ? 32 : (int) Math.Ceiling(sizeF.Height);
-      int num4 = 32 + num2 * num3;
+      int lineHeight = lineCount == 1 ? 32 : (int) Math.Ceiling(textSize.Height);
+      int height = 32 + lineCount * lineHeight;
       if (isLinkLabel)
       {
         graphics.MeasureString(linkLabel.Text, linkLabel.Font);
         // Must match the 40 added for the link row in OnPaint.
-        num4 += 40;
+        height += 40;
       }
       graphics.Dispose();
-      return num4;
+      return height;
     }
 
     private void Close(object sender, EventArgs e)
@@ -183,27 +183,27 @@ namespace Siemens.Welrator.Hmi.RDA.RDAWindows.Controls
         return;
       // Same layout arithmetic as CaculateHeight. Keep the two in step or the reported height will
       // differ from the drawn one.
-      SizeF sizeF1 = e.Graphics.MeasureString(titleLabel.Text, titleLabel.Font);
-      int num1 = useParentWidth ? Parent.Width : Width;
-      int num2 = num1 - 80;
-      int num3 = (int) Math.Ceiling(sizeF1.Width / num2);
-      int num4 = num3 == 1 ? 32 : (int) Math.Ceiling(sizeF1.Height);
-      int num5 = 32 + num3 * num4;
-      titleLabel.Size = new Size(num1 - 80, num3 * num4 + 8);
+      SizeF textSize = e.Graphics.MeasureString(titleLabel.Text, titleLabel.Font);
+      int width = useParentWidth ? Parent.Width : Width;
+      int textWidth = width - 80;
+      int lineCount = (int) Math.Ceiling(textSize.Width / textWidth);
+      int lineHeight = lineCount == 1 ? 32 : (int) Math.Ceiling(textSize.Height);
+      int height = 32 + lineCount * lineHeight;
+      titleLabel.Size = new Size(width - 80, lineCount * lineHeight + 8);
       if (isLinkLabel)
       {
-        SizeF sizeF2 = e.Graphics.MeasureString(linkLabel.Text, linkLabel.Font);
-        linkLabel.Size = new Size((int) sizeF2.Width + 5, 32);
-        linkLabel.Location = new Point(56, num5 + 2);
-        num5 += 40;
+        SizeF linkSize = e.Graphics.MeasureString(linkLabel.Text, linkLabel.Font);
+        linkLabel.Size = new Size((int) linkSize.Width + 5, 32);
+        linkLabel.Location = new Point(56, height + 2);
+        height += 40;
         linkLabel.Visible = true;
       }
       else
         linkLabel.Visible = false;
       // The 20 wide close icon sits 2 in from the right and top edges.
-      closeLabel.Location = new Point(num1 - 22, 2);
-      Size = new Size(num1, num5);
-      Rectangle bounds = new Rectangle(0, 0, num1, num5);
+      closeLabel.Location = new Point(width - 22, 2);
+      Size = new Size(width, height);
+      Rectangle bounds = new Rectangle(0, 0, width, height);
       ControlPaint.DrawBorder(e.Graphics, bounds, borderColor, ButtonBorderStyle.Solid);
       BringToFront();
     }
