@@ -118,7 +118,7 @@ namespace Siemens.Welrator.Hmi.RDA.RDAWindows.Controls
 
     private void InitializeComponent()
     {
-      this.components = (IContainer) new Container();
+      this.components = new Container();
       this.imageLabel = new LabelControl();
       this.titleLabel = new LabelControl();
       this.linkLabel = new LinkLabel();
@@ -158,10 +158,10 @@ namespace Siemens.Welrator.Hmi.RDA.RDAWindows.Controls
       this.closeLabel.Name = "closeLabel";
       this.closeLabel.Size = new Size(20, 20);
       this.closeLabel.TabIndex = 3;
-      this.Controls.Add((Control) this.imageLabel);
-      this.Controls.Add((Control) this.titleLabel);
-      this.Controls.Add((Control) this.linkLabel);
-      this.Controls.Add((Control) this.closeLabel);
+      this.Controls.Add(this.imageLabel);
+      this.Controls.Add(this.titleLabel);
+      this.Controls.Add(this.linkLabel);
+      this.Controls.Add(this.closeLabel);
       this.BackColor = ThemeHelper.ButtonForeColor;
       this.AutoScaleMode = AutoScaleMode.Font;
       this.ResumeLayout(false);
