@@ -79,7 +79,7 @@ namespace Siemens.Welrator.Hmi.RDA.RDAWindows.Controls
       delayCloseTimer.Start();
     }
 
-    public int CaculateHeight()
+    public int CalculateHeight()
     {
       Graphics graphics = titleLabel.CreateGraphics();
       SizeF textSize = graphics.MeasureString(titleLabel.Text, titleLabel.Font);
@@ -181,7 +181,7 @@ namespace Siemens.Welrator.Hmi.RDA.RDAWindows.Controls
       base.OnPaint(e);
       if (Parent == null)
         return;
-      // Same layout arithmetic as CaculateHeight. Keep the two in step or the reported height will
+      // Same layout arithmetic as CalculateHeight. Keep the two in step or the reported height will
       // differ from the drawn one.
       SizeF textSize = e.Graphics.MeasureString(titleLabel.Text, titleLabel.Font);
       int width = useParentWidth ? Parent.Width : Width;
