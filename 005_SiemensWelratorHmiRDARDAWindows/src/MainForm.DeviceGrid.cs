@@ -52,7 +52,7 @@ namespace Siemens.Welrator.Hmi.RDA.RDAWindows
                 this.txtProject.Text = device.ProjectName;
                 this.txtDeviceCode.Text = device.DeviceCode;
                 this.txtDeviceState.Text = device.DeviceStateString;
-                this.txtCutomer.Text = device.CustomerName;
+                this.txtCustomer.Text = device.CustomerName;
                 this.txtDeviceName.Text = device.DeviceName;
             }
         }

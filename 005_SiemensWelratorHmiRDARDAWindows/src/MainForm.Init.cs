@@ -138,8 +138,8 @@ namespace Siemens.Welrator.Hmi.RDA.RDAWindows
             this.txtDeviceCode = new TextEdit();
             this.lblDeviceState = new LabelControl();
             this.txtDeviceState = new TextEdit();
-            this.lblCutomer = new LabelControl();
-            this.txtCutomer = new TextEdit();
+            this.lblCustomer = new LabelControl();
+            this.txtCustomer = new TextEdit();
             this.lblDeviceName = new LabelControl();
             this.txtDeviceName = new TextEdit();
             this.popupControl = new PopupControl();
@@ -320,7 +320,7 @@ namespace Siemens.Welrator.Hmi.RDA.RDAWindows
             this.lblDetails.Text = TextResource.DETAILS;
             SetDetail(this.lblDeviceName, this.txtDeviceName, TextResource.COL_DEIVCE_NAME, 0);
             SetDetail(this.lblDeviceCode, this.txtDeviceCode, TextResource.COL_DEVICE_CODE, 1);
-            SetDetail(this.lblCutomer, this.txtCutomer, TextResource.COL_CUSTOM_NAME, 2);
+            SetDetail(this.lblCustomer, this.txtCustomer, TextResource.COL_CUSTOM_NAME, 2);
             SetDetail(this.lblProject, this.txtProject, TextResource.COL_PROJECT_NAME, 3);
             SetDetail(this.lblDeviceState, this.txtDeviceState, TextResource.DEVICE_STATE, 4);
             SetDetail(this.lblVpnState, this.txtVpnState, TextResource.COL_VPN_STATE, 5);
@@ -426,8 +426,8 @@ namespace Siemens.Welrator.Hmi.RDA.RDAWindows
         private TextEdit txtDeviceCode;
         private LabelControl lblDeviceState;
         private TextEdit txtDeviceState;
-        private LabelControl lblCutomer;
-        private TextEdit txtCutomer;
+        private LabelControl lblCustomer;
+        private TextEdit txtCustomer;
         private LabelControl lblDeviceName;
         private TextEdit txtDeviceName;
         private PopupControl popupControl;

@@ -64,7 +64,7 @@ namespace Tests.RDA
 
                 view.FocusedRowHandle = 1;
                 Assert.Equal(new[] { "idle", "P2", "C2", "D2", "Activated", "Disconnected" },
-                    new[] { "txtDeviceName", "txtProject", "txtCutomer", "txtDeviceCode", "txtDeviceState", "txtVpnState" }.Select(n => Field<TextEdit>(form, n).Text));
+                    new[] { "txtDeviceName", "txtProject", "txtCustomer", "txtDeviceCode", "txtDeviceState", "txtVpnState" }.Select(n => Field<TextEdit>(form, n).Text));
             }
         }
 
