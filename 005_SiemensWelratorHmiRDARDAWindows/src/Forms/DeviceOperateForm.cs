@@ -14,7 +14,7 @@ namespace Siemens.Welrator.Hmi.RDA.RDAWindows.Forms
     /// </summary>
     public class DeviceOperateForm : NoTitleForm
     {
-        private readonly DeviceOperateType opreateType;
+        private readonly DeviceOperateType operateType;
         private readonly LocalDevice operateDevice;
 
         private IContainer components;
@@ -47,10 +47,10 @@ namespace Siemens.Welrator.Hmi.RDA.RDAWindows.Forms
 
             Load += DeviceOperateForm_Load;
 
-            opreateType = operateType;
+            this.operateType = operateType;
             this.operateDevice = operateDevice;
 
-            if (opreateType == DeviceOperateType.Create)
+            if (operateType == DeviceOperateType.Create)
             {
                 titleLabel.Text = TextResource.TITLE_DEVICE_CREATE;
                 applyButton.Text = TextResource.BUTTON_CREATE;
@@ -139,7 +139,7 @@ namespace Siemens.Welrator.Hmi.RDA.RDAWindows.Forms
             // Set on every successful Apply, for both Create and Update.
             operateDevice.VNCState = true;
 
-            if (opreateType == DeviceOperateType.Create)
+            if (operateType == DeviceOperateType.Create)
             {
                 // Only new devices get an identifier. An update keeps the existing DeviceID.
                 operateDevice.DeviceID = Guid.NewGuid().ToString();
