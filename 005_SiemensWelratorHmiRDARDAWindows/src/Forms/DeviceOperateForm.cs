@@ -23,7 +23,7 @@ namespace Siemens.Welrator.Hmi.RDA.RDAWindows.Forms
         private DevExpress.XtraEditors.TextEdit txt_IP;
         private DevExpress.XtraEditors.LabelControl lbl_StationName;
         private DevExpress.XtraEditors.TextEdit txt_StationName;
-        private DevExpress.XtraEditors.LabelControl lbl_DevieType;
+        private DevExpress.XtraEditors.LabelControl lbl_DeviceType;
         private DevExpress.XtraEditors.TextEdit txt_DeviceType;
         private DevExpress.XtraEditors.LabelControl lbl_FWVersion;
         private DevExpress.XtraEditors.TextEdit txt_FWVersion;
@@ -169,7 +169,7 @@ namespace Siemens.Welrator.Hmi.RDA.RDAWindows.Forms
             txt_IP = new DevExpress.XtraEditors.TextEdit();
             lbl_StationName = new DevExpress.XtraEditors.LabelControl();
             txt_StationName = new DevExpress.XtraEditors.TextEdit();
-            lbl_DevieType = new DevExpress.XtraEditors.LabelControl();
+            lbl_DeviceType = new DevExpress.XtraEditors.LabelControl();
             txt_DeviceType = new DevExpress.XtraEditors.TextEdit();
             lbl_FWVersion = new DevExpress.XtraEditors.LabelControl();
             txt_FWVersion = new DevExpress.XtraEditors.TextEdit();
@@ -209,7 +209,7 @@ namespace Siemens.Welrator.Hmi.RDA.RDAWindows.Forms
             mainPanel.Controls.Add(txt_IP);
             mainPanel.Controls.Add(lbl_StationName);
             mainPanel.Controls.Add(txt_StationName);
-            mainPanel.Controls.Add(lbl_DevieType);
+            mainPanel.Controls.Add(lbl_DeviceType);
             mainPanel.Controls.Add(txt_DeviceType);
             mainPanel.Controls.Add(lbl_FWVersion);
             mainPanel.Controls.Add(txt_FWVersion);
@@ -275,18 +275,18 @@ namespace Siemens.Welrator.Hmi.RDA.RDAWindows.Forms
             txt_StationName.Size = new Size(312, 32);
             txt_StationName.TabIndex = 3;
             // 
-            // lbl_DevieType
+            // lbl_DeviceType
             // 
-            lbl_DevieType.Appearance.Font = ThemeHelper.DefaultFont;
-            lbl_DevieType.Appearance.ForeColor = ThemeHelper.LableForeColor;
-            lbl_DevieType.Appearance.Options.UseFont = true;
-            lbl_DevieType.Appearance.Options.UseForeColor = true;
-            lbl_DevieType.AutoSizeMode = DevExpress.XtraEditors.LabelAutoSizeMode.Horizontal;
-            lbl_DevieType.Location = new Point(8, 136);
-            lbl_DevieType.Name = "lbl_DevieType";
-            lbl_DevieType.Size = new Size(312, 24);
-            lbl_DevieType.TabIndex = 4;
-            lbl_DevieType.Text = TextResource.COL_DEVICE_TYPE;
+            lbl_DeviceType.Appearance.Font = ThemeHelper.DefaultFont;
+            lbl_DeviceType.Appearance.ForeColor = ThemeHelper.LableForeColor;
+            lbl_DeviceType.Appearance.Options.UseFont = true;
+            lbl_DeviceType.Appearance.Options.UseForeColor = true;
+            lbl_DeviceType.AutoSizeMode = DevExpress.XtraEditors.LabelAutoSizeMode.Horizontal;
+            lbl_DeviceType.Location = new Point(8, 136);
+            lbl_DeviceType.Name = "lbl_DeviceType";
+            lbl_DeviceType.Size = new Size(312, 24);
+            lbl_DeviceType.TabIndex = 4;
+            lbl_DeviceType.Text = TextResource.COL_DEVICE_TYPE;
             // 
             // txt_DeviceType
             // 
