@@ -88,7 +88,7 @@ namespace Siemens.Welrator.Hmi.RDA.RDAWindows.Forms
             var ipString = txt_IP.Text;
             var stationName = txt_StationName.Text;
             var deviceType = txt_DeviceType.Text;
-            var FWVersion = txt_FWVersion.Text;
+            var fwVersion = txt_FWVersion.Text;
             var subnetMask = txt_SubnetMask.Text;
             var gateway = txt_Gateway.Text;
 
@@ -133,7 +133,7 @@ namespace Siemens.Welrator.Hmi.RDA.RDAWindows.Forms
             operateDevice.IPAddress = ipString;
             operateDevice.StationName = stationName;
             operateDevice.DeviceType = deviceType;
-            operateDevice.FWVersion = FWVersion;
+            operateDevice.FWVersion = fwVersion;
             operateDevice.SubnetMask = subnetMask;
             operateDevice.Gateway = gateway;
             // Set on every successful Apply, for both Create and Update.
