@@ -368,7 +368,7 @@ namespace Siemens.Welrator.Hmi.RDA.RDAWindows
         private void SetDetail(LabelControl label, TextEdit text, string caption, int row)
         {
             label.Appearance.Font = ThemeHelper.DefaultFont;
-            label.Appearance.ForeColor = ThemeHelper.LableForeColor;
+            label.Appearance.ForeColor = ThemeHelper.LabelForeColor;
             label.Appearance.Options.UseFont = true;
             label.Appearance.Options.UseForeColor = true;
             label.Location = new Point(16, 56 + row * 64);

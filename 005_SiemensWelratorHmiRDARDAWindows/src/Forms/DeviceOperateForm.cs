@@ -228,7 +228,7 @@ namespace Siemens.Welrator.Hmi.RDA.RDAWindows.Forms
             // lbl_IP
             // 
             lbl_IP.Appearance.Font = ThemeHelper.DefaultFont;
-            lbl_IP.Appearance.ForeColor = ThemeHelper.LableForeColor;
+            lbl_IP.Appearance.ForeColor = ThemeHelper.LabelForeColor;
             lbl_IP.Appearance.Options.UseFont = true;
             lbl_IP.Appearance.Options.UseForeColor = true;
             lbl_IP.AutoSizeMode = DevExpress.XtraEditors.LabelAutoSizeMode.Horizontal;
@@ -253,7 +253,7 @@ namespace Siemens.Welrator.Hmi.RDA.RDAWindows.Forms
             // lbl_StationName
             // 
             lbl_StationName.Appearance.Font = ThemeHelper.DefaultFont;
-            lbl_StationName.Appearance.ForeColor = ThemeHelper.LableForeColor;
+            lbl_StationName.Appearance.ForeColor = ThemeHelper.LabelForeColor;
             lbl_StationName.Appearance.Options.UseFont = true;
             lbl_StationName.Appearance.Options.UseForeColor = true;
             lbl_StationName.AutoSizeMode = DevExpress.XtraEditors.LabelAutoSizeMode.Horizontal;
@@ -278,7 +278,7 @@ namespace Siemens.Welrator.Hmi.RDA.RDAWindows.Forms
             // lbl_DeviceType
             // 
             lbl_DeviceType.Appearance.Font = ThemeHelper.DefaultFont;
-            lbl_DeviceType.Appearance.ForeColor = ThemeHelper.LableForeColor;
+            lbl_DeviceType.Appearance.ForeColor = ThemeHelper.LabelForeColor;
             lbl_DeviceType.Appearance.Options.UseFont = true;
             lbl_DeviceType.Appearance.Options.UseForeColor = true;
             lbl_DeviceType.AutoSizeMode = DevExpress.XtraEditors.LabelAutoSizeMode.Horizontal;
@@ -303,7 +303,7 @@ namespace Siemens.Welrator.Hmi.RDA.RDAWindows.Forms
             // lbl_FWVersion
             // 
             lbl_FWVersion.Appearance.Font = ThemeHelper.DefaultFont;
-            lbl_FWVersion.Appearance.ForeColor = ThemeHelper.LableForeColor;
+            lbl_FWVersion.Appearance.ForeColor = ThemeHelper.LabelForeColor;
             lbl_FWVersion.Appearance.Options.UseFont = true;
             lbl_FWVersion.Appearance.Options.UseForeColor = true;
             lbl_FWVersion.AutoSizeMode = DevExpress.XtraEditors.LabelAutoSizeMode.Horizontal;
@@ -328,7 +328,7 @@ namespace Siemens.Welrator.Hmi.RDA.RDAWindows.Forms
             // lbl_SubnetMask
             // 
             lbl_SubnetMask.Appearance.Font = ThemeHelper.DefaultFont;
-            lbl_SubnetMask.Appearance.ForeColor = ThemeHelper.LableForeColor;
+            lbl_SubnetMask.Appearance.ForeColor = ThemeHelper.LabelForeColor;
             lbl_SubnetMask.Appearance.Options.UseFont = true;
             lbl_SubnetMask.Appearance.Options.UseForeColor = true;
             lbl_SubnetMask.AutoSizeMode = DevExpress.XtraEditors.LabelAutoSizeMode.Horizontal;
@@ -354,7 +354,7 @@ namespace Siemens.Welrator.Hmi.RDA.RDAWindows.Forms
             // lbl_Gateway
             // 
             lbl_Gateway.Appearance.Font = ThemeHelper.DefaultFont;
-            lbl_Gateway.Appearance.ForeColor = ThemeHelper.LableForeColor;
+            lbl_Gateway.Appearance.ForeColor = ThemeHelper.LabelForeColor;
             lbl_Gateway.Appearance.Options.UseFont = true;
             lbl_Gateway.Appearance.Options.UseForeColor = true;
             lbl_Gateway.AutoSizeMode = DevExpress.XtraEditors.LabelAutoSizeMode.Horizontal;

@@ -38,28 +38,28 @@ namespace Siemens.Welrator.Hmi.RDA.RDAWindows.Helper
         public static readonly Color EditBorderColor = Color.FromArgb(128,136,145);
         public static readonly Color EditForeColor = Color.White;
         public static readonly Color PanelBackColor = Color.FromArgb(35, 35, 60);
-        public static readonly Color SelctedColor = Color.FromArgb(0,38,62);
+        public static readonly Color SelectedColor = Color.FromArgb(0,38,62);
         public static readonly Color BorderColor = Color.FromArgb(94,96,122);
         /// <summary>
         /// Same value as TableOddRowColor; changing one does not change the other.
         /// </summary>
         public static readonly Color OddColor = Color.FromArgb(13,13,51);
-        public static readonly Color LableForeColor = Color.FromArgb(153,153,169);
+        public static readonly Color LabelForeColor = Color.FromArgb(153,153,169);
         public static readonly Color HoverBackColor = Color.FromArgb(0,31,57);
         public static readonly Color ButtonHoverColor = Color.FromArgb(0,255,185);
         public static readonly Color ButtonDisconnectColor = Color.FromArgb(0,229,170);
         public static readonly Color ButtonDisableColor = Color.FromArgb(115,115,137);
         public static readonly Color ImageButtonBackColor = Color.FromArgb(0,229,170);
         public static readonly Color PanelSelectColor = Color.FromArgb(31,62,72);
-        public static readonly Color PanelSelectBoderColor = Color.FromArgb(0, 255, 185);
+        public static readonly Color PanelSelectBorderColor = Color.FromArgb(0, 255, 185);
         public static readonly Color PopupSuccessColor = Color.FromArgb(0,190,220);
         public static readonly Color PopupWarningColor = Color.FromArgb(255,215,50);
         public static readonly Color PopupErrorColor = Color.FromArgb(255,38,64);
         public static readonly Color TableOddRowColor = Color.FromArgb(13, 13, 51);
         public static readonly Color TableEvenRowColor = Color.FromArgb(0, 0, 40);
-        public static readonly Color SacnTableOddRowColor = Color.FromArgb(46, 46, 70);
+        public static readonly Color ScanTableOddRowColor = Color.FromArgb(46, 46, 70);
         /// <summary>
-        /// Same value as LableForeColor.
+        /// Same value as LabelForeColor.
         /// </summary>
         public static readonly Color LinkActiveColor = Color.FromArgb(153, 153, 169);
     }

@@ -25,10 +25,10 @@ namespace Siemens.Welrator.Hmi.RDA.RDACore.Helper
         public static readonly Color EditBorderColor = Color.FromArgb(128, 136, 145);
         public static readonly Color EditForeColor = Color.White;
         public static readonly Color PanelBackColor = Color.FromArgb(35, 35, 60);
-        public static readonly Color SelctedColor = Color.FromArgb(0, 38, 62);
+        public static readonly Color SelectedColor = Color.FromArgb(0, 38, 62);
         public static readonly Color BorderColor = Color.FromArgb(94, 96, 122);
         public static readonly Color OddColor = Color.FromArgb(13, 13, 51);
-        public static readonly Color LableForeColor = Color.FromArgb(153, 153, 169);
+        public static readonly Color LabelForeColor = Color.FromArgb(153, 153, 169);
         public static readonly Color HoverBackColor = Color.FromArgb(0, 31, 57);
         public static readonly Color ButtonHoverColor = Color.FromArgb(0, 255, 185);
         public static readonly Color ButtonDisconnectColor = Color.FromArgb(0, 229, 170);
