@@ -614,7 +614,7 @@ namespace Siemens.Welrator.Hmi.RDA.Passthrough.Library.Connectors
                 // little-endian mask in bytes 5 to 8, for 4 + 5 = 9 bytes. The signature has 3
                 // chars, so byte 4 stays zero.
                 byte[] pInBuffer = new byte[C0CE_SIGNATURE_SIZE + 5];
-                pInBuffer[0] = 0xAA;
+                pInBuffer[0] = EscParseFilter.ESCAPE_CHAR;
                 Array.Copy(Encoding.ASCII.GetBytes(C0CE_SIGNATURE), 0, pInBuffer, 1, Math.Min(C0CE_SIGNATURE.Length, C0CE_SIGNATURE_SIZE));
                 Array.Copy(BitConverter.GetBytes(scModeMask), 0, pInBuffer, 5, 4);
 

@@ -63,7 +63,7 @@ public class EscParseFilter : BaseChainFilter
                     {
                         // A false return only comes from code 0x00, meaning "AA 00" decodes to a
                         // literal 0xAA data byte.
-                        tempData.Add(0xAA);
+                        tempData.Add(ESCAPE_CHAR);
                     }
                     break;
 
