@@ -313,50 +313,50 @@ namespace Siemens.Welrator.Hmi.RDA.Passthrough.Library.Connectors.Filters
             {
                 case PassthroughMsgType.ComBaudRateControl:
                     // The payload is read as a little-endian uint from the start of Source.
-                    var setValue = BitConverter.ToUInt32(sendMsg.Source);
-                    if (CurBaudRate == setValue)
+                    var baudRate = BitConverter.ToUInt32(sendMsg.Source);
+                    if (CurBaudRate == baudRate)
                     {
                         return ActionResult.Success();
                     }
 
                     // The cache is updated before the command is sent, so a failed send still
                     // counts as applied.
-                    CurBaudRate = setValue;
-                    dataMsg = GetMsgToSetBaudRate(setValue);
+                    CurBaudRate = baudRate;
+                    dataMsg = GetMsgToSetBaudRate(baudRate);
                     break;
                 case PassthroughMsgType.ComDataBitsControl:
-                    var setValue2 = BitConverter.ToInt32(sendMsg.Source);
-                    if (CurDatabit == setValue2)
+                    var dataBits = BitConverter.ToInt32(sendMsg.Source);
+                    if (CurDatabit == dataBits)
                     {
                         return ActionResult.Success();
                     }
 
-                    CurDatabit = (uint)setValue2;
-                    dataMsg = GetMsgToSetDataSize(setValue2);
+                    CurDatabit = (uint)dataBits;
+                    dataMsg = GetMsgToSetDataSize(dataBits);
                     break;
                 case PassthroughMsgType.ComParityControl:
-                    var setValue3 = (ParityType)BitConverter.ToInt32(sendMsg.Source);
-                    if (CurParity == setValue3)
+                    var parity = (ParityType)BitConverter.ToInt32(sendMsg.Source);
+                    if (CurParity == parity)
                     {
                         return ActionResult.Success();
                     }
 
-                    CurParity = setValue3;
-                    dataMsg = GetMsgToSetParity(setValue3);
+                    CurParity = parity;
+                    dataMsg = GetMsgToSetParity(parity);
                     break;
                 case PassthroughMsgType.ComStopBitsControl:
                     // Adds one to the incoming value, so an incoming 0 becomes StopBitsType.One
                     // and 2 becomes OnePointFive.
-                    var setValue4 = (StopBitsType)BitConverter.ToInt32(sendMsg.Source) + 1;
-                    if (CurStopbits == setValue4)
+                    var stopBits = (StopBitsType)BitConverter.ToInt32(sendMsg.Source) + 1;
+                    if (CurStopbits == stopBits)
                     {
                         return ActionResult.Success();
                     }
 
                     // An out-of-range value is cached even though GetMsgToSetStopBits then returns
                     // null and the call fails.
-                    CurStopbits = setValue4;
-                    dataMsg = GetMsgToSetStopBits(setValue4);
+                    CurStopbits = stopBits;
+                    dataMsg = GetMsgToSetStopBits(stopBits);
 
                     break;
 
