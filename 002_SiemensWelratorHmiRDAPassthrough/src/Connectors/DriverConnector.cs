@@ -582,13 +582,13 @@ namespace Siemens.Welrator.Hmi.RDA.Passthrough.Library.Connectors
             }
 
             const uint SETRXCLEAR_ESCMODE = C0CE_INSERT_ENABLE_LSR | C0CE_INSERT_ENABLE_MST;
-            uint scModeMask; // to b used in IOCTL_SERIAL_LSRMST_INSERT
+            uint escModeMask; // to b used in IOCTL_SERIAL_LSRMST_INSERT
             if (GetLSRMSTCaps(out uint deviceCaps).Status == ActionStatus.Success)
             {
                 // Only features both requested here and reported by the device stay set. The LSR
                 // and MST bits are requested unconditionally, so they stay whenever the device
                 // reports them.
-                scModeMask = deviceCaps & (C0CE_INSERT_IOCTL_GET |
+                escModeMask = deviceCaps & (C0CE_INSERT_IOCTL_GET |
                                            C0CE_INSERT_IOCTL_RXCLEAR |
                                            C0CE_INSERT_ENABLE_RBR |        // Inserts DATA characters for LSR receive errors. Provides help with Data Availability detection when LSR Errors are inserted. Returned RDASEM_RECEIVENODATA means timeout.
                                            C0CE_INSERT_ENABLE_RLC |        // Indicates that receive line status is changing (Readable only, received in Dataflags.DataTerminalReady prop. Cannot be processed by driver). 3 more characters are generated.
@@ -600,7 +600,7 @@ namespace Siemens.Welrator.Hmi.RDA.Passthrough.Library.Connectors
             {
                 // If the capability query fails, only LSR and MST escapes are requested. The GET
                 // bit is not set, so the output buffer size stays zero.
-                scModeMask = SETRXCLEAR_ESCMODE;
+                escModeMask = SETRXCLEAR_ESCMODE;
             }
 
             // Create overlapped structure with event
@@ -616,37 +616,37 @@ namespace Siemens.Welrator.Hmi.RDA.Passthrough.Library.Connectors
                 byte[] pInBuffer = new byte[C0CE_SIGNATURE_SIZE + 5];
                 pInBuffer[0] = EscParseFilter.ESCAPE_CHAR;
                 Array.Copy(Encoding.ASCII.GetBytes(C0CE_SIGNATURE), 0, pInBuffer, 1, Math.Min(C0CE_SIGNATURE.Length, C0CE_SIGNATURE_SIZE));
-                Array.Copy(BitConverter.GetBytes(scModeMask), 0, pInBuffer, 5, 4);
+                Array.Copy(BitConverter.GetBytes(escModeMask), 0, pInBuffer, 5, 4);
 
                 UInt32 bytesReturned = 0;
-                uint sizeOfPInBuffer = 0;
+                uint outBufferSize = 0;
 
                 // The output buffer size is derived from the enabled features only when the GET
                 // bit is set. For example, LSR + MST + RBR + RLC gives 3 + 3 + 3 + 14 = 23 bytes.
                 // Without GET the size is zero, and the bytesReturned check below then fails the
                 // call.
-                if ((scModeMask & C0CE_INSERT_IOCTL_GET) == C0CE_INSERT_IOCTL_GET)
+                if ((escModeMask & C0CE_INSERT_IOCTL_GET) == C0CE_INSERT_IOCTL_GET)
                 {
-                    if ((scModeMask & C0CE_INSERT_ENABLE_LSR) == C0CE_INSERT_ENABLE_LSR)
+                    if ((escModeMask & C0CE_INSERT_ENABLE_LSR) == C0CE_INSERT_ENABLE_LSR)
                     {
-                        sizeOfPInBuffer += 3;  // LSRESC ESC char + TYPE char + ERROR char
+                        outBufferSize += 3;  // LSRESC ESC char + TYPE char + ERROR char
                     }
-                    if ((scModeMask & C0CE_INSERT_ENABLE_MST) == C0CE_INSERT_ENABLE_MST)
+                    if ((escModeMask & C0CE_INSERT_ENABLE_MST) == C0CE_INSERT_ENABLE_MST)
                     {
-                        sizeOfPInBuffer += 3;  // MSTESC ESC char + TYPE char + MSR STATUS)
+                        outBufferSize += 3;  // MSTESC ESC char + TYPE char + MSR STATUS)
                     }
-                    if ((scModeMask & C0CE_INSERT_ENABLE_RBR) == C0CE_INSERT_ENABLE_RBR)
+                    if ((escModeMask & C0CE_INSERT_ENABLE_RBR) == C0CE_INSERT_ENABLE_RBR)
                     {
-                        sizeOfPInBuffer += 3;  // Depends on DATA character 
+                        outBufferSize += 3;  // Depends on DATA character 
                     }
-                    if ((scModeMask & C0CE_INSERT_ENABLE_RLC) == C0CE_INSERT_ENABLE_RLC)
+                    if ((escModeMask & C0CE_INSERT_ENABLE_RLC) == C0CE_INSERT_ENABLE_RLC)
                     {
-                        sizeOfPInBuffer += 14; //ESC + TYPE + 3 {I_, R_, S_, C_ , TIME} + MST + 5 SERIAL_RECEIVE_LINE_STATUS + ESC
+                        outBufferSize += 14; //ESC + TYPE + 3 {I_, R_, S_, C_ , TIME} + MST + 5 SERIAL_RECEIVE_LINE_STATUS + ESC
                     }
                 }
-                lpOutBuffer = Marshal.AllocHGlobal((int)sizeOfPInBuffer);
+                lpOutBuffer = Marshal.AllocHGlobal((int)outBufferSize);
 
-                if (!DeviceIoControl(_deviceHandle, IOCTL_SERIAL_LSRMST_INSERT, pInBuffer, (uint)pInBuffer.Length, lpOutBuffer, sizeOfPInBuffer, out bytesReturned, ref overlapped))
+                if (!DeviceIoControl(_deviceHandle, IOCTL_SERIAL_LSRMST_INSERT, pInBuffer, (uint)pInBuffer.Length, lpOutBuffer, outBufferSize, out bytesReturned, ref overlapped))
                 {
                     int errorCode = Marshal.GetLastWin32Error();
                     if (errorCode == ERROR_IO_PENDING)
