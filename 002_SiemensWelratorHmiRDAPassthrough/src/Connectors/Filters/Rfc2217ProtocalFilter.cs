@@ -525,7 +525,7 @@ namespace Siemens.Welrator.Hmi.RDA.Passthrough.Library.Connectors.Filters
             // Purge code 3 clears both buffers; code 1 would clear receive only and 2 transmit
             // only.
             byte dataBuffType = 3; // Purge both receive and transmit buffer
-            return SetSerialPortConfig(Command.PURGE_DATA, new[] { Convert.ToByte(dataBuffType) });
+            return SetSerialPortConfig(Command.PURGE_DATA, new[] { dataBuffType });
         }
 
         /// <summary>
