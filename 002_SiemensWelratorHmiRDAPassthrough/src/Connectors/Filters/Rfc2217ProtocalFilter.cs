@@ -537,7 +537,7 @@ namespace Siemens.Welrator.Hmi.RDA.Passthrough.Library.Connectors.Filters
         private PassthroughDataMsg SetSerialPortConfig(Command cmd, byte[] data)
         {
             // Frame layout: IAC SB 44 cmd data IAC SE, where 44 is the COM-PORT-OPTION number.
-            List<byte> strCmd = new List<byte>
+            List<byte> frame = new List<byte>
             {
                 (byte)TelnetCommand.IAC, // IAC (telnet command)
                 (byte)TelnetCommand.SB, // SB (subnegotiation begin)
@@ -547,13 +547,13 @@ namespace Siemens.Welrator.Hmi.RDA.Passthrough.Library.Connectors.Filters
 
             // Data bytes are not escaped here, so a 255 inside them, such as in a baud rate byte,
             // is sent unescaped.
-            strCmd.AddRange(data);
+            frame.AddRange(data);
 
-            strCmd.Add((byte)TelnetCommand.IAC);
-            strCmd.Add((byte)TelnetCommand.SE);
+            frame.Add((byte)TelnetCommand.IAC);
+            frame.Add((byte)TelnetCommand.SE);
 
-            byte[] bytes = strCmd.ToArray();
-            return new PassthroughDataMsg(ref bytes,0, strCmd.Count);
+            byte[] bytes = frame.ToArray();
+            return new PassthroughDataMsg(ref bytes,0, frame.Count);
         }
 
     }
