@@ -99,8 +99,8 @@ public class EscParseFilter : BaseChainFilter
             }
             byte[] temp = [.. tempData];
             // A length of -1 is passed for the new array.
-            var tempObj = new PassthroughDataMsg(ref temp, 0, -1);
-            return await base.ProcessReadMessageAsync(tempObj);
+            var filteredMsg = new PassthroughDataMsg(ref temp, 0, -1);
+            return await base.ProcessReadMessageAsync(filteredMsg);
         }
         return await base.ProcessReadMessageAsync(receivedMsg);
     }
@@ -199,8 +199,8 @@ public class EscParseFilter : BaseChainFilter
                         {
                             byte[] temp = new byte[_data.Length];
                             _data.CopyTo(temp, 0);
-                            PassthroughMsg tempData = new PassthroughMsg(PassthroughMsgType.ComBaudRateControl, ref temp);
-                            await NextFilter.ProcessReadMessageAsync(tempData);
+                            PassthroughMsg controlMsg = new PassthroughMsg(PassthroughMsgType.ComBaudRateControl, ref temp);
+                            await NextFilter.ProcessReadMessageAsync(controlMsg);
                         }
                     }
                 }
@@ -247,8 +247,8 @@ public class EscParseFilter : BaseChainFilter
                     // 11" sequence yields three control messages.
                     byte[] data = new byte[4];
                     data[0] = ch;
-                    PassthroughMsg tempData = new PassthroughMsg((PassthroughMsgType)type, ref data);
-                    await NextFilter.ProcessReadMessageAsync(tempData);
+                    PassthroughMsg controlMsg = new PassthroughMsg((PassthroughMsgType)type, ref data);
+                    await NextFilter.ProcessReadMessageAsync(controlMsg);
                 }
                 break;
 
