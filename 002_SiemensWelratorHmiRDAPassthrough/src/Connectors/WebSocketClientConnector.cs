@@ -149,8 +149,8 @@ public class WebSocketClientConnector : BaseConnector
                 // message may still be in use downstream.
                 byte[] temp = new byte[result.Count];
                 Array.Copy(dataBuffer, temp, result.Count);
-                List<PassthroughMsg> objs = [new PassthroughDataMsg(ref temp, 0, temp.Length)];
-                await ReadMessagesAsync(objs);
+                List<PassthroughMsg> newMessages = [new PassthroughDataMsg(ref temp, 0, temp.Length)];
+                await ReadMessagesAsync(newMessages);
             }
         }
     }

@@ -179,8 +179,8 @@ public class WebSocketServerConnector : BaseConnector
                 // downstream.
                 byte[] temp = new byte[result.Count];
                 Array.Copy(buffer, temp, result.Count);
-                List<PassthroughMsg> objs = [new PassthroughDataMsg(ref temp, 0, temp.Length)];
-                await ReadMessagesAsync(objs);
+                List<PassthroughMsg> newMessages = [new PassthroughDataMsg(ref temp, 0, temp.Length)];
+                await ReadMessagesAsync(newMessages);
             }
         }
     }
