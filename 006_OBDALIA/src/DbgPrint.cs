@@ -553,7 +553,7 @@ public class DbgPrint
 		DateTime messageTime;
 
 
-		uint prevMessageNnumber = 0;
+		uint prevMessageNumber = 0;
 		bool firstMessage = true;
 		uint lostCount;
 		System.Text.StringBuilder stringBuilder = new System.Text.StringBuilder();
@@ -599,15 +599,15 @@ public class DbgPrint
 
 				if (free < 0xa)
 				{
-					if (dbgMessage.MessageNumber > prevMessageNnumber)
+					if (dbgMessage.MessageNumber > prevMessageNumber)
 					{
-						if (dbgMessage.MessageNumber != prevMessageNnumber + 1)
+						if (dbgMessage.MessageNumber != prevMessageNumber + 1)
 						{
 							if (!firstMessage)
 							{
-								lostCount = (uint)(dbgMessage.MessageNumber - prevMessageNnumber - 1);
+								lostCount = (uint)(dbgMessage.MessageNumber - prevMessageNumber - 1);
 
-								stringBuilder.Append("\r\n!ATTENTION: loss " + lostCount.ToString() + " messages for " + dbgMessage.MessageNumber.ToString() + " - " + prevMessageNnumber.ToString() + "\r\n");
+								stringBuilder.Append("\r\n!ATTENTION: loss " + lostCount.ToString() + " messages for " + dbgMessage.MessageNumber.ToString() + " - " + prevMessageNumber.ToString() + "\r\n");
 
 								if (bAddKernelClockTime)
 								{
@@ -619,7 +619,7 @@ public class DbgPrint
 				}
 
 				firstMessage = false;
-				prevMessageNnumber = dbgMessage.MessageNumber;
+				prevMessageNumber = dbgMessage.MessageNumber;
 
 				if (stringBuilder.Length == 0)
 				{
