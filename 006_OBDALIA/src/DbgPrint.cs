@@ -481,7 +481,7 @@ public class DbgPrint
 			}
 
 
-			for (nAllocated = 0; nAllocated < 4092; ++nAllocated)
+			for (nAllocated = 0; nAllocated < TraceConceptDefines.MAX_MESSAGE_LENGTH_WIN32; ++nAllocated)
 			{
 				if (0x00 == dbgMessage.Message[nAllocated])
 					break;
@@ -489,7 +489,7 @@ public class DbgPrint
 
 			if (nAllocated != 0)
 			{
-				if (nAllocated != 4092)
+				if (nAllocated != TraceConceptDefines.MAX_MESSAGE_LENGTH_WIN32)
 				{
 					if (stringBuilder.Length == 0)
 					{
@@ -744,7 +744,7 @@ public class DbgPrint
 						if (!HasEnoughDiskSpace())
 						{
 							object[] aParams = new object[1];
-							aParams[0] = 2;
+							aParams[0] = TraceConceptDefines.TRACE_OFF_ALL_MODULES_HDD_CAPACITY;
 							formMain.Invoke(formMain.updateControlsFromOutsideDelegate, aParams);
 						}
 					}
