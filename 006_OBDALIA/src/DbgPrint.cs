@@ -437,18 +437,18 @@ public class DbgPrint
 	{
 		uint lRes = 0;
 
-		int nAllocated;
+		int messageLength;
 		TraceConceptDefines.DBG_MESSAGE_WIN32 dbgMessage;
 
-		IntPtr[] key = new IntPtr[4];
+		IntPtr[] waitHandles = new IntPtr[4];
 
 		StringBuilder stringBuilder = new StringBuilder();
 
 		System.Threading.Thread.Sleep(100);
 
-		key[0] = (IntPtr)exitEvent;
-		key[1] = (IntPtr)bufferDataEvent;
-		key[2] = (IntPtr)readDataEvent;
+		waitHandles[0] = (IntPtr)exitEvent;
+		waitHandles[1] = (IntPtr)bufferDataEvent;
+		waitHandles[2] = (IntPtr)readDataEvent;
 		SetEvent(bufferAckEvent);
 		SetEvent(readAckEvent);
 		for (; ; )
@@ -465,7 +465,7 @@ public class DbgPrint
 
 			do
 			{
-				lRes = WaitForMultipleObjects(3, key, 0, 1000);
+				lRes = WaitForMultipleObjects(3, waitHandles, 0, 1000);
 			} while (lRes == WAIT_TIMEOUT);
 
 			if (lRes == 0)
@@ -481,15 +481,15 @@ public class DbgPrint
 			}
 
 
-			for (nAllocated = 0; nAllocated < TraceConceptDefines.MAX_MESSAGE_LENGTH_WIN32; ++nAllocated)
+			for (messageLength = 0; messageLength < TraceConceptDefines.MAX_MESSAGE_LENGTH_WIN32; ++messageLength)
 			{
-				if (0x00 == dbgMessage.Message[nAllocated])
+				if (0x00 == dbgMessage.Message[messageLength])
 					break;
 			}
 
-			if (nAllocated != 0)
+			if (messageLength != 0)
 			{
-				if (nAllocated != TraceConceptDefines.MAX_MESSAGE_LENGTH_WIN32)
+				if (messageLength != TraceConceptDefines.MAX_MESSAGE_LENGTH_WIN32)
 				{
 					if (stringBuilder.Length == 0)
 					{
@@ -506,7 +506,7 @@ public class DbgPrint
 						}
 					}
 
-					stringBuilder.Append(System.Text.Encoding.ASCII.GetString(dbgMessage.Message, 0, nAllocated));
+					stringBuilder.Append(System.Text.Encoding.ASCII.GetString(dbgMessage.Message, 0, messageLength));
 
 
 					if (stringBuilder[stringBuilder.Length - 1] == '\n')
@@ -921,7 +921,7 @@ public class DbgPrint
 
 
 
-		bool m_bReturn = DeviceIoControl(driverhandleObject,
+		bool bReturn = DeviceIoControl(driverhandleObject,
 				 IOCTL_TRACE_CONCEPT_BUG_CHECK,
 				 IntPtr.Zero,
 				 0,
@@ -930,7 +930,7 @@ public class DbgPrint
 				 ref retBytes,
 				 IntPtr.Zero);
 
-		if (!m_bReturn)
+		if (!bReturn)
 		{
 			lastError = System.Runtime.InteropServices.Marshal.GetLastWin32Error().ToString();
 
@@ -938,7 +938,7 @@ public class DbgPrint
 
 		CloseHandle(driverhandleObject);
 
-		return m_bReturn;
+		return bReturn;
 	}
 
 }
