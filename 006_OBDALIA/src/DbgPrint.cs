@@ -605,7 +605,7 @@ public class DbgPrint
 						{
 							if (!firstMessage)
 							{
-								lostCount = (uint)(dbgMessage.MessageNumber - prevMessageNumber - 1);
+								lostCount = dbgMessage.MessageNumber - prevMessageNumber - 1;
 
 								stringBuilder.Append("\r\n!ATTENTION: loss " + lostCount.ToString() + " messages for " + dbgMessage.MessageNumber.ToString() + " - " + prevMessageNumber.ToString() + "\r\n");
 
