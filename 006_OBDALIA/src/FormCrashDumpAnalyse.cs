@@ -79,8 +79,8 @@ public class FormCrashDumpAnalyse : Form
 	public void performCrashDumpAnalysisThreadMain()
 	{
 		UInt32 low;
-		Int64 hight;
-		DateTime crashTimeSpan;
+		Int64 high;
+		DateTime crashTime;
 
 		FileStream fileStreamIn = null;
 
@@ -285,7 +285,7 @@ public class FormCrashDumpAnalyse : Form
 							// The twelve bytes are little-endian: bytes 0–3 give low as a UInt32,
 							// and bytes 4–11 give the 64-bit FILETIME used for the date. For
 							// example, bytes 01 02 00 00 give low = 1 + 2·256 = 513.
-							hight = (timeAsByte[4] + 256 * (uint)timeAsByte[5] + (long)Math.Pow(256, 2) * timeAsByte[6] + (long)Math.Pow(256, 3) * timeAsByte[7] +
+							high = (timeAsByte[4] + 256 * (uint)timeAsByte[5] + (long)Math.Pow(256, 2) * timeAsByte[6] + (long)Math.Pow(256, 3) * timeAsByte[7] +
 									(long)Math.Pow(256, 4) * timeAsByte[8] + (long)Math.Pow(256, 5) * timeAsByte[9] + (long)Math.Pow(256, 6) * timeAsByte[10] + (long)Math.Pow(256, 7) * timeAsByte[11]);
 
 							try
@@ -293,7 +293,7 @@ public class FormCrashDumpAnalyse : Form
 								// FromFileTime throws for negative or out-of-range values, so
 								// garbage bytes reset the whole entry instead of stopping the
 								// scan.
-								crashTimeSpan = DateTime.FromFileTime(hight); //we can be here with invalid binary data
+								crashTime = DateTime.FromFileTime(high); //we can be here with invalid binary data
 							}
 							catch (Exception)
 							{
@@ -339,7 +339,7 @@ public class FormCrashDumpAnalyse : Form
 							{
 								appendTo.Append(StaticTraceConcept.newline);
 							}
-							appendTo.Append(crashTimeSpan.ToString(StaticTraceConcept.crashDumpTimeDateFormat));
+							appendTo.Append(crashTime.ToString(StaticTraceConcept.crashDumpTimeDateFormat));
 
 
 						}
