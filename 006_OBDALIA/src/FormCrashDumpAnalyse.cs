@@ -25,7 +25,7 @@ public class FormCrashDumpAnalyse : Form
 	public StringBuilder crashDumpAnalysis;
 	private Thread threadCrashDumpAnalysis;
 	/// <summary>
-	/// Bound to CrashDumpAnalyseDeregister; the worker thread calls it through progressBar.Invoke
+	/// Bound to PerformStepProgressBar; the worker thread calls it through progressBar.Invoke
 	/// so that controls are only touched on the UI thread.
 	/// </summary>
 	private DelegatePerformStepProgressBar delegatePerformStepProgressBar;
@@ -45,7 +45,7 @@ public class FormCrashDumpAnalyse : Form
 		progressBar.Value = 0;
 		progressBar.Step = 1;
 		progressBar.Maximum = 100;
-		delegatePerformStepProgressBar = new DelegatePerformStepProgressBar(CrashDumpAnalyseDeregister);
+		delegatePerformStepProgressBar = new DelegatePerformStepProgressBar(PerformStepProgressBar);
 	}
 
 	//
@@ -86,9 +86,9 @@ public class FormCrashDumpAnalyse : Form
 
 		long counter = 0;
 		long progressBarCounter = 0;
-		// Argument array for the delegate: re[0] is the finished flag and re[1] is the percent
-		// reached.
-		object[] re = { false, 0 };
+		// Argument array for the delegate: progressArgs[0] is the finished flag and progressArgs[1] is
+		// the percent reached.
+		object[] progressArgs = { false, 0 };
 
 		if (crashDumpFileName != null)
 		{
@@ -150,8 +150,8 @@ public class FormCrashDumpAnalyse : Form
 							// inside the entry-name loop are not counted, so the percent can fall
 							// short of 100 before EOF.
 							counter = 0;
-							re[1] = (progressBarCounter = progressBarCounter + 1);
-							progressBar.Invoke(delegatePerformStepProgressBar, re);
+							progressArgs[1] = (progressBarCounter = progressBarCounter + 1);
+							progressBar.Invoke(delegatePerformStepProgressBar, progressArgs);
 						}
 
 						//
@@ -404,14 +404,14 @@ public class FormCrashDumpAnalyse : Form
 
 		// Sent in every case, including a null file name or a failure, so the dialog always
 		// closes.
-		re[0] = true;
-		progressBar.Invoke(delegatePerformStepProgressBar, re);
+		progressArgs[0] = true;
+		progressBar.Invoke(delegatePerformStepProgressBar, progressArgs);
 	}
 
 	/// <summary>
 	/// Runs on the UI thread; a progress call steps the bar, and the finished call closes the form.
 	/// </summary>
-	private void CrashDumpAnalyseDeregister(bool bFinished, long progress)
+	private void PerformStepProgressBar(bool bFinished, long progress)
 	{
 		if (!bFinished)
 		{
