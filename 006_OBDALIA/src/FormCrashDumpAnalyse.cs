@@ -281,11 +281,11 @@ public class FormCrashDumpAnalyse : Form
 							timePositionCounter = 0;
 
 							//first convert it then compare...
-							low = (uint)(timeAsByte[0] + 256 * (uint)timeAsByte[1] + (uint)Math.Pow(256, 2) * timeAsByte[2] + (uint)Math.Pow(256, 3) * timeAsByte[3]);
+							low = (timeAsByte[0] + 256 * timeAsByte[1] + (uint)Math.Pow(256, 2) * timeAsByte[2] + (uint)Math.Pow(256, 3) * timeAsByte[3]);
 							// The twelve bytes are little-endian: bytes 0–3 give low as a UInt32,
 							// and bytes 4–11 give the 64-bit FILETIME used for the date. For
 							// example, bytes 01 02 00 00 give low = 1 + 2·256 = 513.
-							high = (timeAsByte[4] + 256 * (uint)timeAsByte[5] + (long)Math.Pow(256, 2) * timeAsByte[6] + (long)Math.Pow(256, 3) * timeAsByte[7] +
+							high = (timeAsByte[4] + 256 * timeAsByte[5] + (long)Math.Pow(256, 2) * timeAsByte[6] + (long)Math.Pow(256, 3) * timeAsByte[7] +
 									(long)Math.Pow(256, 4) * timeAsByte[8] + (long)Math.Pow(256, 5) * timeAsByte[9] + (long)Math.Pow(256, 6) * timeAsByte[10] + (long)Math.Pow(256, 7) * timeAsByte[11]);
 
 							try
