@@ -100,7 +100,7 @@ public class FormCrashDumpAnalyse : Form
 			// Points at the begin-time or end-time builder, whichever should receive the next
 			// timestamp and the ASCII text after it.
 			StringBuilder appendTo = crashDumpEntryCrbBeginTime;
-			long fileLength;
+			long hundredthOfFileLength;
 			int fileByte;
 
 			int iCrashDumpEntryHeaderCounter = 0;
@@ -123,7 +123,7 @@ public class FormCrashDumpAnalyse : Form
 				if (fileStreamIn != null)
 				{
 					//update progress bar for every 100th of file length
-					fileLength = fileStreamIn.Length / 100;
+					hundredthOfFileLength = fileStreamIn.Length / 100;
 
 					// Each file byte costs one ReadByte call, so scanning time grows linearly with
 					// file size.
@@ -144,7 +144,7 @@ public class FormCrashDumpAnalyse : Form
 						counter = counter + 1;
 
 						//are we at 100th of file length? if so update progress bar
-						if (counter == fileLength)
+						if (counter == hundredthOfFileLength)
 						{
 							// The counter counts only the bytes of the outer loop; bytes read
 							// inside the entry-name loop are not counted, so the percent can fall
