@@ -167,8 +167,8 @@ public class TabPageFindInFiles : TabPage
   /// </summary>
   private void TraceCalThreadFindInFilesParseFile(String fullName)
   {
-    int   returnCharacter,
-          incompleteCharacter;
+    int   currentCharacter,
+          previousCharacter;
     FileStream file;
 
     bool  bStartAppend;
@@ -206,9 +206,9 @@ public class TabPageFindInFiles : TabPage
     lineNumber               = 1;
     bStartAppend             = false;
     findWhatCharIndex        = 0;
-    returnCharacter          = -1;
+    currentCharacter         = -1;
     byteCount                = 0;
-    incompleteCharacter      = -1;
+    previousCharacter        = -1;
     bReadNext                = true;
 
     try
@@ -218,31 +218,31 @@ public class TabPageFindInFiles : TabPage
         if (bReadNext)
         {
           // Holds the byte before the current one, used to test a whole-word start.
-          incompleteCharacter = returnCharacter;
-          returnCharacter = file.ReadByte();
+          previousCharacter = currentCharacter;
+          currentCharacter = file.ReadByte();
           byteCount++;
         }
         bReadNext = true;
 
         // Skip the UTF-8 byte order mark
-        if (byteCount == 1 && returnCharacter == 239
-            || byteCount == 2 && returnCharacter == 187
-            || byteCount == 3 && returnCharacter == 191)
+        if (byteCount == 1 && currentCharacter == 239
+            || byteCount == 2 && currentCharacter == 187
+            || byteCount == 3 && currentCharacter == 191)
         {
           continue;
         }
 
         // end of File; a match on a last line without a line break is first listed as at a line end
-        if (returnCharacter == -1 && !bStartAppend)
+        if (currentCharacter == -1 && !bStartAppend)
         {
           break;
         }
-        else if (returnCharacter == 13) // '\r'
+        else if (currentCharacter == 13) // '\r'
         {
           // CR is dropped so CRLF files number lines like LF files.
           continue;
         }
-        else if (returnCharacter == 10 || returnCharacter == -1) // '\n', or the end of a last line with a match
+        else if (currentCharacter == 10 || currentCharacter == -1) // '\n', or the end of a last line with a match
         {
           // Only lines with a match are listed; the format must keep the path, line number and
           // marker that AnalyseFindInFilesResult parses on double-click.
@@ -263,7 +263,7 @@ public class TabPageFindInFiles : TabPage
         }
 
         // Store the actual character for printing/appending into a string
-        fileLine.Append((char)returnCharacter);
+        fileLine.Append((char)currentCharacter);
 
         // After a match the rest of the line is only stored
         if (bStartAppend)
@@ -275,14 +275,14 @@ public class TabPageFindInFiles : TabPage
         if (!formFind.bMatchCase)
         {
           // Only ASCII A to Z are lowered, matching the ToLower search text for plain ASCII.
-          if ((returnCharacter >= 65) && (returnCharacter <= 90))
+          if ((currentCharacter >= 65) && (currentCharacter <= 90))
           {
-            returnCharacter = returnCharacter + 32;
+            currentCharacter = currentCharacter + 32;
           }
         }
 
         // compare the readed char with the char of the string to search for
-        if (findWhatChar[findWhatCharIndex] != returnCharacter)
+        if (findWhatChar[findWhatCharIndex] != currentCharacter)
         {
           // A broken partial match is searched again from its second byte, so a match that begins
           // inside it is found; the byte before that start is the partial match's first one.
@@ -290,7 +290,7 @@ public class TabPageFindInFiles : TabPage
           {
             file.Seek(-findWhatCharIndex, SeekOrigin.Current);
             fileLine.Length -= findWhatCharIndex;
-            returnCharacter  = findWhatChar[0];
+            currentCharacter = findWhatChar[0];
           }
           findWhatCharIndex = 0;
           continue;
@@ -300,9 +300,9 @@ public class TabPageFindInFiles : TabPage
         {
           // At the first character of the searched string the previous character must not belong to a name
           if ((findWhatCharIndex == 0)                                   // first character occurrence
-              && (   ((incompleteCharacter >= 48) && (incompleteCharacter <= 57))              // '0'-'9'
-                  || ((incompleteCharacter >= 65) && (incompleteCharacter <= 90))              // 'A'-'Z'
-                  || ((incompleteCharacter >= 97) && (incompleteCharacter <= 122))))           // 'a'-'z' // With readed char a valid object or function name character
+              && (   ((previousCharacter >= 48) && (previousCharacter <= 57))              // '0'-'9'
+                  || ((previousCharacter >= 65) && (previousCharacter <= 90))              // 'A'-'Z'
+                  || ((previousCharacter >= 97) && (previousCharacter <= 122))))           // 'a'-'z' // With readed char a valid object or function name character
           {
             continue;
           }
@@ -315,17 +315,17 @@ public class TabPageFindInFiles : TabPage
         }
 
         findWhatCharIndex     = 0;
-        incompleteCharacter   = returnCharacter;
+        previousCharacter     = currentCharacter;
         // Looks ahead one byte to test the word end; bReadNext keeps that byte for the next pass so
         // it is still handled.
-        returnCharacter       = file.ReadByte();
+        currentCharacter      = file.ReadByte();
         // The character after the match is processed in the next pass
         bReadNext             = false;
         if (formFind.bMatchWholeWordOnly)
         {
-          if (    ((returnCharacter >= 48) && (returnCharacter <= 57))              // '0'-'9'
-               || ((returnCharacter >= 65) && (returnCharacter <= 90))              // 'A'-'Z'
-               || ((returnCharacter >= 97) && (returnCharacter <= 122)))            // 'a'-'z' // With readed char a valid object or function name character
+          if (    ((currentCharacter >= 48) && (currentCharacter <= 57))              // '0'-'9'
+               || ((currentCharacter >= 65) && (currentCharacter <= 90))              // 'A'-'Z'
+               || ((currentCharacter >= 97) && (currentCharacter <= 122)))            // 'a'-'z' // With readed char a valid object or function name character
           {
             continue;
           }
