@@ -35,7 +35,7 @@ public class TabPageFindInFiles : TabPage
   /// Counts the result lines appended to the box: a search starts it at -1 for its header line and
   /// takes its final count line off, so it equals the number of the last result line.
   /// </summary>
-  int                       colorTagIndex;
+  int                       resultLineCount;
   int                       selectedLine;
 
   public TabPageFindInFiles(FormMain _formMain)
@@ -83,8 +83,8 @@ public class TabPageFindInFiles : TabPage
     StopFindInFilesThread();
     textBox.Clear();
     // The result lines of a new search are counted from the start; the header line appended first
-    // is not one of them, so lines 1 to colorTagIndex are the results listed so far.
-    colorTagIndex = -1;
+    // is not one of them, so lines 1 to resultLineCount are the results listed so far.
+    resultLineCount = -1;
     selectedLine  = 0;
     formMain.splitContainerMain.Panel2Collapsed = false;
     fileInfo = GetFileInfo();
@@ -155,8 +155,8 @@ public class TabPageFindInFiles : TabPage
     obj[0] = line;
     obj[1] = step;
     // The final count line is no result: it is taken off the line total before it is appended, so
-    // once it shows, lines 1 to colorTagIndex are the results.
-    colorTagIndex -= 1;
+    // once it shows, lines 1 to resultLineCount are the results.
+    resultLineCount -= 1;
     textBox.Invoke(delegateFillTextBox, obj);
 
   }
@@ -359,7 +359,7 @@ public class TabPageFindInFiles : TabPage
 
     textBox.AppendText(line);
     // Counts every appended line, including the error and header lines.
-    colorTagIndex ++;
+    resultLineCount ++;
 }
 
   private bool ShowFormFind()
@@ -433,9 +433,9 @@ public class TabPageFindInFiles : TabPage
     {
       firstCharOfLine     = textBox.GetFirstCharIndexOfCurrentLine();
       lineNumber          = textBox.GetLineFromCharIndex(firstCharOfLine);
-      // Line 0 is the header and lines past colorTagIndex are not results, so such a click
+      // Line 0 is the header and lines past resultLineCount are not results, so such a click
       // restores the earlier selection.
-      if ((lineNumber == 0) || (lineNumber > colorTagIndex))
+      if ((lineNumber == 0) || (lineNumber > resultLineCount))
       {
         textBox.DeselectAll();
         if (selectedLine != 0)
@@ -511,13 +511,13 @@ public class TabPageFindInFiles : TabPage
     string selText;
     int    lineNumber = 0;
     // With no results there is nothing to step through.
-    if (colorTagIndex <= 0)
+    if (resultLineCount <= 0)
       return;
     if (bNext)
     {
       // Stepping wraps around from the last result to the first and back.
       selectedLine++;
-      if (selectedLine > colorTagIndex)
+      if (selectedLine > resultLineCount)
       {
         selectedLine = 1;
       }
@@ -528,7 +528,7 @@ public class TabPageFindInFiles : TabPage
       selectedLine--;
       if (selectedLine <= 0)
       {
-        selectedLine = colorTagIndex;
+        selectedLine = resultLineCount;
       }
     }
     SelectNewResultLine(selectedLine);
