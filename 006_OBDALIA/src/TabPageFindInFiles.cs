@@ -108,7 +108,7 @@ public class TabPageFindInFiles : TabPage
   private void TraceCalThreadFindInFiles()
   {
     string                      line;
-    object[]                    obj = new object[2];
+    object[]                    fillArgs = new object[2];
     int                         step;
     StringBuilder               findWhatString     = new StringBuilder();
 
@@ -133,11 +133,11 @@ public class TabPageFindInFiles : TabPage
 
     line           = Mod_VersionInfo.searchString + formFind.findWhat[formFind.findWhatIndex] + Mod_VersionInfo.searchInFiles;
     step = 1;
-    obj[0] = line;
-    obj[1] = step;
+    fillArgs[0] = line;
+    fillArgs[1] = step;
 
     // Step 1 here counts the header as a progress step as well.
-    textBox.Invoke(delegateFillTextBox, obj);
+    textBox.Invoke(delegateFillTextBox, fillArgs);
     System.Threading.Thread.Sleep(100);
 
     fileLine    = new StringBuilder(1024);
@@ -152,12 +152,12 @@ public class TabPageFindInFiles : TabPage
     // Update line at end of file
     line = String.Format(Mod_VersionInfo.numberOfMatches, matchCount);
     step = 2;
-    obj[0] = line;
-    obj[1] = step;
+    fillArgs[0] = line;
+    fillArgs[1] = step;
     // The final count line is no result: it is taken off the line total before it is appended, so
     // once it shows, lines 1 to resultLineCount are the results.
     resultLineCount -= 1;
-    textBox.Invoke(delegateFillTextBox, obj);
+    textBox.Invoke(delegateFillTextBox, fillArgs);
 
   }
 
@@ -176,16 +176,16 @@ public class TabPageFindInFiles : TabPage
     int   findWhatCharIndex;
     int   byteCount;
     int   lineNumber;
-    object[] obj = new object[2];
+    object[] fillArgs = new object[2];
     int    step;
     String sLine;
 
     // Increment the progress bar
     step = 1;
-    obj[0] = null;
-    obj[1] = step;
+    fillArgs[0] = null;
+    fillArgs[1] = step;
     // A null line only advances the progress bar.
-    textBox.Invoke(delegateFillTextBox, obj);
+    textBox.Invoke(delegateFillTextBox, fillArgs);
 
     // Open the file read/write so even if the file is open by other applications, e.g. VECTOR CANape, the file can be opened
     try
@@ -196,9 +196,9 @@ public class TabPageFindInFiles : TabPage
     {
       sLine = Mod_VersionInfo.errorOccurredAtOpen + fullName + Mod_VersionInfo.notOpened;
       step = 0;
-      obj[0] = sLine;
-      obj[1] = step;
-      textBox.Invoke(delegateFillTextBox, obj);
+      fillArgs[0] = sLine;
+      fillArgs[1] = step;
+      textBox.Invoke(delegateFillTextBox, fillArgs);
       return;
     }
 
@@ -251,9 +251,9 @@ public class TabPageFindInFiles : TabPage
             step = 0;
 
             sLine = String.Format(Mod_VersionInfo.findInFiles, fullName, lineNumber, fileLine.ToString());
-            obj[0] = sLine;
-            obj[1] = step;
-            textBox.Invoke(delegateFillTextBox, obj);
+            fillArgs[0] = sLine;
+            fillArgs[1] = step;
+            textBox.Invoke(delegateFillTextBox, fillArgs);
           }
           bStartAppend = false;
           fileLine.Length = 0;
