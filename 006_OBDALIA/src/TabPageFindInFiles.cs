@@ -383,7 +383,7 @@ public class TabPageFindInFiles : TabPage
     String[] extensions      = formFind.fileTypes.Split(';');
     SearchOption searchOptions = formFind.bLookInSubFolders ? SearchOption.AllDirectories : SearchOption.TopDirectoryOnly;
     DirectoryInfo di = new DirectoryInfo(formFind.folder[formFind.folderIndex]);
-    List<FileInfo> files_InfoList = new List<FileInfo>();
+    List<FileInfo> foundFiles = new List<FileInfo>();
 
     // Find the files of the folder which match the different file extensions
     foreach (String extension in extensions)
@@ -391,9 +391,9 @@ public class TabPageFindInFiles : TabPage
       try
       {
         // Each part of fileTypes is a file pattern; a file matching two patterns is listed twice.
-        foreach (FileInfo file_Info in di.GetFiles(extension, searchOptions))
+        foreach (FileInfo foundFile in di.GetFiles(extension, searchOptions))
         {
-          files_InfoList.Add(file_Info);
+          foundFiles.Add(foundFile);
         }
       }
       catch (Exception exp)
@@ -403,7 +403,7 @@ public class TabPageFindInFiles : TabPage
       }
     }
 
-    return files_InfoList;
+    return foundFiles;
   }
 
 
