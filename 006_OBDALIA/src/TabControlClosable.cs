@@ -202,14 +202,14 @@ public class TabControlClosable : TabControl
         }
 
         //Process when closing Find results
-        if (TabPages[i].Name == "Find Results")
+        if (TabPages[i].Name == FormMain.TAB_NAME_FIND_RESULTS)
         {
             formMain.tabPageFindInFiles.Close();
             formMain.tabPageFindInFiles = null;
             formMain.splitContainerMain.Panel2Collapsed = true;
         }
 
-        if (TabPages[i].Name == "DEVICE_TRACE_FILE")
+        if (TabPages[i].Name == FormMain.TAB_NAME_TRACE_FILE)
         {
             TabPageTraceFile currentTabPageTraceFile = (TabPageTraceFile)TabPages[i];
 
@@ -221,7 +221,7 @@ public class TabControlClosable : TabControl
 
             //close dbgPrint if dbgPrint exists in current tab 
             if (currentTabPageTraceFile.modulePath != null &&
-                currentTabPageTraceFile.modulePath.Contains("DbgPrint") &&
+                currentTabPageTraceFile.modulePath.Contains(TraceConceptDefines.MODULENAME_DEBUG_PRINTF) &&
                 formMain.dbgPrint != null)
             {
                 formMain.dbgPrint.Close();
