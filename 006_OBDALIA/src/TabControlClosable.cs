@@ -107,7 +107,7 @@ public class TabControlClosable : TabControl
             //------------------Tab changes background color-----------------//
             RectangleF r = RectangleF.Empty;
             //Get the rectangle of the tab header
-            r = (RectangleF)this.GetTabRect(e.Index);
+            r = this.GetTabRect(e.Index);
             //Create a GraphicsPath object
             GraphicsPath path = new GraphicsPath();
             path.AddRectangle(r);
@@ -131,11 +131,10 @@ public class TabControlClosable : TabControl
         rec.Offset(2, 2); //Slightly adjust the position of Text so that it comes to the center
 
         Brush mybs = new SolidBrush(Color.Black);
-        Font f = this.Font;
 
         //Write Tab display name
         string tabName = this.TabPages[e.Index].Text;
-        e.Graphics.DrawString(tabName, f, mybs, new PointF(rec.X, rec.Y));
+        e.Graphics.DrawString(tabName, this.Font, mybs, new PointF(rec.X, rec.Y));
 
         //Draw image
         try
