@@ -130,11 +130,11 @@ public class TabControlClosable : TabControl
         rec = this.GetTabRect(e.Index);
         rec.Offset(2, 2); //Slightly adjust the position of Text so that it comes to the center
 
-        Brush mybs = new SolidBrush(Color.Black);
+        Brush textBrush = new SolidBrush(Color.Black);
 
         //Write Tab display name
         string tabName = this.TabPages[e.Index].Text;
-        e.Graphics.DrawString(tabName, this.Font, mybs, new PointF(rec.X, rec.Y));
+        e.Graphics.DrawString(tabName, this.Font, textBrush, new PointF(rec.X, rec.Y));
 
         //Draw image
         try
