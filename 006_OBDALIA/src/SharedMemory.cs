@@ -190,7 +190,7 @@ public class SharedMemory
     sizeof_TC_ModuleEntry  = Marshal.SizeOf(typeof(TraceConceptDefines.TC_ModuleEntry));
     sFileMapping = calconst.CALIBRATION_OBJECT_PREFIX + TraceConceptDefines.COMPANY_AND_DEPARTMENT_ID + moduleName;
 
-    if (Open(sizeof_TC_ModuleEntry, sFileMapping, 0, (SharedMemory.AccessTypes)((int)SharedMemory.AccessTypes.Read | (int)SharedMemory.AccessTypes.Write)))
+    if (Open(sizeof_TC_ModuleEntry, sFileMapping, 0, SharedMemory.AccessTypes.Read | SharedMemory.AccessTypes.Write))
     {
       int	number_of_TC_TraceLevelN_SM;
       local_moduleEntry           = GetModuleEntry(true);
@@ -203,7 +203,7 @@ public class SharedMemory
         // The first view must be closed before reopening, because Open returns false while one is
         // held.
         CloseModuleEntry();
-        return Open(sizeof_TC_ModuleEntry + (sizeof_TC_TraceLevelN_SM * number_of_TC_TraceLevelN_SM), sFileMapping, 0, (SharedMemory.AccessTypes)((int)SharedMemory.AccessTypes.Read | (int)SharedMemory.AccessTypes.Write));
+        return Open(sizeof_TC_ModuleEntry + (sizeof_TC_TraceLevelN_SM * number_of_TC_TraceLevelN_SM), sFileMapping, 0, SharedMemory.AccessTypes.Read | SharedMemory.AccessTypes.Write);
       }
       // With no table entries the first, entry-sized view is already the full size.
       return true;
@@ -248,7 +248,7 @@ public class SharedMemory
     sizeof_TC_FastFileTraceBuffer  = Marshal.SizeOf(typeof(TraceConceptDefines.TC_FastFileTraceBuffer));
     sFileMapping = calconst.CALIBRATION_OBJECT_PREFIX + TraceConceptDefines.COMPANY_AND_DEPARTMENT_ID + moduleName;
 
-    return Open(sizeof_TC_FastFileTraceBuffer, sFileMapping, 0, (SharedMemory.AccessTypes)((int)SharedMemory.AccessTypes.Read | (int)SharedMemory.AccessTypes.Write));
+    return Open(sizeof_TC_FastFileTraceBuffer, sFileMapping, 0, SharedMemory.AccessTypes.Read | SharedMemory.AccessTypes.Write);
   }
 
   public void CloseFastFileTraceBuffer()
@@ -283,7 +283,7 @@ public class SharedMemory
     sizeof_AdditionalSettings  = Marshal.SizeOf(typeof(TraceConceptDefines.TC_AdditionalSettings));
     sFileMapping = calconst.CALIBRATION_OBJECT_PREFIX + TraceConceptDefines.COMPANY_AND_DEPARTMENT_ID + moduleName;
 
-    return Open(sizeof_AdditionalSettings, sFileMapping, 0, (SharedMemory.AccessTypes)((int)SharedMemory.AccessTypes.Read | (int)SharedMemory.AccessTypes.Write));
+    return Open(sizeof_AdditionalSettings, sFileMapping, 0, SharedMemory.AccessTypes.Read | SharedMemory.AccessTypes.Write);
   }
 
   /// <summary>
@@ -298,7 +298,7 @@ public class SharedMemory
     sizeof_AdditionalSettings  = Marshal.SizeOf(typeof(TraceConceptDefines.TC_AdditionalSettingsV2));
     sFileMapping = calconst.CALIBRATION_OBJECT_PREFIX + TraceConceptDefines.COMPANY_AND_DEPARTMENT_ID + moduleName;
 
-    return Open(sizeof_AdditionalSettings, sFileMapping, 0, (SharedMemory.AccessTypes)((int)SharedMemory.AccessTypes.Read | (int)SharedMemory.AccessTypes.Write));
+    return Open(sizeof_AdditionalSettings, sFileMapping, 0, SharedMemory.AccessTypes.Read | SharedMemory.AccessTypes.Write);
   }
 
   public void CloseAdditionalSettings()
@@ -428,7 +428,7 @@ public class SharedMemory
     // The common entry lives in a mapping named with TC_COMMON instead of the module name, yet it
     // is still guarded by this module's lock.
     sFileMapping = calconst.CALIBRATION_OBJECT_PREFIX + TraceConceptDefines.COMPANY_AND_DEPARTMENT_ID + TraceConceptDefines.TC_COMMON;
-    return Open(sizeof_CommonModuleEntry, sFileMapping, 0, (SharedMemory.AccessTypes)((int)SharedMemory.AccessTypes.Read | (int)SharedMemory.AccessTypes.Write));
+    return Open(sizeof_CommonModuleEntry, sFileMapping, 0, SharedMemory.AccessTypes.Read | SharedMemory.AccessTypes.Write);
   }
 
   public void CloseCommonModuleEntry()
