@@ -164,11 +164,8 @@ public class SharedMemory
   /// </summary>
   public T ReadStruct<T>() where T : struct
   {
-    int structSize = Marshal.SizeOf(typeof(T));
-    T myStruct;
     // Returns a copy; later changes to the shared memory are not seen until the next read.
-    myStruct = (T)Marshal.PtrToStructure(lpAddr, typeof(T));
-    return myStruct;
+    return (T)Marshal.PtrToStructure(lpAddr, typeof(T));
   }
   public void WriteStruct<T>(T myStruct) where T : struct
   {
@@ -355,17 +352,15 @@ public class SharedMemory
   /// </summary>
   private TraceConceptDefines.TC_TraceLevelN_SM ReadTC_TraceLevelN_SM(UInt32 index)
   {
-    IntPtr localAddr, pointer;
-    localAddr         = lpAddr;
-    pointer           = new System.IntPtr(localAddr.ToInt64()+Marshal.SizeOf(typeof(TraceConceptDefines.TC_ModuleEntry)));
+    IntPtr pointer;
+    pointer           = new System.IntPtr(lpAddr.ToInt64()+Marshal.SizeOf(typeof(TraceConceptDefines.TC_ModuleEntry)));
     return (TraceConceptDefines.TC_TraceLevelN_SM)Marshal.PtrToStructure(new System.IntPtr(pointer.ToInt64()+(index * Marshal.SizeOf(typeof(TraceConceptDefines.TC_TraceLevelN_SM)))), typeof(TraceConceptDefines.TC_TraceLevelN_SM));
   }
 
   private void WriteTC_TraceLevelN_SM(TraceConceptDefines.TC_TraceLevelN_SM writetraceLevelN_SM, UInt32 index)
   {
-    IntPtr localAddr, pointer;
-    localAddr         = lpAddr;
-    pointer           = new System.IntPtr(localAddr.ToInt64() + Marshal.SizeOf(typeof(TraceConceptDefines.TC_ModuleEntry)));
+    IntPtr pointer;
+    pointer           = new System.IntPtr(lpAddr.ToInt64() + Marshal.SizeOf(typeof(TraceConceptDefines.TC_ModuleEntry)));
     IntPtr pointer_WriteTC_TraceLevelN_SM  = new System.IntPtr(pointer.ToInt64()+(index * Marshal.SizeOf(typeof(TraceConceptDefines.TC_TraceLevelN_SM))));
     Marshal.StructureToPtr(writetraceLevelN_SM, pointer_WriteTC_TraceLevelN_SM, true);                  
   }
