@@ -461,7 +461,7 @@ public class SharedMemory
     bool   retVal       = true;
 
     // Clear the entire byte array
-    for (int i=0; i < 6144; ++i)
+    for (int i=0; i < TraceConceptDefines.FILTER_STRING_COUNT * TraceConceptDefines.FILTER_STRING_SIZE; ++i)
     {
       // The array must hold at least 6144 elements or this loop throws before the try below.
       byteArray[i] = 0;
@@ -482,14 +482,14 @@ public class SharedMemory
         {
           // byteArray has a length of 256 * 24 characters
           // String Format to byteArray : string1ofStringArray-PADDED_with_'null'-to-length-256, string2ofStringArray-PADDED_with_'null'-to-length-256, ...
-          byteArray[(stringIndex*256)+charIndex] = Convert.ToByte(tempchar);
+          byteArray[(stringIndex*TraceConceptDefines.FILTER_STRING_SIZE)+charIndex] = Convert.ToByte(tempchar);
           charIndex ++;
         }
         stringIndex ++;
-        if (stringIndex == 24)
+        if (stringIndex == TraceConceptDefines.FILTER_STRING_COUNT)
           break;
       }
-      catch (Exception) { retVal = false; Array.Clear(byteArray, stringIndex*256, 256); }
+      catch (Exception) { retVal = false; Array.Clear(byteArray, stringIndex*TraceConceptDefines.FILTER_STRING_SIZE, TraceConceptDefines.FILTER_STRING_SIZE); }
     }
 
     return retVal;
@@ -501,7 +501,7 @@ public class SharedMemory
     bool   retVal       = true;
 
     // Clear the entire ushort array
-    for (int i=0; i < 6144; ++i)
+    for (int i=0; i < TraceConceptDefines.FILTER_STRING_COUNT * TraceConceptDefines.FILTER_STRING_SIZE; ++i)
     {
       ushortArray[i] = 0;
     }
@@ -520,11 +520,11 @@ public class SharedMemory
         {
           // ushortArray has a length of 256 * 24 characters
           // String Format to ushortArray : string1ofStringArray-PADDED_with_'null'-to-length-256, string2ofStringArray-PADDED_with_'null'-to-length-256, ...
-          ushortArray[(stringIndex*256)+charIndex] = Convert.ToUInt16(tempchar);
+          ushortArray[(stringIndex*TraceConceptDefines.FILTER_STRING_SIZE)+charIndex] = Convert.ToUInt16(tempchar);
           charIndex ++;
         }
         stringIndex ++;
-        if (stringIndex == 24)
+        if (stringIndex == TraceConceptDefines.FILTER_STRING_COUNT)
           break;
       }
     }
