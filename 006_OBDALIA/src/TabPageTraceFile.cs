@@ -819,10 +819,10 @@ public class TabPageTraceFile : TabPage
             {
                 sharedMemory.moduleLock.Acquire();
 
-                var moduleEntry1 = sharedMemory.GetCommonModuleEntry(false);
-                moduleEntry1.actualTraceFile[0] = 0;
-                moduleEntry1.actualTraceLineNumber = 0;
-                sharedMemory.SetCommonModuleEntry(moduleEntry1, false);
+                var commonModuleEntry = sharedMemory.GetCommonModuleEntry(false);
+                commonModuleEntry.actualTraceFile[0] = 0;
+                commonModuleEntry.actualTraceLineNumber = 0;
+                sharedMemory.SetCommonModuleEntry(commonModuleEntry, false);
                 sharedMemory.CloseCommonModuleEntry();
 
                 bDeleteSuccess = DeleteAllFilesInDirectory(modulePath);
@@ -852,10 +852,10 @@ public class TabPageTraceFile : TabPage
             {
                 sharedMemory.moduleLock.Acquire();
 
-                var moduleEntry1 = sharedMemory.GetModuleEntry(false);
-                moduleEntry1.actualTraceFile[0] = 0;
-                moduleEntry1.actualTraceLineNumber = 0;
-                sharedMemory.SetModuleEntry(moduleEntry1, false);
+                var moduleEntry = sharedMemory.GetModuleEntry(false);
+                moduleEntry.actualTraceFile[0] = 0;
+                moduleEntry.actualTraceLineNumber = 0;
+                sharedMemory.SetModuleEntry(moduleEntry, false);
                 sharedMemory.CloseModuleEntry();
 
                 bDeleteSuccess = DeleteAllFilesInDirectory(modulePath);
