@@ -355,7 +355,7 @@ namespace TCBB_TagesAnsicht
 
         private void applyAllFilters()
         {
-            int charIndex, rowIndex;
+            int patternIndex, rowIndex;
             string[] rowStringArray;
             StringBuilder outputString = new StringBuilder();
             ColorizationNumbers colorizationNumbers;
@@ -371,14 +371,14 @@ namespace TCBB_TagesAnsicht
                 // differs from STRING_EMPTY.
                 if ((includeStringArray.Length != 0) && (includeStringArray[0] != TraceConceptDefines.STRING_EMPTY))
                 {
-                    for (charIndex = 0; charIndex < includeStringArray.Length; charIndex++)
+                    for (patternIndex = 0; patternIndex < includeStringArray.Length; patternIndex++)
                     {
-                        if (this.FilterString_Check(rowStringArray[rowIndex], includeStringArray[charIndex]))
+                        if (this.FilterString_Check(rowStringArray[rowIndex], includeStringArray[patternIndex]))
                             break;
                     }
                     // The loop only runs to the end when no include pattern matched. Such a row is
                     // marked for removal, and continue skips every later stage for it.
-                    if (charIndex == includeStringArray.Length)
+                    if (patternIndex == includeStringArray.Length)
                     {
                         rowStringArray[rowIndex] = TraceConceptDefines.REMOVE_LINE;
                         changesDoneInRichTextBox = true;
@@ -388,9 +388,9 @@ namespace TCBB_TagesAnsicht
 
                 if ((excludeStringArray.Length != 0) && (excludeStringArray[0] != TraceConceptDefines.STRING_EMPTY))
                 {
-                    for (charIndex = 0; charIndex < excludeStringArray.Length; charIndex++)
+                    for (patternIndex = 0; patternIndex < excludeStringArray.Length; patternIndex++)
                     {
-                        if (this.FilterString_Check(rowStringArray[rowIndex], excludeStringArray[charIndex]))
+                        if (this.FilterString_Check(rowStringArray[rowIndex], excludeStringArray[patternIndex]))
                         {
                             rowStringArray[rowIndex] = TraceConceptDefines.REMOVE_LINE;
                             changesDoneInRichTextBox = true;
@@ -398,7 +398,7 @@ namespace TCBB_TagesAnsicht
                         }
                     }
                     // A row marked for removal skips the later stages, as in the include stage.
-                    if (charIndex != excludeStringArray.Length)
+                    if (patternIndex != excludeStringArray.Length)
                         continue;
                 }
 
@@ -406,15 +406,15 @@ namespace TCBB_TagesAnsicht
                 {
                     // There is no break here, so every matching pair is applied in turn, each one
                     // to the output of the one before.
-                    for (charIndex = 0; charIndex < replaceStringSourceArray.Length; charIndex++)
+                    for (patternIndex = 0; patternIndex < replaceStringSourceArray.Length; patternIndex++)
                     {
-                        if (this.FilterString_Check(rowStringArray[rowIndex], replaceStringSourceArray[charIndex]))
+                        if (this.FilterString_Check(rowStringArray[rowIndex], replaceStringSourceArray[patternIndex]))
                         {
                             changesDoneInRichTextBox = true;
                             // The replacement uses the regex that FilterString_Check built for
                             // this same source pattern in the call just above. Keep that call
                             // directly before this line.
-                            rowStringArray[rowIndex] = regEx.Replace(rowStringArray[rowIndex], replaceStringDestinationArray[charIndex]);
+                            rowStringArray[rowIndex] = regEx.Replace(rowStringArray[rowIndex], replaceStringDestinationArray[patternIndex]);
                         }
                     }
                 }
@@ -424,9 +424,9 @@ namespace TCBB_TagesAnsicht
                 // green patterns, so red wins when both match.
                 if ((colorRedStringArray.Length != 0) && (colorRedStringArray[0] != TraceConceptDefines.STRING_EMPTY))
                 {
-                    for (charIndex = 0; charIndex < colorRedStringArray.Length; charIndex++)
+                    for (patternIndex = 0; patternIndex < colorRedStringArray.Length; patternIndex++)
                     {
-                        if (this.FilterString_Check(rowStringArray[rowIndex], colorRedStringArray[charIndex]))
+                        if (this.FilterString_Check(rowStringArray[rowIndex], colorRedStringArray[patternIndex]))
                         {
                             changesDoneInRichTextBox = true;
                             rowStringArray[rowIndex] = TraceConceptDefines.OFFLINE_FILTER_COLOR_RED + rowStringArray[rowIndex];
@@ -438,9 +438,9 @@ namespace TCBB_TagesAnsicht
 
                 if (!colorRedFound && (colorGreenStringArray.Length != 0) && (colorGreenStringArray[0] != TraceConceptDefines.STRING_EMPTY))
                 {
-                    for (charIndex = 0; charIndex < colorGreenStringArray.Length; charIndex++)
+                    for (patternIndex = 0; patternIndex < colorGreenStringArray.Length; patternIndex++)
                     {
-                        if (this.FilterString_Check(rowStringArray[rowIndex], colorGreenStringArray[charIndex]))
+                        if (this.FilterString_Check(rowStringArray[rowIndex], colorGreenStringArray[patternIndex]))
                         {
                             changesDoneInRichTextBox = true;
                             rowStringArray[rowIndex] = TraceConceptDefines.OFFLINE_FILTER_COLOR_GREEN + rowStringArray[rowIndex];
