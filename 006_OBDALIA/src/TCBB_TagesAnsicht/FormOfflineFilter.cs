@@ -198,7 +198,7 @@ namespace TCBB_TagesAnsicht
             }
         }
 
-        private void FilterString_Remove_Click(object sender, EventArgs e)
+        private void Button_Cancel_Click(object sender, EventArgs e)
         {
             // Cancel first undoes any changes, then clears the main form's reference to this
             // dialog and closes it.
@@ -631,7 +631,7 @@ namespace TCBB_TagesAnsicht
             this.button_Cancel.TabIndex = 17;
             this.button_Cancel.Text = "";
             this.button_Cancel.UseVisualStyleBackColor = true;
-            this.button_Cancel.Click += new EventHandler(this.FilterString_Remove_Click);
+            this.button_Cancel.Click += new EventHandler(this.Button_Cancel_Click);
             // 
             // textBox_Include
             // 
