@@ -221,10 +221,10 @@ namespace TCBB_TagesAnsicht
             colorGreenStringArray = RemoveEmptyRows(textBox_ColorGreen.Lines);
             RegistryTraceConcept.SetMultiStringValuesInRegistry(TraceConceptDefines.REGISTRY_STRING_COLOR_GREEN_ARRAY, colorGreenStringArray, 99);
 
-            string[] newArray = RemoveEmptyRows(textBox_Replace.Lines);
-            for (int i = 0; i < newArray.GetLength(0); i++)
+            string[] replaceLines = RemoveEmptyRows(textBox_Replace.Lines);
+            for (int i = 0; i < replaceLines.GetLength(0); i++)
             {
-                if (!CheckReplaceString(newArray[i]))
+                if (!CheckReplaceString(replaceLines[i]))
                 {
                     // Bugfix #2749090 TCBB: Fehler beim Ersetzen, Meldung überarbeiten
                     MessageBox.Show(TraceConceptDefines.TEXT_OfflineFilter_Error_Replace, TraceConceptDefines.TEXT_OfflineFilter_Error_Title, MessageBoxButtons.OK, MessageBoxIcon.Warning);
@@ -232,7 +232,7 @@ namespace TCBB_TagesAnsicht
                 }
             }
             // The replace list is saved only after every line has passed CheckReplaceString.
-            RegistryTraceConcept.SetMultiStringValuesInRegistry(TraceConceptDefines.REGISTRY_STRING_REPLACE_ARRAY, newArray, 99);
+            RegistryTraceConcept.SetMultiStringValuesInRegistry(TraceConceptDefines.REGISTRY_STRING_REPLACE_ARRAY, replaceLines, 99);
 
             RegistryTraceConcept.SetDWORDValuesFromRegistryStatic(TraceConceptDefines.REGISTRY_STRING_INCLUDE_MATCH_CASE, Convert.ToUInt32(checkBox_Include_MatchCase.Checked));
             RegistryTraceConcept.SetDWORDValuesFromRegistryStatic(TraceConceptDefines.REGISTRY_STRING_INCLUDE_USE_WILD_CARDS, Convert.ToUInt32(checkBox_Include_UseWildCards.Checked));
@@ -265,12 +265,12 @@ namespace TCBB_TagesAnsicht
         private void ApplyFilterStringsFromTextBox()
         {
             int index;
-            string[] newArray = RemoveEmptyRows(textBox_Replace.Lines);
-            replaceStringSourceArray = new string[newArray.GetLength(0)];
-            replaceStringDestinationArray = new string[newArray.GetLength(0)];
-            for (index = 0; index < newArray.GetLength(0); index++)
+            string[] replaceLines = RemoveEmptyRows(textBox_Replace.Lines);
+            replaceStringSourceArray = new string[replaceLines.GetLength(0)];
+            replaceStringDestinationArray = new string[replaceLines.GetLength(0)];
+            for (index = 0; index < replaceLines.GetLength(0); index++)
             {
-                string[] tempStringArray = newArray[index].Split('@');
+                string[] tempStringArray = replaceLines[index].Split('@');
                 replaceStringSourceArray[index] = tempStringArray[0];
                 replaceStringDestinationArray[index] = tempStringArray[1];
             }
