@@ -146,7 +146,7 @@ namespace TCBB_TagesAnsicht
         private void Button_SaveAndClose_Click(object sender, EventArgs e)
         {
             // An invalid replace line keeps the dialog open, so the line can be mended and saved.
-            if (!this.WriteFilterStringsToText())
+            if (!this.WriteFilterStringsToRegistry())
                 return;
             // The main form's reference is cleared before closing so it no longer points to a
             // closed dialog.
@@ -158,7 +158,7 @@ namespace TCBB_TagesAnsicht
         {
             // An invalid replace line stops here, before any filtering. The include, exclude and
             // colour lists have already been saved to the registry by then.
-            if (!this.WriteFilterStringsToText())
+            if (!this.WriteFilterStringsToRegistry())
                 return;
 
             this.ApplyFilterStringsFromTextBox();
@@ -207,7 +207,7 @@ namespace TCBB_TagesAnsicht
             Close();
         }
 
-        private bool WriteFilterStringsToText()
+        private bool WriteFilterStringsToRegistry()
         {
             includeStringArray = RemoveEmptyRows(textBox_Include.Lines);
             RegistryTraceConcept.SetMultiStringValuesInRegistry(TraceConceptDefines.REGISTRY_STRING_INCLUDE_ARRAY, includeStringArray, 99);
