@@ -527,11 +527,11 @@ namespace TCBB_TagesAnsicht
 
                 // Colouring runs only after the text is assigned, because assigning Text resets
                 // formatting and the stored offsets refer to the new text.
-                foreach (ColorizationNumbers colorizationNumbersIndex in colorizationNumbersArray)
+                foreach (ColorizationNumbers colorizationStep in colorizationNumbersArray)
                 {
-                    tabPageTraceFile.richTextBox.SelectionStart = colorizationNumbersIndex.selectionStart;
-                    tabPageTraceFile.richTextBox.SelectionLength = colorizationNumbersIndex.selectionLength;
-                    tabPageTraceFile.richTextBox.SelectionColor = colorizationNumbersIndex.color;
+                    tabPageTraceFile.richTextBox.SelectionStart = colorizationStep.selectionStart;
+                    tabPageTraceFile.richTextBox.SelectionLength = colorizationStep.selectionLength;
+                    tabPageTraceFile.richTextBox.SelectionColor = colorizationStep.color;
                 }
             }
             Cursor.Current = Cursors.Default;
