@@ -82,9 +82,9 @@ public class TabPageVersions : TabPage
             if(actualModule.moduleName == Res.TraceToolGui) continue;
             // The five strings fill the columns in the order they were added: name, version, date,
             // size, path.
-            var lstVwItem1 = new ListViewItem(getItem(actualModule), -1);
-            lstVwItem1.StateImageIndex = 0;
-            listViewVersions.Items.Add(lstVwItem1);
+            var listViewItem = new ListViewItem(getItem(actualModule), -1);
+            listViewItem.StateImageIndex = 0;
+            listViewVersions.Items.Add(listViewItem);
         }
 
         this.ResumeLayout(false);
