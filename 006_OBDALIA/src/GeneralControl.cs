@@ -460,8 +460,8 @@ public class GeneralControl : UserControl
 
 	private void UpdateDevicesList()
 	{
-		string stringFromRegistry = registryTraceConcept.GetStringFromRegistry(mb.mh.Iw());
-		if (stringFromRegistry == null)
+		string serviceName = registryTraceConcept.GetStringFromRegistry(mb.mh.Iw());
+		if (serviceName == null)
 		{
 			return;
 		}
@@ -478,17 +478,17 @@ public class GeneralControl : UserControl
 			driverDevicesListCount = 0;
 			foreach (ManagementObject managementObject in managementObjectCollection)
 			{
-				string text = (string)managementObject[mb.mh.id()];
-				string text2 = (string)managementObject[mb.mh.iE()];
-				string text3 = (string)managementObject[mb.mh.ie()];
-				string text4 = (string)managementObject[mb.mh.iF()];
+				string deviceName = (string)managementObject[mb.mh.id()];
+				string deviceServiceName = (string)managementObject[mb.mh.iE()];
+				string deviceInstanceId = (string)managementObject[mb.mh.ie()];
+				string classGuid = (string)managementObject[mb.mh.iF()];
 				// A device is kept only when its service name matches the registry value, ignoring
 				// case, and the other three properties are present. driverGuid ends up holding the
 				// value from the last match.
-				if (text2 != null && text2.Equals(stringFromRegistry, StringComparison.CurrentCultureIgnoreCase) && text != null && text3 != null && text4 != null)
+				if (deviceServiceName != null && deviceServiceName.Equals(serviceName, StringComparison.CurrentCultureIgnoreCase) && deviceName != null && deviceInstanceId != null && classGuid != null)
 				{
 					driverDevicesList[driverDevicesListCount++] = managementObject;
-					driverGuid = text4;
+					driverGuid = classGuid;
 				}
 			}
 		}
@@ -500,8 +500,8 @@ public class GeneralControl : UserControl
 
 	private void UpdatePlugPlayDevicesList()
 	{
-		string stringFromRegistry = registryTraceConcept.GetStringFromRegistry(mb.mh.@if());
-		if (stringFromRegistry == null)
+		string deviceNamePart = registryTraceConcept.GetStringFromRegistry(mb.mh.@if());
+		if (deviceNamePart == null)
 		{
 			return;
 		}
@@ -514,8 +514,8 @@ public class GeneralControl : UserControl
 			foreach (ManagementObject managementObject in managementObjectCollection)
 			{
 				// A device whose property is null is not kept.
-				string text = (string)managementObject[mb.mh.id()];
-				if (text != null && text.Contains(stringFromRegistry) && (string)managementObject[mb.mh.ie()] != null)
+				string deviceName = (string)managementObject[mb.mh.id()];
+				if (deviceName != null && deviceName.Contains(deviceNamePart) && (string)managementObject[mb.mh.ie()] != null)
 				{
 					driverGuid = mb.mh.ig();
 					driverDevicesList[driverDevicesListCount++] = managementObject;
