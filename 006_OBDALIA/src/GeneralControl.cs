@@ -316,18 +316,18 @@ public class GeneralControl : UserControl
 		}
 		try
 		{
-			FileVersionInfo versionInfo2 = FileVersionInfo.GetVersionInfo(linkLabelDevelopmentModulePath.Text);
-			if (versionInfo2.FileVersion != null)
+			FileVersionInfo developmentVersionInfo = FileVersionInfo.GetVersionInfo(linkLabelDevelopmentModulePath.Text);
+			if (developmentVersionInfo.FileVersion != null)
 			{
-				labelDevelopmentFileVersion.Text = versionInfo2.FileVersion;
+				labelDevelopmentFileVersion.Text = developmentVersionInfo.FileVersion;
 			}
 			else
 			{
 				labelDevelopmentFileVersion.Text = mb.mh.ia();
 			}
-			FileInfo fileInfo2 = new FileInfo(linkLabelDevelopmentModulePath.Text);
-			labelDevelopmentFileDate.Text = fileInfo2.LastWriteTime.ToShortDateString() + mb.mh.bQ() + fileInfo2.LastWriteTime.ToLongTimeString();
-			moduleDevelopmentFileLengthString = string.Format(mb.mh.iB(), fileInfo2.Length);
+			FileInfo developmentFileInfo = new FileInfo(linkLabelDevelopmentModulePath.Text);
+			labelDevelopmentFileDate.Text = developmentFileInfo.LastWriteTime.ToShortDateString() + mb.mh.bQ() + developmentFileInfo.LastWriteTime.ToLongTimeString();
+			moduleDevelopmentFileLengthString = string.Format(mb.mh.iB(), developmentFileInfo.Length);
 			buttonLoadDevelopmentFile.Enabled = true;
 		}
 		catch (Exception)
@@ -530,7 +530,7 @@ public class GeneralControl : UserControl
 
 	private void UpdateListViewModuleFilterDevice(int taskType, int returnValue)
 	{
-		bool flag = false;
+		bool refill = false;
 		if ((returnValue & 1) > 0)
 		{
 			MessageBox.Show(mb.mh.iH(), mb.mh.ih(), MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
@@ -582,79 +582,79 @@ public class GeneralControl : UserControl
 			columnHeader2.Width = 175;
 			listViewDevices.Columns.AddRange(new ColumnHeader[2] { columnHeader, columnHeader2 });
 		}
-		string nameWithoutExt;
-		string[] array = new string[2];
-		int num;
-		int num2;
+		string location;
+		string[] columnTexts = new string[2];
+		int lastColumn;
+		int column;
 		bool rebuild = true;
 		while (rebuild)
 		{
 			rebuild = false;
-			num = 1;
+			lastColumn = 1;
 			// The list is cleared when this is the first fill, when a mismatch was already found,
 			// or when the device count differs from the row count. In those cases rows are added
 			// rather than compared.
-			if (taskType == 1 || flag || listViewDevices.Items.Count == 0 || driverDevicesListCount != listViewDevices.Items.Count)
+			if (taskType == 1 || refill || listViewDevices.Items.Count == 0 || driverDevicesListCount != listViewDevices.Items.Count)
 			{
-				flag = true;
+				refill = true;
 				listViewDevices.Items.Clear();
 			}
-			int num3 = 0;
+			int row = 0;
 			for (int i = 0; i < driverDevicesListCount; i++)
 			{
-				array[0] = (string)driverDevicesList[i][mb.mh.id()];
+				columnTexts[0] = (string)driverDevicesList[i][mb.mh.id()];
 				if (driverDevicesList[i][mb.mh.iM()] != null)
 				{
-					uint num4 = (uint)driverDevicesList[i][mb.mh.iM()];
+					uint errorCode = (uint)driverDevicesList[i][mb.mh.iM()];
 					// The error code is used as an index into ConfigManagerErrorCode. Any value
 					// past the last entry, for example 32 or more with 32 entries, gets a fallback
 					// text instead of throwing.
-					if (num4 <= ConfigManagerErrorCode.Length - 1)
+					if (errorCode <= ConfigManagerErrorCode.Length - 1)
 					{
-						array[1] = ConfigManagerErrorCode[num4];
+						columnTexts[1] = ConfigManagerErrorCode[errorCode];
 					}
 					else
 					{
-						array[1] = mb.mh.im();
+						columnTexts[1] = mb.mh.im();
 					}
 				}
 				else
 				{
-					array[1] = mb.mh.iN();
+					columnTexts[1] = mb.mh.iN();
 				}
-				for (num2 = 0; num2 <= num; num2++)
+				for (column = 0; column <= lastColumn; column++)
 				{
-					if (array[num2] == null)
+					if (columnTexts[column] == null)
 					{
-						array[num2] = mb.mh.C();
+						columnTexts[column] = mb.mh.C();
 					}
 				}
-				if (flag)
+				if (refill)
 				{
-					ListViewItem listViewItem = new ListViewItem(array);
-					nameWithoutExt = GetDeviceLocationString((string)driverDevicesList[i][mb.mh.ie()], mb.mh.@in());
-					if (nameWithoutExt == null)
+					ListViewItem listViewItem = new ListViewItem(columnTexts);
+					location = GetDeviceLocationString((string)driverDevicesList[i][mb.mh.ie()], mb.mh.@in());
+					if (location == null)
 					{
-						nameWithoutExt = mb.mh.iN();
+						location = mb.mh.iN();
 					}
-					if (nameWithoutExt.Contains(mb.mh.DT()))
+					if (location.Contains(mb.mh.DT()))
 					{
-						nameWithoutExt = ReformatDeviceLocationString(nameWithoutExt);
+						location = ReformatDeviceLocationString(location);
 					}
-					listViewItem.Tag = nameWithoutExt;
+					listViewItem.Tag = location;
 					listViewDevices.Items.Add(listViewItem);
 					continue;
 				}
-				// A difference in any shown column sets flag and restarts the outer loop, so the
+				// A difference in any shown column sets refill and restarts the outer loop, so the
 				// list is cleared and filled again from scratch. This keeps the selection
 				// untouched when nothing has changed.
-				if (listViewDevices.Items[num3].SubItems[0].Text != array[0] || listViewDevices.Items[num3].SubItems[1].Text != array[1])
+				if (listViewDevices.Items[row].SubItems[0].Text != columnTexts[0] || listViewDevices.Items[row].SubItems[1].Text != columnTexts[1])
 				{
-					flag = true;
+					refill = true;
 					rebuild = true;
 					break;
 				}
-				num3++;
+				row++;
 			}
 		}
 		listViewDevices_ItemSelectionChanged(null, null);
@@ -664,7 +664,7 @@ public class GeneralControl : UserControl
 
 	private void UpdateListViewModulePlugPlayDevice(int taskType, int returnValue)
 	{
-		bool flag = false;
+		bool refill = false;
 		if ((returnValue & 1) > 0)
 		{
 			MessageBox.Show(mb.mh.iH(), mb.mh.ih(), MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
@@ -719,77 +719,77 @@ public class GeneralControl : UserControl
 			columnHeader3.Width = 175;
 			listViewDevices.Columns.AddRange(new ColumnHeader[3] { columnHeader, columnHeader2, columnHeader3 });
 		}
-		string nameWithoutExt;
-		string[] array = new string[3];
-		int num;
-		int num2;
+		string location;
+		string[] columnTexts = new string[3];
+		int lastColumn;
+		int column;
 		bool rebuild = true;
 		while (rebuild)
 		{
 			rebuild = false;
-			num = 2;
-			if (taskType == 1 || flag || listViewDevices.Items.Count == 0 || driverDevicesListCount != listViewDevices.Items.Count)
+			lastColumn = 2;
+			if (taskType == 1 || refill || listViewDevices.Items.Count == 0 || driverDevicesListCount != listViewDevices.Items.Count)
 			{
-				flag = true;
+				refill = true;
 				listViewDevices.Items.Clear();
 			}
-			int num3 = 0;
+			int row = 0;
 			for (int i = 0; i < driverDevicesListCount; i++)
 			{
-				array[0] = GetDeviceLocationString((string)driverDevicesList[i][mb.mh.ie()], mb.mh.io());
-				if (array[0] == null)
+				columnTexts[0] = GetDeviceLocationString((string)driverDevicesList[i][mb.mh.ie()], mb.mh.io());
+				if (columnTexts[0] == null)
 				{
-					array[0] = (string)driverDevicesList[i][mb.mh.id()];
+					columnTexts[0] = (string)driverDevicesList[i][mb.mh.id()];
 				}
-				array[1] = (string)driverDevicesList[i][mb.mh.iP()];
+				columnTexts[1] = (string)driverDevicesList[i][mb.mh.iP()];
 				if (driverDevicesList[i][mb.mh.iM()] != null)
 				{
-					uint num4 = (uint)driverDevicesList[i][mb.mh.iM()];
-					if (num4 <= ConfigManagerErrorCode.Length - 1)
+					uint errorCode = (uint)driverDevicesList[i][mb.mh.iM()];
+					if (errorCode <= ConfigManagerErrorCode.Length - 1)
 					{
-						array[2] = ConfigManagerErrorCode[num4];
+						columnTexts[2] = ConfigManagerErrorCode[errorCode];
 					}
 					else
 					{
-						array[2] = mb.mh.im();
+						columnTexts[2] = mb.mh.im();
 					}
 				}
 				else
 				{
-					array[2] = mb.mh.iN();
+					columnTexts[2] = mb.mh.iN();
 				}
-				for (num2 = 0; num2 <= num; num2++)
+				for (column = 0; column <= lastColumn; column++)
 				{
-					if (array[num2] == null)
+					if (columnTexts[column] == null)
 					{
-						array[num2] = mb.mh.C();
+						columnTexts[column] = mb.mh.C();
 					}
 				}
-				if (flag)
+				if (refill)
 				{
-					ListViewItem listViewItem = new ListViewItem(array);
-					nameWithoutExt = GetDeviceLocationString((string)driverDevicesList[i][mb.mh.ie()], mb.mh.@in());
-					if (nameWithoutExt == null)
+					ListViewItem listViewItem = new ListViewItem(columnTexts);
+					location = GetDeviceLocationString((string)driverDevicesList[i][mb.mh.ie()], mb.mh.@in());
+					if (location == null)
 					{
-						nameWithoutExt = mb.mh.iN();
+						location = mb.mh.iN();
 					}
-					if (nameWithoutExt.Contains(mb.mh.DT()))
+					if (location.Contains(mb.mh.DT()))
 					{
-						nameWithoutExt = ReformatDeviceLocationString(nameWithoutExt);
+						location = ReformatDeviceLocationString(location);
 					}
-					listViewItem.Tag = nameWithoutExt;
+					listViewItem.Tag = location;
 					listViewDevices.Items.Add(listViewItem);
 					continue;
 				}
 				// All three columns are compared. A change in any of them triggers a full rebuild
 				// on the next pass of the while loop.
-				if (listViewDevices.Items[num3].SubItems[0].Text != array[0] || listViewDevices.Items[num3].SubItems[1].Text != array[1] || listViewDevices.Items[num3].SubItems[2].Text != array[2])
+				if (listViewDevices.Items[row].SubItems[0].Text != columnTexts[0] || listViewDevices.Items[row].SubItems[1].Text != columnTexts[1] || listViewDevices.Items[row].SubItems[2].Text != columnTexts[2])
 				{
-					flag = true;
+					refill = true;
 					rebuild = true;
 					break;
 				}
-				num3++;
+				row++;
 			}
 		}
 		listViewDevices_ItemSelectionChanged(null, null);
@@ -850,18 +850,18 @@ public class GeneralControl : UserControl
 			listViewDevices.Columns.AddRange(new ColumnHeader[2] { columnHeader, columnHeader2 });
 		}
 		listViewDevices.Items.Clear();
-		string[] array = new string[2];
+		string[] columnTexts = new string[2];
 		try
 		{
 			serviceController.Refresh();
-			array[0] = serviceController.Status.ToString();
+			columnTexts[0] = serviceController.Status.ToString();
 		}
 		catch (Exception)
 		{
-			array[0] = mb.mh.iT();
+			columnTexts[0] = mb.mh.iT();
 		}
-		array[1] = modulePathAndName;
-		ListViewItem listViewItem = new ListViewItem(array);
+		columnTexts[1] = modulePathAndName;
+		ListViewItem listViewItem = new ListViewItem(columnTexts);
 		listViewDevices.Items.Add(listViewItem);
 		listViewDevices_ItemSelectionChanged(null, null);
 		ResumeLayout(false);
@@ -920,38 +920,38 @@ public class GeneralControl : UserControl
 			{
 				continue;
 			}
-			string[] array = new string[3];
+			string[] columnTexts = new string[3];
 			// The limited query right is tried first, then the full query right. Either one is
 			// enough for GetExitCodeProcess.
-			int num = OpenProcess(4096u, false, moduleEntry.processId[i]);
-			if (num == 0)
+			int processHandle = OpenProcess(4096u, false, moduleEntry.processId[i]);
+			if (processHandle == 0)
 			{
-				num = OpenProcess(1024u, false, moduleEntry.processId[i]);
+				processHandle = OpenProcess(1024u, false, moduleEntry.processId[i]);
 			}
-			if (num != 0)
+			if (processHandle != 0)
 			{
 				exitCode = 0u;
-				int exitCodeProcess = GetExitCodeProcess(num, ref exitCode);
-				CloseHandle(num);
+				int exitCodeProcess = GetExitCodeProcess(processHandle, ref exitCode);
+				CloseHandle(processHandle);
 				// An exit code other than STILL_ACTIVE (259) means the process has ended, so the
 				// row is shown with a prefix. If the exit code cannot be read, the process is
 				// treated as alive.
 				if (exitCodeProcess != 0 && exitCode != 259)
 				{
-					num = 0;
+					processHandle = 0;
 				}
 			}
-			if (num != 0)
+			if (processHandle != 0)
 			{
-				array[0] = Path.GetFileName(SharedMemory.GetStringFromByteArray(moduleEntry.processName, i * 512));
+				columnTexts[0] = Path.GetFileName(SharedMemory.GetStringFromByteArray(moduleEntry.processName, i * 512));
 			}
 			else
 			{
-				array[0] = mb.mh.iV() + Path.GetFileName(SharedMemory.GetStringFromByteArray(moduleEntry.processName, i * 512));
+				columnTexts[0] = mb.mh.iV() + Path.GetFileName(SharedMemory.GetStringFromByteArray(moduleEntry.processName, i * 512));
 			}
-			array[1] = Convert.ToString(moduleEntry.processId[i]);
-			array[2] = SharedMemory.GetStringFromByteArray(moduleEntry.processName, i * 512);
-			ListViewItem listViewItem = new ListViewItem(array);
+			columnTexts[1] = Convert.ToString(moduleEntry.processId[i]);
+			columnTexts[2] = SharedMemory.GetStringFromByteArray(moduleEntry.processName, i * 512);
+			ListViewItem listViewItem = new ListViewItem(columnTexts);
 			listViewItem.StateImageIndex = 0;
 			listViewDevices.Items.Add(listViewItem);
 		}
@@ -1181,31 +1181,31 @@ public class GeneralControl : UserControl
 	/// </summary>
 	private void ChangingDeviceStateThread()
 	{
-		bool flag = false;
+		bool changed = false;
 		bool rebootRequired = false;
 		DeviceSetup.DeviceStateChanger deviceStateChanger = new DeviceSetup.DeviceStateChanger();
 		// The Guid constructor throws if driverGuid was never set by a device scan.
-		Guid rid = new Guid(driverGuid);
+		Guid classGuid = new Guid(driverGuid);
 		object[] parameters = new object[2] { 2, 0 };
 		listViewDevices.Invoke(fillListViewDelegate, parameters);
 		changingDeviceStateProgressBar = new Thread(ChangingDeviceStateProgressBarThread);
 		changingDeviceStateProgressBar.Start();
 		// A state value of 1 enables the device and 2 disables it.
-		flag = ((!enable) ? deviceStateChanger.ChangeState(rid, deviceLocation, driverServiceName, 2u, ref rebootRequired) : deviceStateChanger.ChangeState(rid, deviceLocation, driverServiceName, 1u, ref rebootRequired));
+		changed = ((!enable) ? deviceStateChanger.ChangeState(classGuid, deviceLocation, driverServiceName, 2u, ref rebootRequired) : deviceStateChanger.ChangeState(classGuid, deviceLocation, driverServiceName, 1u, ref rebootRequired));
 		changingDeviceStateProgressBar.Abort();
 		changingDeviceStateProgressBar.Join();
 		changingDeviceStateProgressBar = null;
-		int num = 0;
-		if (!flag)
+		int result = 0;
+		if (!changed)
 		{
-			num |= 1;
+			result |= 1;
 		}
 		if (rebootRequired)
 		{
-			num |= 2;
+			result |= 2;
 		}
 		parameters[0] = 4;
-		parameters[1] = num;
+		parameters[1] = result;
 		listViewDevices.Invoke(fillListViewDelegate, parameters);
 	}
 
