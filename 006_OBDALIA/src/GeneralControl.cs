@@ -223,26 +223,26 @@ public class GeneralControl : UserControl
 		case 1u:
 			fillListViewDelegate = UpdateListViewModuleStandardDevice;
 			Controls.Add(listViewDevices);
-			UpdateListViewModuleStandardDevice(1, 0);
+			UpdateListViewModuleStandardDevice(LIST_VIEW_DELEGATE_TASK_FIRST_TIME, 0);
 			return;
 		case 2u:
 		case 11u:
 			serviceController = new ServiceController(driverServiceName);
 			fillListViewDelegate = UpdateListViewModuleDevice;
 			Controls.Add(listViewDevices);
-			UpdateListViewModuleDevice(1, 0);
+			UpdateListViewModuleDevice(LIST_VIEW_DELEGATE_TASK_FIRST_TIME, 0);
 			return;
 		case 12u:
 			fillListViewDelegate = UpdateListViewModulePlugPlayDevice;
 			Controls.Add(listViewDevices);
 			UpdatePlugPlayDevicesList();
-			UpdateListViewModulePlugPlayDevice(1, 0);
+			UpdateListViewModulePlugPlayDevice(LIST_VIEW_DELEGATE_TASK_FIRST_TIME, 0);
 			return;
 		case 10u:
 			fillListViewDelegate = UpdateListViewModuleFilterDevice;
 			Controls.Add(listViewDevices);
 			UpdateDevicesList();
-			UpdateListViewModuleFilterDevice(1, 0);
+			UpdateListViewModuleFilterDevice(LIST_VIEW_DELEGATE_TASK_FIRST_TIME, 0);
 			return;
 		}
 	}
@@ -531,21 +531,21 @@ public class GeneralControl : UserControl
 	private void UpdateListViewModuleFilterDevice(int taskType, int returnValue)
 	{
 		bool refill = false;
-		if ((returnValue & 1) > 0)
+		if ((returnValue & LIST_VIEW_DELEGATE_CHANGING_DEVICE_STATE_FAILED) > 0)
 		{
 			MessageBox.Show(mb.mh.iH(), mb.mh.ih(), MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
 		}
-		if ((returnValue & 2) > 0)
+		if ((returnValue & LIST_VIEW_DELEGATE_REBOOT_REQUIRED) > 0)
 		{
 			MessageBox.Show(mb.mh.iI(), mb.mh.ih(), MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
 		}
-		if (taskType == 2 || taskType == 3 || taskType == 4)
+		if (taskType == LIST_VIEW_DELEGATE_TASK_START_PROGRESS_BAR || taskType == LIST_VIEW_DELEGATE_TASK_STEP_PROGRESS_BAR || taskType == LIST_VIEW_DELEGATE_TASK_STOP_PROGRESS_BAR)
 		{
 			ChangingDeviceStateProgressBar(taskType);
 			return;
 		}
 		SuspendLayout();
-		if (taskType == 1)
+		if (taskType == LIST_VIEW_DELEGATE_TASK_FIRST_TIME)
 		{
 			buttonEnable = new Button();
 			buttonEnable.Enabled = false;
@@ -594,7 +594,7 @@ public class GeneralControl : UserControl
 			// The list is cleared when this is the first fill, when a mismatch was already found,
 			// or when the device count differs from the row count. In those cases rows are added
 			// rather than compared.
-			if (taskType == 1 || refill || listViewDevices.Items.Count == 0 || driverDevicesListCount != listViewDevices.Items.Count)
+			if (taskType == LIST_VIEW_DELEGATE_TASK_FIRST_TIME || refill || listViewDevices.Items.Count == 0 || driverDevicesListCount != listViewDevices.Items.Count)
 			{
 				refill = true;
 				listViewDevices.Items.Clear();
@@ -665,21 +665,21 @@ public class GeneralControl : UserControl
 	private void UpdateListViewModulePlugPlayDevice(int taskType, int returnValue)
 	{
 		bool refill = false;
-		if ((returnValue & 1) > 0)
+		if ((returnValue & LIST_VIEW_DELEGATE_CHANGING_DEVICE_STATE_FAILED) > 0)
 		{
 			MessageBox.Show(mb.mh.iH(), mb.mh.ih(), MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
 		}
-		if ((returnValue & 2) > 0)
+		if ((returnValue & LIST_VIEW_DELEGATE_REBOOT_REQUIRED) > 0)
 		{
 			MessageBox.Show(mb.mh.iI(), mb.mh.ih(), MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
 		}
-		if (taskType == 2 || taskType == 3 || taskType == 4)
+		if (taskType == LIST_VIEW_DELEGATE_TASK_START_PROGRESS_BAR || taskType == LIST_VIEW_DELEGATE_TASK_STEP_PROGRESS_BAR || taskType == LIST_VIEW_DELEGATE_TASK_STOP_PROGRESS_BAR)
 		{
 			ChangingDeviceStateProgressBar(taskType);
 			return;
 		}
 		SuspendLayout();
-		if (taskType == 1)
+		if (taskType == LIST_VIEW_DELEGATE_TASK_FIRST_TIME)
 		{
 			buttonEnable = new Button();
 			buttonEnable.Enabled = false;
@@ -728,7 +728,7 @@ public class GeneralControl : UserControl
 		{
 			rebuild = false;
 			lastColumn = 2;
-			if (taskType == 1 || refill || listViewDevices.Items.Count == 0 || driverDevicesListCount != listViewDevices.Items.Count)
+			if (taskType == LIST_VIEW_DELEGATE_TASK_FIRST_TIME || refill || listViewDevices.Items.Count == 0 || driverDevicesListCount != listViewDevices.Items.Count)
 			{
 				refill = true;
 				listViewDevices.Items.Clear();
@@ -800,7 +800,7 @@ public class GeneralControl : UserControl
 	private void UpdateListViewModuleDevice(int taskType, int returnValue)
 	{
 		SuspendLayout();
-		if (taskType == 1)
+		if (taskType == LIST_VIEW_DELEGATE_TASK_FIRST_TIME)
 		{
 			buttonStart = new Button();
 			buttonStart.Location = new Point(45, 460);
@@ -872,7 +872,7 @@ public class GeneralControl : UserControl
 	{
 		uint exitCode = 0u;
 		SuspendLayout();
-		if (taskType == 1)
+		if (taskType == LIST_VIEW_DELEGATE_TASK_FIRST_TIME)
 		{
 			if (moduleType == 0)
 			{
@@ -1074,7 +1074,7 @@ public class GeneralControl : UserControl
 		// Start and stop block the UI thread in WaitForStatus, for at most 30 seconds; a service that
 		// does not get there by then counts as failed. The progress thread's Invoke calls queue up
 		// until that wait ends.
-		ChangingDeviceStateProgressBar(2);
+		ChangingDeviceStateProgressBar(LIST_VIEW_DELEGATE_TASK_START_PROGRESS_BAR);
 		changingDeviceStateProgressBar = new Thread(ChangingDeviceStateProgressBarThread);
 		changingDeviceStateProgressBar.Start();
 		try
@@ -1094,12 +1094,12 @@ public class GeneralControl : UserControl
 		changingDeviceStateProgressBar.Abort();
 		changingDeviceStateProgressBar.Join();
 		changingDeviceStateProgressBar = null;
-		ChangingDeviceStateProgressBar(4);
+		ChangingDeviceStateProgressBar(LIST_VIEW_DELEGATE_TASK_STOP_PROGRESS_BAR);
 	}
 
 	private void buttonStop_Click(object sender, EventArgs e)
 	{
-		ChangingDeviceStateProgressBar(2);
+		ChangingDeviceStateProgressBar(LIST_VIEW_DELEGATE_TASK_START_PROGRESS_BAR);
 		changingDeviceStateProgressBar = new Thread(ChangingDeviceStateProgressBarThread);
 		changingDeviceStateProgressBar.Start();
 		try
@@ -1117,7 +1117,7 @@ public class GeneralControl : UserControl
 		changingDeviceStateProgressBar.Abort();
 		changingDeviceStateProgressBar.Join();
 		changingDeviceStateProgressBar = null;
-		ChangingDeviceStateProgressBar(4);
+		ChangingDeviceStateProgressBar(LIST_VIEW_DELEGATE_TASK_STOP_PROGRESS_BAR);
 	}
 
 	/// <summary>
@@ -1186,7 +1186,7 @@ public class GeneralControl : UserControl
 		DeviceSetup.DeviceStateChanger deviceStateChanger = new DeviceSetup.DeviceStateChanger();
 		// The Guid constructor throws if driverGuid was never set by a device scan.
 		Guid classGuid = new Guid(driverGuid);
-		object[] parameters = new object[2] { 2, 0 };
+		object[] parameters = new object[2] { LIST_VIEW_DELEGATE_TASK_START_PROGRESS_BAR, 0 };
 		listViewDevices.Invoke(fillListViewDelegate, parameters);
 		changingDeviceStateProgressBar = new Thread(ChangingDeviceStateProgressBarThread);
 		changingDeviceStateProgressBar.Start();
@@ -1198,20 +1198,20 @@ public class GeneralControl : UserControl
 		int result = 0;
 		if (!changed)
 		{
-			result |= 1;
+			result |= LIST_VIEW_DELEGATE_CHANGING_DEVICE_STATE_FAILED;
 		}
 		if (rebootRequired)
 		{
-			result |= 2;
+			result |= LIST_VIEW_DELEGATE_REBOOT_REQUIRED;
 		}
-		parameters[0] = 4;
+		parameters[0] = LIST_VIEW_DELEGATE_TASK_STOP_PROGRESS_BAR;
 		parameters[1] = result;
 		listViewDevices.Invoke(fillListViewDelegate, parameters);
 	}
 
 	private void ChangingDeviceStateProgressBarThread()
 	{
-		object[] parameters = new object[2] { 3, 0 };
+		object[] parameters = new object[2] { LIST_VIEW_DELEGATE_TASK_STEP_PROGRESS_BAR, 0 };
 		if (fillListViewDelegate == null)
 		{
 			return;
@@ -1229,14 +1229,14 @@ public class GeneralControl : UserControl
 	/// </summary>
 	private void ChangingDeviceStateProgressBar(int taskType)
 	{
-		if (taskType == 2)
+		if (taskType == LIST_VIEW_DELEGATE_TASK_START_PROGRESS_BAR)
 		{
 			inProgress = true;
 			progressBar1.Value = 0;
 			progressBar1.Visible = true;
 			return;
 		}
-		if (taskType == 3)
+		if (taskType == LIST_VIEW_DELEGATE_TASK_STEP_PROGRESS_BAR)
 		{
 			if (progressBar1.Value >= progressBar1.Maximum)
 			{
@@ -1245,7 +1245,7 @@ public class GeneralControl : UserControl
 			progressBar1.PerformStep();
 			return;
 		}
-		if (taskType == 4)
+		if (taskType == LIST_VIEW_DELEGATE_TASK_STOP_PROGRESS_BAR)
 		{
 			inProgress = false;
 			progressBar1.Value = 0;
