@@ -914,7 +914,7 @@ public class GeneralControl : UserControl
 		}
 		// The shared module entry holds 50 process slots. A zero id marks an empty slot. Process
 		// names are stored at a fixed 512-byte stride, so slot 3 starts at byte 1536.
-		for (int i = 0; i < 50; i++)
+		for (int i = 0; i < TraceConceptDefines.MAX_PROCESS_COUNT; i++)
 		{
 			if (moduleEntry.processId[i] == 0)
 			{
@@ -923,10 +923,10 @@ public class GeneralControl : UserControl
 			string[] columnTexts = new string[3];
 			// The limited query right is tried first, then the full query right. Either one is
 			// enough for GetExitCodeProcess.
-			int processHandle = OpenProcess(4096u, false, moduleEntry.processId[i]);
+			int processHandle = OpenProcess(PROCESS_QUERY_LIMITED_INFORMATION, false, moduleEntry.processId[i]);
 			if (processHandle == 0)
 			{
-				processHandle = OpenProcess(1024u, false, moduleEntry.processId[i]);
+				processHandle = OpenProcess(PROCESS_QUERY_INFORMATION, false, moduleEntry.processId[i]);
 			}
 			if (processHandle != 0)
 			{
@@ -936,21 +936,21 @@ public class GeneralControl : UserControl
 				// An exit code other than STILL_ACTIVE (259) means the process has ended, so the
 				// row is shown with a prefix. If the exit code cannot be read, the process is
 				// treated as alive.
-				if (exitCodeProcess != 0 && exitCode != 259)
+				if (exitCodeProcess != 0 && exitCode != STILL_ACTIVE)
 				{
 					processHandle = 0;
 				}
 			}
 			if (processHandle != 0)
 			{
-				columnTexts[0] = Path.GetFileName(SharedMemory.GetStringFromByteArray(moduleEntry.processName, i * 512));
+				columnTexts[0] = Path.GetFileName(SharedMemory.GetStringFromByteArray(moduleEntry.processName, i * TraceConceptDefines.PROCESS_NAME_STRING_SIZE));
 			}
 			else
 			{
-				columnTexts[0] = mb.mh.iV() + Path.GetFileName(SharedMemory.GetStringFromByteArray(moduleEntry.processName, i * 512));
+				columnTexts[0] = mb.mh.iV() + Path.GetFileName(SharedMemory.GetStringFromByteArray(moduleEntry.processName, i * TraceConceptDefines.PROCESS_NAME_STRING_SIZE));
 			}
 			columnTexts[1] = Convert.ToString(moduleEntry.processId[i]);
-			columnTexts[2] = SharedMemory.GetStringFromByteArray(moduleEntry.processName, i * 512);
+			columnTexts[2] = SharedMemory.GetStringFromByteArray(moduleEntry.processName, i * TraceConceptDefines.PROCESS_NAME_STRING_SIZE);
 			ListViewItem listViewItem = new ListViewItem(columnTexts);
 			listViewItem.StateImageIndex = 0;
 			listViewDevices.Items.Add(listViewItem);
