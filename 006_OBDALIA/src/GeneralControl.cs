@@ -219,26 +219,26 @@ public class GeneralControl : UserControl
 		{
 		default:
 			return;
-		case 0u:
-		case 1u:
+		case TraceConceptDefines.MODULE_TYPE_EXE:
+		case TraceConceptDefines.MODULE_TYPE_DLL:
 			fillListViewDelegate = UpdateListViewModuleStandardDevice;
 			Controls.Add(listViewDevices);
 			UpdateListViewModuleStandardDevice(LIST_VIEW_DELEGATE_TASK_FIRST_TIME, 0);
 			return;
-		case 2u:
-		case 11u:
+		case TraceConceptDefines.MODULE_TYPE_SERVICE:
+		case TraceConceptDefines.MODULE_TYPE_LEGACY_DRIVER:
 			serviceController = new ServiceController(driverServiceName);
 			fillListViewDelegate = UpdateListViewModuleDevice;
 			Controls.Add(listViewDevices);
 			UpdateListViewModuleDevice(LIST_VIEW_DELEGATE_TASK_FIRST_TIME, 0);
 			return;
-		case 12u:
+		case TraceConceptDefines.MODULE_TYPE_NIC_DRIVER:
 			fillListViewDelegate = UpdateListViewModulePlugPlayDevice;
 			Controls.Add(listViewDevices);
 			UpdatePlugPlayDevicesList();
 			UpdateListViewModulePlugPlayDevice(LIST_VIEW_DELEGATE_TASK_FIRST_TIME, 0);
 			return;
-		case 10u:
+		case TraceConceptDefines.MODULE_TYPE_WDM_DRIVER:
 			fillListViewDelegate = UpdateListViewModuleFilterDevice;
 			Controls.Add(listViewDevices);
 			UpdateDevicesList();
@@ -263,7 +263,7 @@ public class GeneralControl : UserControl
 		linkLabelModulePath.Text = moduleInfo.modulePathName;
 		linkLabelModulePath.Links.Clear();
 		linkLabelModulePath.Links.Add(0, linkLabelModulePath.Text.Length);
-		if (moduleType == 2)
+		if (moduleType == TraceConceptDefines.MODULE_TYPE_SERVICE)
 		{
 			labelServiceName.Text = driverServiceName;
 			labelServiceName.Text = labelServiceName.Text.Replace(mb.mh.Bl(), mb.mh.iA());
@@ -349,8 +349,8 @@ public class GeneralControl : UserControl
 		}
 		switch (moduleType)
 		{
-		case 2u:
-		case 11u:
+		case TraceConceptDefines.MODULE_TYPE_SERVICE:
+		case TraceConceptDefines.MODULE_TYPE_LEGACY_DRIVER:
 			if (buttonStart != null && buttonStop != null)
 			{
 				try
@@ -381,7 +381,7 @@ public class GeneralControl : UserControl
 				}
 			}
 			break;
-		case 12u:
+		case TraceConceptDefines.MODULE_TYPE_NIC_DRIVER:
 			if (listViewItem == null || inProgress)
 			{
 				buttonEnable.Enabled = false;
@@ -403,7 +403,7 @@ public class GeneralControl : UserControl
 				buttonDisable.Enabled = true;
 			}
 			break;
-		case 10u:
+		case TraceConceptDefines.MODULE_TYPE_WDM_DRIVER:
 			if (listViewItem == null || inProgress)
 			{
 				buttonEnable.Enabled = false;
@@ -443,11 +443,11 @@ public class GeneralControl : UserControl
 		while (true)
 		{
 			Thread.Sleep(3000);
-			if (moduleType == 12)
+			if (moduleType == TraceConceptDefines.MODULE_TYPE_NIC_DRIVER)
 			{
 				UpdatePlugPlayDevicesList();
 			}
-			if (moduleType == 10)
+			if (moduleType == TraceConceptDefines.MODULE_TYPE_WDM_DRIVER)
 			{
 				UpdateDevicesList();
 			}
@@ -807,7 +807,7 @@ public class GeneralControl : UserControl
 			buttonStart.Name = mb.mh.ip();
 			buttonStart.Size = new Size(92, 27);
 			buttonStart.TabIndex = 1;
-			if (moduleType == 11)
+			if (moduleType == TraceConceptDefines.MODULE_TYPE_LEGACY_DRIVER)
 			{
 				buttonStart.Text = mb.mh.iQ();
 			}
@@ -823,7 +823,7 @@ public class GeneralControl : UserControl
 			buttonStop.Name = mb.mh.iR();
 			buttonStop.Size = new Size(92, 27);
 			buttonStop.TabIndex = 2;
-			if (moduleType == 11)
+			if (moduleType == TraceConceptDefines.MODULE_TYPE_LEGACY_DRIVER)
 			{
 				buttonStop.Text = mb.mh.ir();
 			}
@@ -874,7 +874,7 @@ public class GeneralControl : UserControl
 		SuspendLayout();
 		if (taskType == LIST_VIEW_DELEGATE_TASK_FIRST_TIME)
 		{
-			if (moduleType == 0)
+			if (moduleType == TraceConceptDefines.MODULE_TYPE_EXE)
 			{
 				buttonRestart = new Button();
 				buttonRestart.Location = new Point(45, 460);
