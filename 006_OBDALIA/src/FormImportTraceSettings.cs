@@ -432,9 +432,9 @@ public class FormImportTraceSettings : Form
       // other type writes nothing.
       switch (moduleInfo.iModuleType)
       {
-         case 0:
-         case 1:
-         case 2:
+         case TraceConceptDefines.MODULE_TYPE_EXE:
+         case TraceConceptDefines.MODULE_TYPE_DLL:
+         case TraceConceptDefines.MODULE_TYPE_SERVICE:
             // A level of -1 means the current trace level is left as it is.
             if (moduleInfo.iTraceLevelDim1 != -1)
                registry.SetDWORDinRegistry(TraceConceptDefines.TRACE_LEVEL, (uint)moduleInfo.iTraceLevelDim1);
@@ -474,9 +474,9 @@ public class FormImportTraceSettings : Form
                }
             }
             break;
-         case 10:
-         case 11:
-         case 12:
+         case TraceConceptDefines.MODULE_TYPE_WDM_DRIVER:
+         case TraceConceptDefines.MODULE_TYPE_LEGACY_DRIVER:
+         case TraceConceptDefines.MODULE_TYPE_NIC_DRIVER:
             if (moduleInfo.iTraceLevelDim1 != -1)
                registry.SetDWORDinRegistry(TraceConceptDefines.TRACE_LEVEL, (uint)moduleInfo.iTraceLevelDim1);
             registry.SetDWORDinRegistry(TraceConceptDefines.TRACE_TO_DBG_PRINT, (uint)moduleInfo.iTraceToDbgPrint);
