@@ -133,7 +133,7 @@ public class GeneralControl : UserControl
 
 	public Label labelServiceName;
 
-	private Label STATICTEXTServiceNameValue;
+	private Label labelServiceNameCaption;
 
 	public static string[] ConfigManagerErrorCode = new string[]
 	{
@@ -270,7 +270,7 @@ public class GeneralControl : UserControl
 		}
 		else
 		{
-			STATICTEXTServiceNameValue.Text = mb.mh.C();
+			labelServiceNameCaption.Text = mb.mh.C();
 			labelServiceName.Text = mb.mh.C();
 		}
 		try
@@ -1283,11 +1283,11 @@ public class GeneralControl : UserControl
 		labelFileDateCaption = new Label();
 		labelModuleTypeCaption = new Label();
 		labelServiceName = new Label();
-		STATICTEXTServiceNameValue = new Label();
+		labelServiceNameCaption = new Label();
 		groupBoxModule.SuspendLayout();
 		SuspendLayout();
 		groupBoxModule.Controls.Add(labelServiceName);
-		groupBoxModule.Controls.Add(STATICTEXTServiceNameValue);
+		groupBoxModule.Controls.Add(labelServiceNameCaption);
 		groupBoxModule.Controls.Add(labelModulePathCaption);
 		groupBoxModule.Controls.Add(buttonLoadDevelopmentFile);
 		groupBoxModule.Controls.Add(linkLabelDevelopmentModulePath);
@@ -1425,12 +1425,12 @@ public class GeneralControl : UserControl
 		labelServiceName.Size = new Size(35, 13);
 		labelServiceName.TabIndex = 21;
 		labelServiceName.Text = mb.mh.Ix();
-		STATICTEXTServiceNameValue.AutoSize = true;
-		STATICTEXTServiceNameValue.Location = new Point(12, 72);
-		STATICTEXTServiceNameValue.Name = mb.mh.JS();
-		STATICTEXTServiceNameValue.Size = new Size(77, 13);
-		STATICTEXTServiceNameValue.TabIndex = 20;
-		STATICTEXTServiceNameValue.Text = mb.mh.Js();
+		labelServiceNameCaption.AutoSize = true;
+		labelServiceNameCaption.Location = new Point(12, 72);
+		labelServiceNameCaption.Name = mb.mh.JS();
+		labelServiceNameCaption.Size = new Size(77, 13);
+		labelServiceNameCaption.TabIndex = 20;
+		labelServiceNameCaption.Text = mb.mh.Js();
 		AutoScaleDimensions = new SizeF(6f, 13f);
 		AutoScaleMode = AutoScaleMode.Font;
 		Controls.Add(groupBoxModule);
