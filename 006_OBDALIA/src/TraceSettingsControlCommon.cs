@@ -239,7 +239,7 @@ public class TraceSettingsControlCommon : System.Windows.Forms.UserControl
 
     }
 
-    private void Cancel_Click(object sender, EventArgs e)
+    private void Reset_Click(object sender, EventArgs e)
     {
         // Reset wipes all three filters and switches them off. It asks first because the change is
         // saved straight away.
@@ -379,7 +379,7 @@ public class TraceSettingsControlCommon : System.Windows.Forms.UserControl
         this.resetButton.TabIndex = 13;
         this.resetButton.Text = Resource.resetButtonText;
         this.resetButton.UseVisualStyleBackColor = true;
-        this.resetButton.Click += new System.EventHandler(this.Cancel_Click);
+        this.resetButton.Click += new System.EventHandler(this.Reset_Click);
         // 
         // hintLabel2
         // 
