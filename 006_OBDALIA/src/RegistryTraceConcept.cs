@@ -369,19 +369,19 @@ public class RegistryTraceConcept
                 // no more subkeys
 
                 int traceLevelDimN;
-                int traceLevelDim1;
+                int startupTraceLevel;
                 traceLevelDimN = (int)myKeyModulePathTraceLevels.GetValue(TraceConceptDefines.REGISTRY_VALUE_TRACE_LEVEL, -1);
-                traceLevelDim1 = (int)myKeyModulePathTraceLevels.GetValue(TraceConceptDefines.REGISTRY_VALUE_STARTUP_TRACE_LEVEL, -1);
+                startupTraceLevel = (int)myKeyModulePathTraceLevels.GetValue(TraceConceptDefines.REGISTRY_VALUE_STARTUP_TRACE_LEVEL, -1);
                 myKeyModulePathTraceLevels.Close();
 
-                if ((traceLevelDimN != -1) && (traceLevelDim1 != -1))
+                if ((traceLevelDimN != -1) && (startupTraceLevel != -1))
                 {
                     if (traceLevelDimN > 0)
                     {
                         moduleInfo.bIsTraceLevelOnDimN = true;
                     }
 
-                    if (traceLevelDimN != traceLevelDim1)
+                    if (traceLevelDimN != startupTraceLevel)
                     {
                         moduleInfo.bIsTraceLevelDifferentToStartupTraceLevelDimN = true;
                     }
@@ -482,9 +482,9 @@ public class RegistryTraceConcept
             {
                 // only maxcount allowed - too many gui extensions registered for that module !!!! This cannot happen since GUI must use SetMultiStringValuesInRegistryWithModulePath method !!
                 multiString = new string[maxCount];
-                for (int guiExtensionName = 0; guiExtensionName < maxCount; guiExtensionName++)
+                for (int index = 0; index < maxCount; index++)
                 {
-                    multiString[guiExtensionName] = data[guiExtensionName];
+                    multiString[index] = data[index];
                 }
             }
             else
@@ -522,9 +522,9 @@ public class RegistryTraceConcept
 			  {
 				  // only maxcount allowed - too many gui extensions registered for that module !!!!
 				  multiString = new string[maxCount];
-				  for (int guiExtensionName = 0; guiExtensionName < maxCount; guiExtensionName++)
+				  for (int index = 0; index < maxCount; index++)
 				  {
-					  multiString[guiExtensionName] = data[guiExtensionName];
+					  multiString[index] = data[index];
 				  }
 			  }
 			  else
