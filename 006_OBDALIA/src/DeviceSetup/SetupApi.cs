@@ -335,7 +335,7 @@ namespace DeviceSetup
 
 
 
-        public bool ProcessDeviceByHWIdRegistry(System.Guid classGuid, string hardwareId, string instanceId, uint action, ref bool needReboot)
+        public bool ProcessDeviceByHWIdRegistry(System.Guid classGuid, string hardwareId, string serviceName, uint action, ref bool needReboot)
         {
             bool bRes = false;
 
@@ -416,10 +416,10 @@ namespace DeviceSetup
             }
 
 
-            if (!deviceFound && instanceId != null)
+            if (!deviceFound && serviceName != null)
             {
                 index = 0;
-                string theDeviceInstanceID;
+                string deviceServiceName;
 
                 for (; ; )
                 {
@@ -435,15 +435,15 @@ namespace DeviceSetup
                     {
                         if (SetupDiGetDeviceRegistryProperty(deviceInfoSet, ref devInfoData, SPDRP_SERVICE, out lRC, lRegData, 512, out lSize))
                         {
-                            theDeviceInstanceID = SharedMemory.GetStringFromByteArrayUnicode(lRegData, 0);
+                            deviceServiceName = SharedMemory.GetStringFromByteArrayUnicode(lRegData, 0);
 
-                            if (theDeviceInstanceID == null)
+                            if (deviceServiceName == null)
                             {
                                 index++;
                                 continue;
                             }
 
-                            if (theDeviceInstanceID.Equals(instanceId, StringComparison.CurrentCultureIgnoreCase))
+                            if (deviceServiceName.Equals(serviceName, StringComparison.CurrentCultureIgnoreCase))
                             {
                                 deviceFound = true;
                                 break; //HW found!
