@@ -53,7 +53,7 @@ namespace OBDALIA
 		/// </summary>
 		/// <param name="strInput">Input string</param>
 		/// <returns>Encoded string</returns>
-		private string EncodePassword(string strInput)
+		private string EncodeFile(string strInput)
 		{
 			StringBuilder builder;
 			int i;
@@ -164,10 +164,10 @@ namespace OBDALIA
 
 				foreach (TraceConceptDefines.ModuleInfo moduleInfo in moduleInfoList) {
 					if (moduleInfo.bTraceOn == true) {
-						// The last field comes from the ModuleInfo overload of EncodePassword,
-						// which returns the pending trace-key list and does not scramble it; the
-						// whole line is shifted later with the rest of the content.
-						builderContent.AppendLine(moduleInfo.moduleName + this.strSeparator + moduleInfo.registryPath + this.strSeparator + moduleInfo.iModuleType + this.strSeparator + moduleInfo.iTraceLevelDim1 + this.strSeparator + moduleInfo.iTraceToFile + this.strSeparator + moduleInfo.iTraceToRingFile + this.strSeparator + moduleInfo.iTraceToCommonFile + this.strSeparator + moduleInfo.iTraceToDbgPrint + this.strSeparator + moduleInfo.reserved2 + this.strSeparator + moduleInfo.reserved3 + this.strSeparator + moduleInfo.iTraceToTraceEngine + this.strSeparator + moduleInfo.iTraceWithFunctionFileLineInformation + this.strSeparator + moduleInfo.iFastFileTracing + this.strSeparator + moduleInfo.iStartupTraceLevel + this.strSeparator + moduleInfo.reserved4 + this.strSeparator + moduleInfo.iStartupTraceToFile + this.strSeparator + moduleInfo.iStartupTraceToRingFile + this.strSeparator + moduleInfo.iStartupTraceToTraceEngine + this.strSeparator + (moduleInfo.bTraceKeyHidden ? TextResources.TraceKeyHiddenText() : TextResources.TraceKeyVisibleText()) + this.strSeparator + moduleInfo.iTraceKeyHidden + this.strSeparator + this.EncodePassword(moduleInfo));
+						// The last field comes from GetPendingTraceKeys, which returns the pending
+						// trace-key list and does not scramble it; the whole line is shifted later
+						// with the rest of the content.
+						builderContent.AppendLine(moduleInfo.moduleName + this.strSeparator + moduleInfo.registryPath + this.strSeparator + moduleInfo.iModuleType + this.strSeparator + moduleInfo.iTraceLevelDim1 + this.strSeparator + moduleInfo.iTraceToFile + this.strSeparator + moduleInfo.iTraceToRingFile + this.strSeparator + moduleInfo.iTraceToCommonFile + this.strSeparator + moduleInfo.iTraceToDbgPrint + this.strSeparator + moduleInfo.reserved2 + this.strSeparator + moduleInfo.reserved3 + this.strSeparator + moduleInfo.iTraceToTraceEngine + this.strSeparator + moduleInfo.iTraceWithFunctionFileLineInformation + this.strSeparator + moduleInfo.iFastFileTracing + this.strSeparator + moduleInfo.iStartupTraceLevel + this.strSeparator + moduleInfo.reserved4 + this.strSeparator + moduleInfo.iStartupTraceToFile + this.strSeparator + moduleInfo.iStartupTraceToRingFile + this.strSeparator + moduleInfo.iStartupTraceToTraceEngine + this.strSeparator + (moduleInfo.bTraceKeyHidden ? TextResources.TraceKeyHiddenText() : TextResources.TraceKeyVisibleText()) + this.strSeparator + moduleInfo.iTraceKeyHidden + this.strSeparator + this.GetPendingTraceKeys(moduleInfo));
 					}
 				}
 			}
@@ -246,7 +246,7 @@ namespace OBDALIA
 			}
 
 			// now encode the content of the file
-			strEncodedContent = this.EncodePassword(builderContent.ToString());
+			strEncodedContent = this.EncodeFile(builderContent.ToString());
 
 			this.SaveFile(strEncodedContent);
 		}
@@ -255,7 +255,7 @@ namespace OBDALIA
 		/// Build a list of registry pending trace keys and create only one line per trace key to speed-up the settings restore process
 		/// </summary>
 		/// <param name="moduleInfo">Information about module</param>
-		private string EncodePassword(TraceConceptDefines.ModuleInfo moduleInfo)
+		private string GetPendingTraceKeys(TraceConceptDefines.ModuleInfo moduleInfo)
 		{
 			// Shared field reset per module so one module's pending keys never leak into the next
 			// module's line.
