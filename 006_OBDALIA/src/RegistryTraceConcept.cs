@@ -664,7 +664,7 @@ public class RegistryTraceConcept
         object valueObject = myKey.GetValue(name);
         if (valueObject == null)
         {
-            myKey.SetValue(name, Convert.ToUInt32(dwValue), RegistryValueKind.DWord);
+            myKey.SetValue(name, dwValue, RegistryValueKind.DWord);
         }
         else
         {
