@@ -19,7 +19,7 @@ public class FormImportTraceSettings : Form
    private RegistryTraceConcept moTraceConcept;
    private bool mbCloseIsProhibited = false;
 
-   public bool bImportWasSuccessFul = false;
+   public bool bImportWasSuccessful = false;
 
    /// <summary>
    /// Every record line is split into fields on this single character.
@@ -84,7 +84,7 @@ public class FormImportTraceSettings : Form
       if (ShowDialog() != DialogResult.OK)
          return false;
 
-      return bImportWasSuccessFul;
+      return bImportWasSuccessful;
    }
 
    /*****************************************************************************/
@@ -93,10 +93,10 @@ public class FormImportTraceSettings : Form
    private void ButtonImport_Click(object sender, EventArgs e)
    {
       // buttonImport has DialogResult.OK, so the dialog closes after this handler whatever it
-      // returns. bImportWasSuccessFul is the only signal of whether the import pass reached its
+      // returns. bImportWasSuccessful is the only signal of whether the import pass reached its
       // end.
       if (ConvertFileToTraceConceptInformation(false) == true)
-         bImportWasSuccessFul = true;
+         bImportWasSuccessful = true;
    }
 
    /*****************************************************************************/
