@@ -1129,16 +1129,16 @@ public class GeneralControl : UserControl
 	private string ReformatDeviceLocationString(string deviceLocationString)
 	{
 		string result = mb.mh.C();
-		string[] array = deviceLocationString.Split(';');
-		if (array.GetLength(0) >= 2)
+		string[] parts = deviceLocationString.Split(';');
+		if (parts.GetLength(0) >= 2)
 		{
-			result = array[array.GetLength(0) - 2];
-			array = array[array.GetLength(0) - 1].Replace(mb.mh.JC(), mb.mh.C()).Replace(mb.mh.Jc(), mb.mh.C()).Split(',');
-			if (array.GetLength(0) >= 3)
+			result = parts[parts.GetLength(0) - 2];
+			parts = parts[parts.GetLength(0) - 1].Replace(mb.mh.JC(), mb.mh.C()).Replace(mb.mh.Jc(), mb.mh.C()).Split(',');
+			if (parts.GetLength(0) >= 3)
 			{
-				result = result.Replace(mb.mh.JD(), array[0]);
-				result = result.Replace(mb.mh.Jd(), array[1]);
-				result = result.Replace(mb.mh.JE(), array[2]);
+				result = result.Replace(mb.mh.JD(), parts[0]);
+				result = result.Replace(mb.mh.Jd(), parts[1]);
+				result = result.Replace(mb.mh.JE(), parts[2]);
 			}
 		}
 		return result;
