@@ -1191,7 +1191,7 @@ public class GeneralControl : UserControl
 		changingDeviceStateProgressBar = new Thread(ChangingDeviceStateProgressBarThread);
 		changingDeviceStateProgressBar.Start();
 		// A state value of 1 enables the device and 2 disables it.
-		changed = ((!enable) ? deviceStateChanger.ChangeState(classGuid, deviceLocation, driverServiceName, 2u, ref rebootRequired) : deviceStateChanger.ChangeState(classGuid, deviceLocation, driverServiceName, 1u, ref rebootRequired));
+		changed = ((!enable) ? deviceStateChanger.ChangeState(classGuid, deviceLocation, driverServiceName, DeviceSetup.SetupApi.DICS_DISABLE, ref rebootRequired) : deviceStateChanger.ChangeState(classGuid, deviceLocation, driverServiceName, DeviceSetup.SetupApi.DICS_ENABLE, ref rebootRequired));
 		changingDeviceStateProgressBar.Abort();
 		changingDeviceStateProgressBar.Join();
 		changingDeviceStateProgressBar = null;
