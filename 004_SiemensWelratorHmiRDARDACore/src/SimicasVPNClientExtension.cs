@@ -11,7 +11,7 @@ namespace Siemens.Welrator.Hmi.RDA.RDACore
     {
         public static bool ValidateVPNCert(this string confStr)
         {
-            bool certExpired = false;
+            bool ret = false;
             if (string.IsNullOrEmpty(confStr))
             {
                 return false;
@@ -22,8 +22,8 @@ namespace Siemens.Welrator.Hmi.RDA.RDACore
                 byte[] certificate2 = Convert.FromBase64String(confStr.Split("-----BEGIN CERTIFICATE-----")[2].Split("-----END CERTIFICATE-----")[0]);
                 var cert1 = new X509Certificate2(certificate1);
                 var cert2 = new X509Certificate2(certificate2);
-                certExpired |= cert1.NotAfter < DateTime.Now || cert2.NotAfter < DateTime.Now;
-                if (certExpired)
+                ret |= cert1.NotAfter < DateTime.Now || cert2.NotAfter < DateTime.Now;
+                if (ret)
                 {
                     throw SimicasClientException.SIMICAS_EXCEPTION.SimicasCertDateInvalid;
                 }
